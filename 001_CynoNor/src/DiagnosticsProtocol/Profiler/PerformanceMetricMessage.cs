@@ -1,0 +1,15 @@
+using System.Collections.Concurrent;
+using System.Text.Json;
+using CynoNor.DiagnosticsProtocol.Controls;
+using CynoNor.DiagnosticsSupport.Profiler;
+using Microsoft.Extensions.Logging;
+using Microsoft.IO;
+
+namespace CynoNor.DiagnosticsProtocol.Profiler
+{
+    /// <summary>
+    /// Positional record struct: equality, hashing, ToString and Deconstruct compare both fields by
+    /// value.
+    /// </summary>
+    record struct PerformanceMetricValue(uint TimeStampMs, double Value);
+}

@@ -1,0 +1,138 @@
+using System.Collections.Generic;
+using System.Text.Json.Serialization;
+using System.Numerics;
+
+using CynoNor.DiagnosticsProtocol.Composition;
+using CynoNor.DiagnosticsProtocol.Application;
+using CynoNor.DiagnosticsProtocol.Runtime;
+using CynoNor.DiagnosticsProtocol.Debugger;
+using CynoNor.DiagnosticsProtocol.Profiler;
+using CynoNor.DiagnosticsProtocol.Target;
+using CynoNor.DiagnosticsProtocol.Tree;
+using CynoNor.DiagnosticsProtocol.Visual;
+
+
+using CynoNor.DiagnosticsProtocol.IDE;
+
+namespace CynoNor.DiagnosticsProtocol.Serialization
+{
+    [JsonSourceGenerationOptions(
+        WriteIndented = false,
+        UseStringEnumConverter = true,
+        UnknownTypeHandling = JsonUnknownTypeHandling.JsonNode,
+        MaxDepth = 2147483647,
+        NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
+        Converters = new[] {
+            typeof(MemberIdJsonConverter),
+            typeof(Matrix4x4JsonConverter),
+            typeof(JsonStringEnumConverter<InvalidateElementKind>) })]
+    // Primitives with original converters
+    [JsonSerializable(typeof(Matrix4x4))]
+
+    // Domain types
+    [JsonSerializable(typeof(TargetCapabilities))]
+    [JsonSerializable(typeof(ProductInformation))]
+    [JsonSerializable(typeof(PingPongMessage))]
+
+    // Runtime DTOs
+    [JsonSerializable(typeof(PropertyFilter))]
+    [JsonSerializable(typeof(IReadOnlyCollection<TypeDefinition>))]
+    [JsonSerializable(typeof(IReadOnlyCollection<EventDefinition>))]
+    [JsonSerializable(typeof(IReadOnlyCollection<PropertyDefinition>))]
+    [JsonSerializable(typeof(IReadOnlyDictionary<MemberId, PropertyValue>))]
+    [JsonSerializable(typeof(IReadOnlyCollection<MemberId>))]
+    [JsonSerializable(typeof(ImageOptions))]
+
+    // Domain types
+    [JsonSerializable(typeof(ExpressionDiagnostic))]
+    [JsonSerializable(typeof(ValueStoreDiagnostic))]
+
+
+    // Tree DTOs
+    [JsonSerializable(typeof(HighlightConfig))]
+    [JsonSerializable(typeof(InspectEvent))]
+    [JsonSerializable(typeof(TreeId))]
+    [JsonSerializable(typeof(IReadOnlyCollection<TreeInfo>))]
+    [JsonSerializable(typeof(ChildNodesRequest))]
+    [JsonSerializable(typeof(ChildNodes))]
+    [JsonSerializable(typeof(ChildNodesChanged))]
+    [JsonSerializable(typeof(NodeRequest))]
+    [JsonSerializable(typeof(RequestedNode))]
+    [JsonSerializable(typeof(NodeAttributes))]
+    [JsonSerializable(typeof(ElementsTreeSearchRequest))]
+    [JsonSerializable(typeof(ElementsTreeSearchResponse))]
+    [JsonSerializable(typeof(IReadOnlyCollection<TypeDefinition>))]
+    [JsonSerializable(typeof(InspectParams))]
+    [JsonSerializable(typeof(IEnumerable<TreeNode>))]
+    [JsonSerializable(typeof(IReadOnlyCollection<EventDefinition>))]
+    [JsonSerializable(typeof(RoutedEventRaisedParams))]
+    [JsonSerializable(typeof(FiredRoutedEvent))]
+
+    // Application DTOs
+    [JsonSerializable(typeof(IReadOnlyCollection<AssetMetadata>))]
+    [JsonSerializable(typeof(OpenAssetRequest))]
+    [JsonSerializable(typeof(ResourceProviderMetadata))]
+    [JsonSerializable(typeof(ResourceFilter))]
+    [JsonSerializable(typeof(ResourcesRequest))]
+    [JsonSerializable(typeof(IReadOnlyCollection<ResourceEntry>))]
+    [JsonSerializable(typeof(LogEntryFilter))]
+    [JsonSerializable(typeof(LogEntry))]
+    [JsonSerializable(typeof(HotKeyRegistration))]
+    [JsonSerializable(typeof(RaisedHotKey))]
+    [JsonSerializable(typeof(XamlReloadRequest))]
+    [JsonSerializable(typeof(XamlReloadResult))]
+    [JsonSerializable(typeof(XamlReloadDiagnostic))]
+    [JsonSerializable(typeof(XamlReloadDiagnostic[]))]
+    [JsonSerializable(typeof(IReadOnlyList<XamlReloadDiagnostic>))]
+
+    // Profiler DTOs
+    [JsonSerializable(typeof(PerformanceMetricsRequest))]
+    [JsonSerializable(typeof(PerformanceMetricsFrame))]
+    [JsonSerializable(typeof(PerformanceMetricInstrument))]
+    [JsonSerializable(typeof(PerformanceActivityRequest))]
+    [JsonSerializable(typeof(PerformanceActivityFrame))]
+
+    // Debugger DTOs
+    [JsonSerializable(typeof(Breakpoint))]
+    [JsonSerializable(typeof(BreakpointPlacement))]
+    [JsonSerializable(typeof(PropertyBreakpointPlacement))]
+    [JsonSerializable(typeof(EventBreakpointPlacement))]
+    [JsonSerializable(typeof(BreakpointHit))]
+    [JsonSerializable(typeof(CompositionSnapshotParameters))]
+    [JsonSerializable(typeof(CompositionVisualSnapshot))]
+
+    // Visual DTO
+    [JsonSerializable(typeof(InvalidateElementKind))]
+    [JsonSerializable(typeof(VisualCapabilities))]
+    [JsonSerializable(typeof(RendererDiagnostics))]
+    [JsonSerializable(typeof(InputEvent))]
+    [JsonSerializable(typeof(InputEventResponse))]
+    [JsonSerializable(typeof(IEnumerable<string>))]
+
+    // IDE DTOs
+    [JsonSerializable(typeof(ToolConnectRequest))]
+    [JsonSerializable(typeof(ToolConnectionInfo))]
+    [JsonSerializable(typeof(TargetInfo))]
+    [JsonSerializable(typeof(TargetInfo[]))]
+    [JsonSerializable(typeof(XamlUpdateRequest))]
+    [JsonSerializable(typeof(XamlUpdateResponse))]
+    [JsonSerializable(typeof(XamlTargetResult))]
+    [JsonSerializable(typeof(XamlTargetResult[]))]
+    [JsonSerializable(typeof(XamlDiagnostic))]
+    [JsonSerializable(typeof(XamlDiagnostic[]))]
+    [JsonSerializable(typeof(AssetUpdateRequest))]
+    [JsonSerializable(typeof(AssetUpdateResponse))]
+    [JsonSerializable(typeof(AssetTargetResult))]
+    [JsonSerializable(typeof(AssetTargetResult[]))]
+
+    // IDE Events
+    [JsonSerializable(typeof(ExternalToolEvent))]
+    [JsonSerializable(typeof(TargetConnectedEvent))]
+    [JsonSerializable(typeof(TargetDisconnectedEvent))]
+    [JsonSerializable(typeof(XamlDiagnosticsEvent))]
+    [JsonSerializable(typeof(TargetLogEvent))]
+
+    internal partial class DevToolsSourceGenerationContext : JsonSerializerContext
+    {
+    }
+}
