@@ -81,7 +81,7 @@ namespace CynoNor.Licensing.ManagedRsa
                 // 191.
                 sha512_2.Hash.CopyTo(EM, EM.Length - hLen);
 
-                int off = DB.Length - hLen - sLen - 1;
+                int off = DB.Length - hLen - 1;
 
                 for (int i = EM.Length - hLen; i != EM.Length; i++)
                 {
