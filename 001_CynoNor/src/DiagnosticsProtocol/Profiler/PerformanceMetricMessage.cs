@@ -1,7 +1,5 @@
 using System.Collections.Concurrent;
 using System.Text.Json;
-using CynoNor.DiagnosticsProtocol.Controls;
-using CynoNor.DiagnosticsSupport.Profiler;
 using Microsoft.Extensions.Logging;
 using Microsoft.IO;
 

@@ -12,7 +12,7 @@ namespace CynoNor.DiagnosticsProtocol.Runtime;
 internal sealed record ArrayValueVariant(
     JsonArray ValueAsJson,
     TypeReference ElementTypeReference,
-    string? DisplayPreview
+    string? DisplayPreview = null
 ) : ValueVariant
 {
     [JsonIgnore]

@@ -24,7 +24,7 @@ internal sealed class EditorChoiceLookup
                       ?? throw new System.ArgumentException($"Choice cannot be converted to object: {variant}");
 
             // Falls back to the object's ToString when no preview name resolves.
-            var displayName = variantConverter.TryResolveDisplayPreview(variant, expandPreview: null) ?? key.ToString();
+            var displayName = variantConverter.TryResolveDisplayPreview(variant) ?? key.ToString();
             var variantJsonKey = variant.ValueAsJson.ToString();
 
             // Duplicate keys, JSON forms or display names overwrite silently, so the last choice

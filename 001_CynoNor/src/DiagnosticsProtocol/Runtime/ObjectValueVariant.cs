@@ -11,7 +11,7 @@ namespace CynoNor.DiagnosticsProtocol.Runtime;
 internal sealed record ObjectValueVariant(
     JsonNode? ValueAsJson,
     TypeReference TypeReference,
-    string? DisplayPreview
+    string? DisplayPreview = null
 ) : ValueVariant
 {
     /// <summary>

@@ -20,7 +20,7 @@ internal class RuntimeObjectIdCollection : ReadOnlyCollection<RuntimeObjectId>
     /// <summary>
     /// The base wraps inner without copying, so later changes to inner show through.
     /// </summary>
-    public RuntimeObjectIdCollection(IList<RuntimeObjectId> inner, TypeReference innerType, string? displayPreview)
+    public RuntimeObjectIdCollection(IList<RuntimeObjectId> inner, TypeReference innerType, string? displayPreview = null)
         : base(inner)
     {
         this.innerType = innerType;

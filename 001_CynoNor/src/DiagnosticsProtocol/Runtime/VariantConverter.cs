@@ -34,7 +34,7 @@ namespace CynoNor.DiagnosticsProtocol.Runtime
             // should go through TryAsFrameworkVariant.
             return value switch
             {
-                IEnumerable<ObjectValueVariant> variants => UnwrapArray(variants) ?? NullValueVariant.Instance,
+                IEnumerable<ObjectValueVariant> variants => (ValueVariant?)UnwrapArray(variants) ?? NullValueVariant.Instance,
                 ValueVariant variant => variant,
                 null => NullValueVariant.Instance,
                 _ when value == _frameworkVariantConverter?.UnsetValue => UnsetValueVariant.Instance,

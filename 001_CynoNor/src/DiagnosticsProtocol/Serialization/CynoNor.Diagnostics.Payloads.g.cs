@@ -6,7 +6,7 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.IDE.DiagnosticSeverity>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.DiagnosticSeverity> jsonTypeInfo))
             {
-                global::System.Text.Json.Serialization.JsonConverter converter = ExpandConverter(typeof(global::CynoNor.DiagnosticsProtocol.IDE.DiagnosticSeverity), new global::System.Text.Json.Serialization.JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.IDE.DiagnosticSeverity>(), options, isInternalConverter: true);
+                global::System.Text.Json.Serialization.JsonConverter converter = ExpandConverter(typeof(global::CynoNor.DiagnosticsProtocol.IDE.DiagnosticSeverity), new global::System.Text.Json.Serialization.JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.IDE.DiagnosticSeverity>(), options, true);
                 jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateValueInfo<global::CynoNor.DiagnosticsProtocol.IDE.DiagnosticSeverity>(options, converter);
             }
             jsonTypeInfo.OriginatingResolver = this;
@@ -63,7 +63,7 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.IDE.LogLevel>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.LogLevel> jsonTypeInfo))
             {
-                global::System.Text.Json.Serialization.JsonConverter converter = ExpandConverter(typeof(global::CynoNor.DiagnosticsProtocol.IDE.LogLevel), new global::System.Text.Json.Serialization.JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.IDE.LogLevel>(), options, isInternalConverter: true);
+                global::System.Text.Json.Serialization.JsonConverter converter = ExpandConverter(typeof(global::CynoNor.DiagnosticsProtocol.IDE.LogLevel), new global::System.Text.Json.Serialization.JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.IDE.LogLevel>(), options, true);
                 jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateValueInfo<global::CynoNor.DiagnosticsProtocol.IDE.LogLevel>(options, converter);
             }
             jsonTypeInfo.OriginatingResolver = this;

@@ -8,7 +8,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
     using System.Collections.Concurrent;
     using System.Text.Json;
     using System.Text.Json.Serialization;
-    using System.Text.Json.Serialization.Converters;
     using System.Text.Json.Serialization.Metadata;
     using CynoNor.DiagnosticsProtocol.Application;
     using CynoNor.DiagnosticsProtocol.Composition;
@@ -23,17 +22,7 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
     internal partial class DevToolsSourceGenerationContext : JsonSerializerContext
     {
-        private JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Debugger.BreakpointCriteriaKind>? _BreakpointCriteriaKind;
-        private JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Debugger.BreakpointHit>? _BreakpointHit;
-        private JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Debugger.BreakpointPlacement>? _BreakpointPlacement;
-        private JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Debugger.EventBreakpointPlacement>? _EventBreakpointPlacement;
 
-        private static readonly JsonEncodedText PropName_LogMessage = JsonEncodedText.Encode("LogMessage");
-        private static readonly JsonEncodedText PropName_SuspendExecution = JsonEncodedText.Encode("SuspendExecution");
-        private static readonly JsonEncodedText PropName_RemoveOnceHit = JsonEncodedText.Encode("RemoveOnceHit");
-        private static readonly JsonEncodedText PropName_CriteriaHitCount = JsonEncodedText.Encode("CriteriaHitCount");
-        private static readonly JsonEncodedText PropName_CriteriaKind = JsonEncodedText.Encode("CriteriaKind");
-        public JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Debugger.Breakpoint> Breakpoint { get; }
 
         /// <summary>
         /// Fast path used when serializing with this context; it bypasses the property metadata, so
@@ -131,9 +120,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-        private static readonly JsonEncodedText PropName_BreakpointId = JsonEncodedText.Encode("BreakpointId");
-        private static readonly JsonEncodedText PropName_HitCount = JsonEncodedText.Encode("HitCount");
-        private static readonly JsonEncodedText PropName_Remove = JsonEncodedText.Encode("Remove");
         public JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Debugger.BreakpointHit> BreakpointHit
             => _BreakpointHit ??= (JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Debugger.BreakpointHit>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Debugger.BreakpointHit));
 

@@ -8,7 +8,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
     using System.Text.Json;
     using System.Text.Json.Nodes;
     using System.Text.Json.Serialization;
-    using System.Text.Json.Serialization.Converters;
     using System.Text.Json.Serialization.Metadata;
     
     internal partial class DevToolsSourceGenerationContext : JsonSerializerContext, IJsonTypeInfoResolver

@@ -260,7 +260,7 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityType>(options, out JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityType> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityType), new JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityType>(), options, isStringConverter: true);
+                JsonConverter converter = ExpandConverter(typeof(global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityType), new JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityType>(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityType>(options, converter);
             }
 

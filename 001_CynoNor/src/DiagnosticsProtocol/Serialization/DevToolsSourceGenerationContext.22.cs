@@ -10,7 +10,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
     using System;
     using System.Text.Json;
     using System.Text.Json.Serialization;
-    using System.Text.Json.Serialization.Converters;
     using System.Text.Json.Serialization.Metadata;
     using __CynoNor_DiagnosticsProtocol_Profiler = global::CynoNor.DiagnosticsProtocol.Profiler;
 

@@ -1,7 +1,6 @@
 #pragma warning disable 8669
 
 using CynoNor.DiagnosticsProtocol.Application;
-using CynoNor.DiagnosticsProtocol.Common;
 using CynoNor.DiagnosticsProtocol.Composition;
 using CynoNor.DiagnosticsProtocol.Debugger;
 using CynoNor.DiagnosticsProtocol.Profiler;
@@ -21,100 +20,11 @@ using System.Numerics;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
-using System.Text.Json.Serialization.Converters;
 using System.Text.Json.Serialization.Metadata;
 using CynoNor.DiagnosticsProtocol.Runtime;
 
 namespace CynoNor.DiagnosticsProtocol.Serialization
 {
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Text.Json.SourceGeneration", "8.0.14.26413")]
-    [global::System.Text.Json.Serialization.JsonSourceGenerationOptionsAttribute(WriteIndented = false, UseStringEnumConverter = true, UnknownTypeHandling = global::System.Text.Json.Serialization.JsonUnknownTypeHandling.JsonNode, MaxDepth = 2147483647, NumberHandling = global::System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals, Converters = new global::System.Type[] {
-        typeof(global::CynoNor.DiagnosticsProtocol.Serialization.MemberIdJsonConverter),
-        typeof(global::CynoNor.DiagnosticsProtocol.Serialization.Matrix4x4JsonConverter),
-        typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.Visual.InvalidateElementKind>)})]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Numerics.Matrix4x4))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Target.TargetCapabilities))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Target.ProductInformation))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Target.PingPongMessage))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.PropertyFilter))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.TypeDefinition>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.EventDefinition>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyDefinition>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IReadOnlyDictionary<global::CynoNor.DiagnosticsProtocol.Runtime.MemberId, global::CynoNor.DiagnosticsProtocol.Runtime.PropertyValue>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.MemberId>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.ImageOptions))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Visual.ExpressionDiagnostic))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Visual.ValueStoreDiagnostic))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Tree.HighlightConfig))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Tree.InspectEvent))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Tree.TreeId))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Tree.TreeInfo>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Tree.ChildNodesRequest))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Tree.ChildNodes))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Tree.ChildNodesChanged))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Tree.NodeRequest))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Tree.RequestedNode))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Tree.NodeAttributes))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchRequest))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchResponse))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.TypeDefinition>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Tree.InspectParams))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IEnumerable<global::CynoNor.DiagnosticsProtocol.Tree.TreeNode>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.EventDefinition>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Visual.RoutedEventRaisedParams))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Visual.FiredRoutedEvent))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Application.AssetMetadata>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Application.OpenAssetRequest))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Application.ResourceProviderMetadata))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Application.ResourceFilter))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Application.ResourcesRequest))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Application.ResourceEntry>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Application.LogEntryFilter))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Application.LogEntry))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Application.HotKeyRegistration))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Application.RaisedHotKey))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Application.XamlReloadRequest))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Application.XamlReloadResult))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Application.XamlReloadDiagnostic))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Application.XamlReloadDiagnostic[]))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Application.XamlReloadDiagnostic>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceMetricsRequest))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceMetricsFrame))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceMetricInstrument))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityRequest))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityFrame))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Debugger.Breakpoint))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Debugger.BreakpointPlacement))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Debugger.PropertyBreakpointPlacement))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Debugger.EventBreakpointPlacement))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Debugger.BreakpointHit))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Composition.CompositionSnapshotParameters))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Composition.CompositionVisualSnapshot))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Visual.InvalidateElementKind))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Visual.VisualCapabilities))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Visual.RendererDiagnostics))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Visual.InputEvent))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.Visual.InputEventResponse))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::System.Collections.Generic.IEnumerable<string>))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.ToolConnectRequest))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.ToolConnectionInfo))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.TargetInfo))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.TargetInfo[]))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.XamlUpdateRequest))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.XamlUpdateResponse))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.XamlTargetResult))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.XamlTargetResult[]))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.XamlDiagnostic))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.XamlDiagnostic[]))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.AssetUpdateRequest))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.AssetUpdateResponse))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult[]))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.ExternalToolEvent))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.TargetConnectedEvent))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.TargetDisconnectedEvent))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.XamlDiagnosticsEvent))]
-    [global::System.Text.Json.Serialization.JsonSerializable(typeof(global::CynoNor.DiagnosticsProtocol.IDE.TargetLogEvent))]
     internal partial class DevToolsSourceGenerationContext : global::System.Text.Json.Serialization.JsonSerializerContext, global::System.Text.Json.Serialization.Metadata.IJsonTypeInfoResolver
     {
         /// <summary>

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using System.Text.Json.Serialization.Converters;
 using System.Text.Json.Serialization.Metadata;
 using CynoNor.DiagnosticsProtocol;
 using CynoNor.DiagnosticsProtocol.Application;
@@ -31,102 +30,10 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
     // numbers, nested objects have no depth limit, and floating-point fields accept and emit the
     // named literals NaN and Infinity. The listed converters take precedence over the generated
     // handlers for the types they handle.
-    [JsonSourceGenerationOptions(UnknownTypeHandling = JsonUnknownTypeHandling.JsonNode, UseStringEnumConverter = true, WriteIndented = false, MaxDepth = int.MaxValue, NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals, Converters = [typeof(MemberIdJsonConverter), typeof(Matrix4x4JsonConverter), typeof(JsonStringEnumConverter<InvalidateElementKind>)])]
-    [JsonSerializable(typeof(Numerics.Matrix4x4))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Target.TargetCapabilities))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Target.ProductInformation))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Target.PingPongMessage))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Runtime.PropertyFilter))]
-    [JsonSerializable(typeof(IReadOnlyCollection<CynoNor.DiagnosticsProtocol.Runtime.TypeDefinition>))]
-    [JsonSerializable(typeof(IReadOnlyCollection<CynoNor.DiagnosticsProtocol.Runtime.EventDefinition>))]
-    [JsonSerializable(typeof(IReadOnlyCollection<CynoNor.DiagnosticsProtocol.Runtime.PropertyDefinition>))]
-    [JsonSerializable(typeof(IReadOnlyDictionary<CynoNor.DiagnosticsProtocol.Runtime.MemberId, CynoNor.DiagnosticsProtocol.Runtime.PropertyValue>))]
-    [JsonSerializable(typeof(IReadOnlyCollection<CynoNor.DiagnosticsProtocol.Runtime.MemberId>))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Runtime.ImageOptions))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Visual.ExpressionDiagnostic))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Visual.ValueStoreDiagnostic))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Tree.HighlightConfig))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Tree.InspectEvent))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Tree.TreeId))]
-    [JsonSerializable(typeof(IReadOnlyCollection<CynoNor.DiagnosticsProtocol.Tree.TreeInfo>))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Tree.ChildNodesRequest))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Tree.ChildNodes))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Tree.ChildNodesChanged))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Tree.NodeRequest))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Tree.RequestedNode))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Tree.NodeAttributes))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchRequest))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchResponse))]
-    [JsonSerializable(typeof(IReadOnlyCollection<CynoNor.DiagnosticsProtocol.Runtime.TypeDefinition>))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Tree.InspectParams))]
-    [JsonSerializable(typeof(IEnumerable<CynoNor.DiagnosticsProtocol.Tree.TreeNode>))]
-    [JsonSerializable(typeof(IReadOnlyCollection<CynoNor.DiagnosticsProtocol.Runtime.EventDefinition>))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Visual.RoutedEventRaisedParams))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Visual.FiredRoutedEvent))]
-    [JsonSerializable(typeof(IReadOnlyCollection<CynoNor.DiagnosticsProtocol.Application.AssetMetadata>))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Application.OpenAssetRequest))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Application.ResourceProviderMetadata))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Application.ResourceFilter))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Application.ResourcesRequest))]
-    [JsonSerializable(typeof(IReadOnlyCollection<CynoNor.DiagnosticsProtocol.Application.ResourceEntry>))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Application.LogEntryFilter))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Application.LogEntry))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Application.HotKeyRegistration))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Application.RaisedHotKey))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Application.XamlReloadRequest))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Application.XamlReloadResult))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Application.XamlReloadDiagnostic))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Application.XamlReloadDiagnostic[]))]
-    [JsonSerializable(typeof(IReadOnlyList<CynoNor.DiagnosticsProtocol.Application.XamlReloadDiagnostic>))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Profiler.PerformanceMetricsRequest))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Profiler.PerformanceMetricsFrame))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Profiler.PerformanceMetricInstrument))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityRequest))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityFrame))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Debugger.Breakpoint))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Debugger.BreakpointPlacement))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Debugger.PropertyBreakpointPlacement))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Debugger.EventBreakpointPlacement))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Debugger.BreakpointHit))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Composition.CompositionSnapshotParameters))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Composition.CompositionVisualSnapshot))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Visual.InvalidateElementKind))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Visual.VisualCapabilities))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Visual.RendererDiagnostics))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Visual.InputEvent))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.Visual.InputEventResponse))]
-    [JsonSerializable(typeof(IEnumerable<string>))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.ToolConnectRequest))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.ToolConnectionInfo))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.TargetInfo))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.TargetInfo[]))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.XamlUpdateRequest))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.XamlUpdateResponse))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.XamlTargetResult))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.XamlTargetResult[]))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.XamlDiagnostic))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.XamlDiagnostic[]))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.AssetUpdateRequest))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.AssetUpdateResponse))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult[]))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.ExternalToolEvent))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.TargetConnectedEvent))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.TargetDisconnectedEvent))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.XamlDiagnosticsEvent))]
-    [JsonSerializable(typeof(CynoNor.DiagnosticsProtocol.IDE.TargetLogEvent))]
-    [global::System.CodeDom.Compiler.GeneratedCode("System.Text.Json.SourceGeneration", "8.0.14.26413")]
     internal partial class DevToolsSourceGenerationContext : JsonSerializerContext, IJsonTypeInfoResolver
     {
-        // This field backs the lazily resolved NodeAttributes property and stays null until that
-        // property is first read.
-        private JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.NodeAttributes> _NodeAttributes;
-
-        public JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.HighlightConfig> HighlightConfig { get; }
-        public JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.InspectEventMode> InspectEventMode { get; }
-        public JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.InspectParams> InspectParams { get; }
-        public JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.NodeId> NodeId { get; }
-        public JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.TreeId> TreeId { get; }
+        public JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.HighlightConfig> HighlightConfig => _HighlightConfig ??= (JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.HighlightConfig>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Tree.HighlightConfig));
+        public JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.TreeId> TreeId => _TreeId ??= (JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.TreeId>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Tree.TreeId));
         private static JsonPropertyInfo[] InspectParamsPropInit(JsonSerializerOptions options)
         {
             // Slot order in this array follows the declared property order, and the index used for
@@ -206,10 +113,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
         // The property names are encoded once and reused, so writing a message does not escape the
         // same name again on every call. These names must match the PropertyName entries above,
         // otherwise the fast path and the metadata path would produce different JSON.
-        private static readonly JsonEncodedText PropName_TreeId = JsonEncodedText.Encode("TreeId");
-        private static readonly JsonEncodedText PropName_ActivateWindow = JsonEncodedText.Encode("ActivateWindow");
-        private static readonly JsonEncodedText PropName_Mode = JsonEncodedText.Encode("Mode");
-        private static readonly JsonEncodedText PropName_HighlightConfig = JsonEncodedText.Encode("HighlightConfig");
 
         // The fast-path writer emits every property unconditionally and in declaration order,
         // TreeId, ActivateWindow, Mode, HighlightConfig, with no ignore conditions or null
@@ -365,9 +268,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             });
             return properties;
         }
-        private static readonly JsonEncodedText PropName_NodeId = JsonEncodedText.Encode("NodeId");
-        private static readonly JsonEncodedText PropName_PseudoClasses = JsonEncodedText.Encode("PseudoClasses");
-        private static readonly JsonEncodedText PropName_IsPopup = JsonEncodedText.Encode("IsPopup");
 
         // Each NodeAttributes is written as exactly three fields. PseudoClasses is always written,
         // so a null list appears as a JSON null and an empty list as an empty array.

@@ -14,7 +14,7 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
                 // Enum values travel as their names rather than as numbers, so both ends must
                 // agree on member names; renaming a member breaks messages already in flight or
                 // stored.
-                global::System.Text.Json.Serialization.JsonConverter customConverter = ExpandConverter(typeof(global::CynoNor.DiagnosticsProtocol.Visual.InputEventModifiers), new global::System.Text.Json.Serialization.JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.Visual.InputEventModifiers>(), options, isInternalConverter: true);
+                global::System.Text.Json.Serialization.JsonConverter customConverter = ExpandConverter(typeof(global::CynoNor.DiagnosticsProtocol.Visual.InputEventModifiers), new global::System.Text.Json.Serialization.JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.Visual.InputEventModifiers>(), options, true);
                 jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateValueInfo<global::CynoNor.DiagnosticsProtocol.Visual.InputEventModifiers>(options, customConverter);
             }
 
@@ -112,7 +112,7 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             {
                 // Same scheme as InputEventModifiers: kinds are sent by name, so member names are
                 // part of the wire format.
-                global::System.Text.Json.Serialization.JsonConverter customConverter = ExpandConverter(typeof(global::CynoNor.DiagnosticsProtocol.Visual.InvalidateElementKind), new global::System.Text.Json.Serialization.JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.Visual.InvalidateElementKind>(), options, isInternalConverter: true);
+                global::System.Text.Json.Serialization.JsonConverter customConverter = ExpandConverter(typeof(global::CynoNor.DiagnosticsProtocol.Visual.InvalidateElementKind), new global::System.Text.Json.Serialization.JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.Visual.InvalidateElementKind>(), options, true);
                 jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateValueInfo<global::CynoNor.DiagnosticsProtocol.Visual.InvalidateElementKind>(options, customConverter);
             }
 

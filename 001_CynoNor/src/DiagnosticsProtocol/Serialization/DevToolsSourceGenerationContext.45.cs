@@ -4,7 +4,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization {
     using System.Collections.Generic;
     using System.Text.Json;
     using System.Text.Json.Serialization;
-    using System.Text.Json.Serialization.Converters;
     using System.Text.Json.Serialization.Metadata;
     
     
@@ -17,7 +16,7 @@ namespace CynoNor.DiagnosticsProtocol.Serialization {
             global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.KeyInputUpEvent> objectInfo;
             // When the options carry a custom converter for KeyInputUpEvent, that converter's
             // metadata is used and none of the generated metadata below is built.
-            if (!this.TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.Visual.KeyInputUpEvent>(options, out objectInfo)) {
+            if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.Visual.KeyInputUpEvent>(options, out objectInfo)) {
                 global::System.Text.Json.Serialization.Metadata.JsonObjectInfoValues<global::CynoNor.DiagnosticsProtocol.Visual.KeyInputUpEvent> objectInfo0 = new global::System.Text.Json.Serialization.Metadata.JsonObjectInfoValues<global::CynoNor.DiagnosticsProtocol.Visual.KeyInputUpEvent>() {
                     // There is no parameterless creator, so deserialization must go through the
                     // two-argument constructor, with arguments taken by position from the
@@ -141,7 +140,7 @@ namespace CynoNor.DiagnosticsProtocol.Serialization {
             global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.MultiBindingDiagnostic> objectInfo;
             // As with KeyInputUpEvent, a custom converter for MultiBindingDiagnostic found in the
             // options takes precedence over the generated metadata.
-            if (!this.TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.Visual.MultiBindingDiagnostic>(options, out objectInfo)) {
+            if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.Visual.MultiBindingDiagnostic>(options, out objectInfo)) {
                 global::System.Text.Json.Serialization.Metadata.JsonObjectInfoValues<global::CynoNor.DiagnosticsProtocol.Visual.MultiBindingDiagnostic> objectInfo0 = new global::System.Text.Json.Serialization.Metadata.JsonObjectInfoValues<global::CynoNor.DiagnosticsProtocol.Visual.MultiBindingDiagnostic>() {
                     // Although the creator is parameterized, it calls the parameterless
                     // constructor and assigns the init-only properties from the argument array.

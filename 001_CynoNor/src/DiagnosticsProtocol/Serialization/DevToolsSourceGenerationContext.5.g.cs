@@ -4,7 +4,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
     using System.Buffers;
     using System.Text.Json;
     using System.Text.Json.Serialization;
-    using System.Text.Json.Serialization.Converters;
     using System.Text.Json.Serialization.Metadata;
     using global::CynoNor.DiagnosticsProtocol.Tree;
     

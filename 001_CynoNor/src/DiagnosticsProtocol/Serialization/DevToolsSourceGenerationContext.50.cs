@@ -17,114 +17,10 @@ using CynoNor.DiagnosticsProtocol.IDE;
 
 namespace CynoNor.DiagnosticsProtocol.Serialization;
 
-[JsonSourceGenerationOptions(
-    WriteIndented = false,
-    UseStringEnumConverter = true,
-    UnknownTypeHandling = JsonUnknownTypeHandling.JsonNode,
-    MaxDepth = int.MaxValue,
-    NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
-    Converters = new[] { typeof(MemberIdJsonConverter), typeof(Matrix4x4JsonConverter), typeof(JsonStringEnumConverter<InvalidateElementKind>) })]
-[JsonSerializable(typeof(Matrix4x4))]
-[JsonSerializable(typeof(TargetCapabilities))]
-[JsonSerializable(typeof(ProductInformation))]
-[JsonSerializable(typeof(PingPongMessage))]
-[JsonSerializable(typeof(PropertyFilter))]
-[JsonSerializable(typeof(IReadOnlyCollection<TypeDefinition>))]
-[JsonSerializable(typeof(IReadOnlyCollection<EventDefinition>))]
-[JsonSerializable(typeof(IReadOnlyCollection<PropertyDefinition>))]
-[JsonSerializable(typeof(IReadOnlyDictionary<MemberId, PropertyValue>))]
-[JsonSerializable(typeof(IReadOnlyCollection<MemberId>))]
-[JsonSerializable(typeof(ImageOptions))]
-[JsonSerializable(typeof(ExpressionDiagnostic))]
-[JsonSerializable(typeof(ValueStoreDiagnostic))]
-[JsonSerializable(typeof(HighlightConfig))]
-[JsonSerializable(typeof(InspectEvent))]
-[JsonSerializable(typeof(TreeId))]
-[JsonSerializable(typeof(IReadOnlyCollection<TreeInfo>))]
-[JsonSerializable(typeof(ChildNodesRequest))]
-[JsonSerializable(typeof(ChildNodes))]
-[JsonSerializable(typeof(ChildNodesChanged))]
-[JsonSerializable(typeof(NodeRequest))]
-[JsonSerializable(typeof(RequestedNode))]
-[JsonSerializable(typeof(NodeAttributes))]
-[JsonSerializable(typeof(ElementsTreeSearchRequest))]
-[JsonSerializable(typeof(ElementsTreeSearchResponse))]
-[JsonSerializable(typeof(IReadOnlyCollection<TypeDefinition>))]
-[JsonSerializable(typeof(InspectParams))]
-[JsonSerializable(typeof(IEnumerable<TreeNode>))]
-[JsonSerializable(typeof(IReadOnlyCollection<EventDefinition>))]
-[JsonSerializable(typeof(RoutedEventRaisedParams))]
-[JsonSerializable(typeof(FiredRoutedEvent))]
-[JsonSerializable(typeof(IReadOnlyCollection<AssetMetadata>))]
-[JsonSerializable(typeof(OpenAssetRequest))]
-[JsonSerializable(typeof(ResourceProviderMetadata))]
-[JsonSerializable(typeof(ResourceFilter))]
-[JsonSerializable(typeof(ResourcesRequest))]
-[JsonSerializable(typeof(IReadOnlyCollection<ResourceEntry>))]
-[JsonSerializable(typeof(LogEntryFilter))]
-[JsonSerializable(typeof(LogEntry))]
-[JsonSerializable(typeof(HotKeyRegistration))]
-[JsonSerializable(typeof(RaisedHotKey))]
-[JsonSerializable(typeof(XamlReloadRequest))]
-[JsonSerializable(typeof(XamlReloadResult))]
-[JsonSerializable(typeof(XamlReloadDiagnostic))]
-[JsonSerializable(typeof(XamlReloadDiagnostic[]))]
-[JsonSerializable(typeof(IReadOnlyList<XamlReloadDiagnostic>))]
-[JsonSerializable(typeof(PerformanceMetricsRequest))]
-[JsonSerializable(typeof(PerformanceMetricsFrame))]
-[JsonSerializable(typeof(PerformanceMetricInstrument))]
-[JsonSerializable(typeof(PerformanceActivityRequest))]
-[JsonSerializable(typeof(PerformanceActivityFrame))]
-[JsonSerializable(typeof(Breakpoint))]
-[JsonSerializable(typeof(BreakpointPlacement))]
-[JsonSerializable(typeof(PropertyBreakpointPlacement))]
-[JsonSerializable(typeof(EventBreakpointPlacement))]
-[JsonSerializable(typeof(BreakpointHit))]
-[JsonSerializable(typeof(CompositionSnapshotParameters))]
-[JsonSerializable(typeof(CompositionVisualSnapshot))]
-[JsonSerializable(typeof(InvalidateElementKind))]
-[JsonSerializable(typeof(VisualCapabilities))]
-[JsonSerializable(typeof(RendererDiagnostics))]
-[JsonSerializable(typeof(InputEvent))]
-[JsonSerializable(typeof(InputEventResponse))]
-[JsonSerializable(typeof(IEnumerable<string>))]
-[JsonSerializable(typeof(ToolConnectRequest))]
-[JsonSerializable(typeof(ToolConnectionInfo))]
-[JsonSerializable(typeof(TargetInfo))]
-[JsonSerializable(typeof(TargetInfo[]))]
-[JsonSerializable(typeof(XamlUpdateRequest))]
-[JsonSerializable(typeof(XamlUpdateResponse))]
-[JsonSerializable(typeof(XamlTargetResult))]
-[JsonSerializable(typeof(XamlTargetResult[]))]
-[JsonSerializable(typeof(XamlDiagnostic))]
-[JsonSerializable(typeof(XamlDiagnostic[]))]
-[JsonSerializable(typeof(AssetUpdateRequest))]
-[JsonSerializable(typeof(AssetUpdateResponse))]
-[JsonSerializable(typeof(AssetTargetResult))]
-[JsonSerializable(typeof(AssetTargetResult[]))]
-[JsonSerializable(typeof(ExternalToolEvent))]
-[JsonSerializable(typeof(TargetConnectedEvent))]
-[JsonSerializable(typeof(TargetDisconnectedEvent))]
-[JsonSerializable(typeof(XamlDiagnosticsEvent))]
-[JsonSerializable(typeof(TargetLogEvent))]
-[GeneratedCode("System.Text.Json.SourceGeneration", "8.0.14.26413")]
 internal partial class DevToolsSourceGenerationContext : JsonSerializerContext
 {
-    private JsonTypeInfo<TemplatedBindingDiagnostic>? _TemplatedBindingDiagnostic;
-    private static readonly JsonEncodedText PropName_Modifiers = JsonEncodedText.Encode("Modifiers");
-    private static readonly JsonEncodedText PropName_X = JsonEncodedText.Encode("X");
-    private static readonly JsonEncodedText PropName_Y = JsonEncodedText.Encode("Y");
-    private static readonly JsonEncodedText PropName_Relativity = JsonEncodedText.Encode("Relativity");
-    private static readonly JsonEncodedText PropName_DeltaX = JsonEncodedText.Encode("DeltaX");
-    private static readonly JsonEncodedText PropName_DeltaY = JsonEncodedText.Encode("DeltaY");
-    public JsonTypeInfo<PropertyReference> PropertyReference { get; }
-    public JsonTypeInfo<RuntimeObjectReference> RuntimeObjectReference { get; }
-    public JsonTypeInfo<ValueVariant> ValueVariant { get; }
-    public JsonTypeInfo<ExpressionValidation> ExpressionValidation { get; }
-    public JsonTypeInfo<InputEvent> InputEvent { get; }
-    public JsonTypeInfo<InputEventModifiers> InputEventModifiers { get; }
-    public JsonTypeInfo<PositionRelativity> PositionRelativity { get; }
-    public JsonTypeInfo<ScrollInputEvent> ScrollInputEvent { get; }
+    public JsonTypeInfo<InputEvent> InputEvent => _InputEvent ??= (JsonTypeInfo<InputEvent>)Options.GetTypeInfo(typeof(InputEvent));
+    public JsonTypeInfo<InputEventModifiers> InputEventModifiers => _InputEventModifiers ??= (JsonTypeInfo<InputEventModifiers>)Options.GetTypeInfo(typeof(InputEventModifiers));
     private static JsonPropertyInfo[] ScrollInputEventPropInit(JsonSerializerOptions options)
     {
         JsonPropertyInfo[] properties = new JsonPropertyInfo[6];
@@ -320,7 +216,7 @@ internal partial class DevToolsSourceGenerationContext : JsonSerializerContext
             ParameterType = typeof(InputEventModifiers),
             Position = 5,
             HasDefaultValue = false,
-            DefaultValue = InputEventModifiers.None
+            DefaultValue = global::CynoNor.DiagnosticsProtocol.Visual.InputEventModifiers.None
         }
     };
 }

@@ -10,7 +10,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
     using System.Text.Json;
     using System.Text.Json.Nodes;
     using System.Text.Json.Serialization;
-    using System.Text.Json.Serialization.Converters;
     using System.Text.Json.Serialization.Metadata;
     using System.Runtime.CompilerServices;
     using System.Diagnostics.CodeAnalysis;

@@ -13,7 +13,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
     using global::System.Text.Json;
     using global::System.Text.Json.Nodes;
     using global::System.Text.Json.Serialization;
-    using global::System.Text.Json.Serialization.Converters;
     using global::System.Text.Json.Serialization.Metadata;
     using global::CynoNor.DiagnosticsProtocol.Tree;
     using global::CynoNor.DiagnosticsProtocol.Application;

@@ -135,10 +135,10 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             // names and not as numbers.
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyEditorCategory>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyEditorCategory> jsonTypeInfo))
             {
-                // Passing isEnumConverter: true lets the options' enum handling adjust the
-                // converter. A name that does not match any member fails to read instead of
-                // mapping to a number.
-                global::System.Text.Json.Serialization.JsonConverter converter = ExpandConverter(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.PropertyEditorCategory), new global::System.Text.Json.Serialization.JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyEditorCategory>(), options, isEnumConverter: true);
+                // The last argument makes ExpandConverter check that the converter handles this
+                // enum. A name that does not match any member fails to read instead of mapping to
+                // a number.
+                global::System.Text.Json.Serialization.JsonConverter converter = ExpandConverter(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.PropertyEditorCategory), new global::System.Text.Json.Serialization.JsonStringEnumConverter<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyEditorCategory>(), options, true);
                 jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateValueInfo<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyEditorCategory>(options, converter);
             }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using CynoNor.DiagnosticsProtocol.Runtime;
@@ -5,32 +6,31 @@ using CynoNor.DiagnosticsProtocol.Runtime;
 namespace CynoNor.DiagnosticsProtocol.Serialization;
 
 /// <summary>
-/// Writes a MemberId as a bare JSON string and also lets it serve as a dictionary key.
+/// Keeps MemberId compact on the wire: a bare number as a value, its decimal text as a dictionary
+/// key.
 /// </summary>
-public class MemberIdJsonConverter : JsonConverter<MemberId>
+internal class MemberIdJsonConverter : JsonConverter<MemberId>
 {
     public override MemberId Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
     {
-        // Assumes the token is a string; any other token type makes GetString throw.
-        var name = reader.GetString()!;
-        // Names beginning with "On" get false for the second constructor argument, and every other
-        // name gets true, e.g. "OnClick" gives false and "Width" gives true.
-        var onType = !name.AsSpan().StartsWith("On");
-        return new MemberId(name, onType);
+        return new MemberId(reader.GetInt32()); // Read directly as an integer
     }
 
     public override void Write(Utf8JsonWriter writer, MemberId value, JsonSerializerOptions options)
     {
-        // Only the name is written, and Read derives the flag again from that name, so the flag
-        // itself never appears in the JSON.
-        writer.WriteStringValue(value.Name.Name);
+        writer.WriteNumberValue(value.Value); // Write as a number, not an object
     }
 
-    /// <summary>
-    /// Property-name form reuses the value form, so keys and values share one string format.
-    /// </summary>
-    public override MemberId ReadAsPropertyName(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options) =>
-        Read(ref reader, typeToConvert, options);
+    public override MemberId ReadAsPropertyName(ref Utf8JsonReader reader, Type typeToConvert,
+        JsonSerializerOptions options)
+    {
+        // Property names are always strings in JSON, so the key is parsed back to an int; a
+        // non-numeric key throws rather than yielding a default id.
+        return new MemberId(int.Parse(reader.GetString())); // Parse the string directly as an int
+    }
 
-    public override void WriteAsPropertyName(Utf8JsonWriter writer, MemberId value, JsonSerializerOptions options) => Write(writer, value, options);
+    public override void WriteAsPropertyName(Utf8JsonWriter writer, MemberId value, JsonSerializerOptions options)
+    {
+        writer.WritePropertyName(value.Value.ToString()); // Write the int directly as a string
+    }
 }

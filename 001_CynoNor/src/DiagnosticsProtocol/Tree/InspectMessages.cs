@@ -1,5 +1,4 @@
 using CynoNor.DiagnosticsProtocol.Runtime;
-using CynoNor.DiagnosticsProtocol.Rpc;
 
 namespace CynoNor.DiagnosticsProtocol.Tree;
 

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Text.Json.Serialization;
 using CynoNor.DiagnosticsProtocol.Runtime;
-using CynoNor.DiagnosticsProtocol.Rpc;
 
 namespace CynoNor.DiagnosticsProtocol.Tree;
 

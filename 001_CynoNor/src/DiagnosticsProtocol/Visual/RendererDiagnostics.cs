@@ -1,8 +1,6 @@
 using System.Runtime.Versioning;
 using Avalonia;
 using CynoNor.DiagnosticsProtocol.Visual;
-using CynoNor.DiagnosticsProtocol.Visual.Lookup;
-using CynoNor.DiagnosticsProtocol.Visual.Media;
 
 namespace CynoNor.DiagnosticsProtocol.Visual;
 

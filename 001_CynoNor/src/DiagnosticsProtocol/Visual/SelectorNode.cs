@@ -25,8 +25,6 @@ using Avalonia.Rendering.Composition.Animations;
 using Avalonia.Styling;
 using Avalonia.Utilities;
 using CynoNor.DiagnosticsProtocol.Runtime;
-using CynoNor.DiagnosticsSupport.Core.Dtos;
-using CynoNor.DiagnosticsSupport.Telemetry;
 
 namespace CynoNor.DiagnosticsProtocol.Visual;
 

@@ -7,9 +7,6 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Diagnostics;
 using CynoNor.DiagnosticsProtocol.Runtime;
 using CynoNor.DiagnosticsProtocol.Visual;
-using CynoNor.DiagnosticsProtocol.Visual.Media;
-using CynoNor.DiagnosticsSupport.Core.Dtos;
-using CynoNor.DiagnosticsSupport.Telemetry;
 
 namespace CynoNor.DiagnosticsProtocol.Visual;
 

@@ -8,7 +8,6 @@ using Avalonia.Data;
 using Avalonia.Diagnostics;
 using Avalonia.Media.Transformation;
 using CynoNor.DiagnosticsProtocol.Runtime;
-using CynoNor.DiagnosticsSupport.Telemetry;
 
 namespace CynoNor.DiagnosticsProtocol.Visual;
 

@@ -6,8 +6,6 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Media;
 using CynoNor.DiagnosticsProtocol.Runtime;
 using CynoNor.DiagnosticsProtocol.Visual;
-using CynoNor.DiagnosticsProtocol.Visual.Media;
-using CynoNor.DiagnosticsSupport.Telemetry;
 
 namespace CynoNor.DiagnosticsProtocol.Visual;
 
