@@ -12,12 +12,10 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 {
     partial class DevToolsSourceGenerationContext
     {
-
         private const global::System.Reflection.BindingFlags InstanceMemberBindingFlags =
             global::System.Reflection.BindingFlags.Instance |
             global::System.Reflection.BindingFlags.Public |
             global::System.Reflection.BindingFlags.NonPublic;
-
 
         global::System.Text.Json.Serialization.Metadata.JsonTypeInfo? global::System.Text.Json.Serialization.Metadata.IJsonTypeInfoResolver.GetTypeInfo(global::System.Type type, global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -796,7 +794,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return null;
         }
 
-
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult> Create_AssetTargetResult(global::System.Text.Json.JsonSerializerOptions options)
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult> jsonTypeInfo))
@@ -818,7 +815,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] AssetTargetResultPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -889,7 +885,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void AssetTargetResultSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult? value)
         {
             if (value is null)
@@ -906,7 +901,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] AssetTargetResultCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -941,14 +935,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult[]> AssetTargetResultArray
         #nullable enable annotations
         {
             get => _AssetTargetResultArray ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult[]>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult[]));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult[]> Create_AssetTargetResultArray(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -968,7 +960,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         private void AssetTargetResultArraySerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.IDE.AssetTargetResult[]? value)
         {
             if (value is null)
@@ -987,14 +978,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndArray();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.AssetUpdateRequest> AssetUpdateRequest
         #nullable enable annotations
         {
             get => _AssetUpdateRequest ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.AssetUpdateRequest>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.IDE.AssetUpdateRequest));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.AssetUpdateRequest> Create_AssetUpdateRequest(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1017,7 +1006,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] BindingDiagnosticPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1272,14 +1260,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.ElementTreeKind> ElementTreeKind
         #nullable enable annotations
         {
             get => _ElementTreeKind ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.ElementTreeKind>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Tree.ElementTreeKind));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.ElementTreeKind> Create_ElementTreeKind(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1292,7 +1278,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] ElementsTreeSearchRequestPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1384,7 +1369,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void ElementsTreeSearchRequestSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchRequest? value)
         {
             if (value is null)
@@ -1405,7 +1389,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] ElementsTreeSearchRequestCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -1447,14 +1430,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchResponse> ElementsTreeSearchResponse
         #nullable enable annotations
         {
             get => _ElementsTreeSearchResponse ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchResponse>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchResponse));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchResponse> Create_ElementsTreeSearchResponse(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1477,7 +1458,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] ElementsTreeSearchResponsePropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1528,7 +1508,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void ElementsTreeSearchResponseSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchResponse? value)
         {
             if (value is null)
@@ -1545,7 +1524,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] ElementsTreeSearchResponseCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -1568,7 +1546,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] ExceptionValueVariantCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
             new()
@@ -1581,7 +1558,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
                 IsNullable = false,
             },
         };
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.HighlightConfig> Create_HighlightConfig(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1605,14 +1581,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.EventDefinition>> IReadOnlyCollectionEventDefinition
         #nullable enable annotations
         {
             get => _IReadOnlyCollectionEventDefinition ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.EventDefinition>>)Options.GetTypeInfo(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.EventDefinition>));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.EventDefinition>> Create_IReadOnlyCollectionEventDefinition(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1632,7 +1606,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         private void IReadOnlyCollectionEventDefinitionSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.EventDefinition>? value)
         {
             if (value is null)
@@ -1651,14 +1624,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndArray();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.MemberId>> IReadOnlyCollectionMemberId
         #nullable enable annotations
         {
             get => _IReadOnlyCollectionMemberId ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.MemberId>>)Options.GetTypeInfo(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.MemberId>));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.MemberId>> Create_IReadOnlyCollectionMemberId(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1678,7 +1649,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         private void IReadOnlyCollectionMemberIdSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.MemberId>? value)
         {
             if (value is null)
@@ -1697,14 +1667,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndArray();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.ObjectValueVariant>> IReadOnlyCollectionObjectValueVariant
         #nullable enable annotations
         {
             get => _IReadOnlyCollectionObjectValueVariant ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.ObjectValueVariant>>)Options.GetTypeInfo(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.ObjectValueVariant>));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.ObjectValueVariant>> Create_IReadOnlyCollectionObjectValueVariant(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1724,7 +1692,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         private void IReadOnlyCollectionObjectValueVariantSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.ObjectValueVariant>? value)
         {
             if (value is null)
@@ -1742,7 +1709,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndArray();
         }
-
 
         private void IReadOnlyCollectionPerformanceActivityTypeSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityType>? value)
         {
@@ -1762,14 +1728,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndArray();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyDefinition>> IReadOnlyCollectionPropertyDefinition
         #nullable enable annotations
         {
             get => _IReadOnlyCollectionPropertyDefinition ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyDefinition>>)Options.GetTypeInfo(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyDefinition>));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyDefinition>> Create_IReadOnlyCollectionPropertyDefinition(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1789,7 +1753,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         private void IReadOnlyCollectionPropertyDefinitionSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyDefinition>? value)
         {
             if (value is null)
@@ -1808,14 +1771,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndArray();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.RemoteException>> IReadOnlyCollectionRemoteException
         #nullable enable annotations
         {
             get => _IReadOnlyCollectionRemoteException ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.RemoteException>>)Options.GetTypeInfo(typeof(global::System.Collections.Generic.IReadOnlyCollection<global::CynoNor.DiagnosticsProtocol.Runtime.RemoteException>));
         }
-
 
         private void IReadOnlyDictionaryStringStringSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.Collections.Generic.IReadOnlyDictionary<string, string>? value)
         {
@@ -1835,14 +1796,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndObject();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceMetricValue>> IReadOnlyListPerformanceMetricValue
         #nullable enable annotations
         {
             get => _IReadOnlyListPerformanceMetricValue ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceMetricValue>>)Options.GetTypeInfo(typeof(global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceMetricValue>));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceMetricValue>> Create_IReadOnlyListPerformanceMetricValue(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1862,7 +1821,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         private void IReadOnlyListPerformanceMetricValueSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceMetricValue>? value)
         {
             if (value is null)
@@ -1881,14 +1839,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndArray();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Application.ResourceProviderMetadata>> IReadOnlyListResourceProviderMetadata
         #nullable enable annotations
         {
             get => _IReadOnlyListResourceProviderMetadata ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Application.ResourceProviderMetadata>>)Options.GetTypeInfo(typeof(global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Application.ResourceProviderMetadata>));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Application.ResourceProviderMetadata>> Create_IReadOnlyListResourceProviderMetadata(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1908,7 +1864,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         private void IReadOnlyListResourceProviderMetadataSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Application.ResourceProviderMetadata>? value)
         {
             if (value is null)
@@ -1927,14 +1882,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndArray();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>> IReadOnlyListTypeId
         #nullable enable annotations
         {
             get => _IReadOnlyListTypeId ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>>)Options.GetTypeInfo(typeof(global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>> Create_IReadOnlyListTypeId(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -1954,7 +1907,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         private void IReadOnlyListTypeIdSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>? value)
         {
             if (value is null)
@@ -1973,14 +1925,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndArray();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.ValueVariant>> IReadOnlyListValueVariant
         #nullable enable annotations
         {
             get => _IReadOnlyListValueVariant ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.ValueVariant>>)Options.GetTypeInfo(typeof(global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.ValueVariant>));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.ValueVariant>> Create_IReadOnlyListValueVariant(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -2000,14 +1950,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Application.XamlReloadDiagnostic>> IReadOnlyListXamlReloadDiagnostic
         #nullable enable annotations
         {
             get => _IReadOnlyListXamlReloadDiagnostic ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Application.XamlReloadDiagnostic>>)Options.GetTypeInfo(typeof(global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Application.XamlReloadDiagnostic>));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Application.XamlReloadDiagnostic>> Create_IReadOnlyListXamlReloadDiagnostic(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -2027,7 +1975,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         private void IReadOnlyListXamlReloadDiagnosticSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Application.XamlReloadDiagnostic>? value)
         {
             if (value is null)
@@ -2046,14 +1993,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndArray();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.ImageOptions> ImageOptions
         #nullable enable annotations
         {
             get => _ImageOptions ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.ImageOptions>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.ImageOptions));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.ImageOptions> Create_ImageOptions(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -2076,7 +2021,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] ImageOptionsPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -2205,7 +2149,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void ImageOptionsSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Runtime.ImageOptions? value)
         {
             if (value is null)
@@ -2229,7 +2172,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] ImageOptionsCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -2288,7 +2230,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.IndexedBindingDiagnostic> Create_IndexedBindingDiagnostic(global::System.Text.Json.JsonSerializerOptions options)
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.Visual.IndexedBindingDiagnostic>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.IndexedBindingDiagnostic> jsonTypeInfo))
@@ -2310,7 +2251,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] IndexedBindingDiagnosticPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -2387,7 +2327,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void IndexedBindingDiagnosticSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Visual.IndexedBindingDiagnostic? value)
         {
             if (value is null)
@@ -2407,7 +2346,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] IndexedBindingDiagnosticCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -2439,7 +2377,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.InputEvent> Create_InputEvent(global::System.Text.Json.JsonSerializerOptions options)
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.Visual.InputEvent>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.InputEvent> jsonTypeInfo))
@@ -2461,7 +2398,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] InputEventPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -2490,14 +2426,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.InputEventButton> InputEventButton
         #nullable enable annotations
         {
             get => _InputEventButton ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.InputEventButton>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Visual.InputEventButton));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.InputEventButton> Create_InputEventButton(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -2510,7 +2444,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] Matrix4x4PropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -2959,14 +2892,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.MemberId> MemberId
         #nullable enable annotations
         {
             get => _MemberId ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.MemberId>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.MemberId));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.MemberId> Create_MemberId(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -2989,7 +2920,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] MemberIdPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -3018,7 +2948,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void MemberIdSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Runtime.MemberId value)
         {
             writer.WriteStartObject();
@@ -3027,7 +2956,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] MultiBindingDiagnosticPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -3199,7 +3127,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void MultiBindingDiagnosticSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Visual.MultiBindingDiagnostic? value)
         {
             if (value is null)
@@ -3227,7 +3154,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] MultiBindingDiagnosticCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -3304,7 +3230,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         private void NodeRequestSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Tree.NodeRequest? value)
         {
             if (value is null)
@@ -3325,7 +3250,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] NodeRequestCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -3368,14 +3292,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.NullValueVariant> NullValueVariant
         #nullable enable annotations
         {
             get => _NullValueVariant ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.NullValueVariant>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.NullValueVariant));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.NullValueVariant> Create_NullValueVariant(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -3399,14 +3321,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] NullValueVariantPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
             var properties = new global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[0];
 
             return properties;
         }
-
 
         private void NullValueVariantSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Runtime.NullValueVariant? value)
         {
@@ -3421,14 +3341,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndObject();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.ObjectValueVariant> ObjectValueVariant
         #nullable enable annotations
         {
             get => _ObjectValueVariant ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.ObjectValueVariant>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.ObjectValueVariant));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.ObjectValueVariant> Create_ObjectValueVariant(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -3451,7 +3369,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] ObjectValueVariantPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -3522,7 +3439,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void ObjectValueVariantSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Runtime.ObjectValueVariant? value)
         {
             if (value is null)
@@ -3541,7 +3457,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] ObjectValueVariantCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -3576,7 +3491,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         private void PerformanceActivityFrameSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityFrame? value)
         {
             if (value is null)
@@ -3594,7 +3508,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] PerformanceActivityFrameCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -3628,14 +3541,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityFrameItem> PerformanceActivityFrameItem
         #nullable enable annotations
         {
             get => _PerformanceActivityFrameItem ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityFrameItem>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityFrameItem));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityFrameItem> Create_PerformanceActivityFrameItem(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -3658,7 +3569,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] PerformanceActivityFrameItemPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -3817,7 +3727,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void PerformanceActivityFrameItemSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceActivityFrameItem? value)
         {
             if (value is null)
@@ -3842,7 +3751,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndObject();
         }
 
-
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Target.PingPongMessage> Create_PingPongMessage(global::System.Text.Json.JsonSerializerOptions options)
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.Target.PingPongMessage>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Target.PingPongMessage> jsonTypeInfo))
@@ -3864,7 +3772,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] PingPongMessagePropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -3935,7 +3842,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void PingPongMessageSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Target.PingPongMessage? value)
         {
             if (value is null)
@@ -3953,7 +3859,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] PingPongMessageCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -3987,7 +3892,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
                 IsNullable = true,
             },
         };
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] PointerPressedInputEventPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4096,7 +4000,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void PointerPressedInputEventSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Visual.PointerPressedInputEvent? value)
         {
             if (value is null)
@@ -4118,7 +4021,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] PointerPressedInputEventCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -4173,14 +4075,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.PointerReleasedInputEvent> PointerReleasedInputEvent
         #nullable enable annotations
         {
             get => _PointerReleasedInputEvent ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.PointerReleasedInputEvent>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Visual.PointerReleasedInputEvent));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.PointerReleasedInputEvent> Create_PointerReleasedInputEvent(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4204,14 +4104,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Target.ProcessInformation> ProcessInformation
         #nullable enable annotations
         {
             get => _ProcessInformation ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Target.ProcessInformation>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Target.ProcessInformation));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Target.ProcessInformation> Create_ProcessInformation(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4234,7 +4132,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] ProcessInformationPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4325,7 +4222,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void ProcessInformationSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Target.ProcessInformation? value)
         {
             if (value is null)
@@ -4345,14 +4241,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndObject();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyDefinition> PropertyDefinition
         #nullable enable annotations
         {
             get => _PropertyDefinition ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyDefinition>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.PropertyDefinition));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyDefinition> Create_PropertyDefinition(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4375,7 +4269,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] PropertyValuePropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4446,7 +4339,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void PropertyValueSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Runtime.PropertyValue? value)
         {
             if (value is null)
@@ -4466,7 +4358,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] PropertyValueCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -4500,14 +4391,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyValueSource> PropertyValueSource
         #nullable enable annotations
         {
             get => _PropertyValueSource ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyValueSource>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.PropertyValueSource));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.PropertyValueSource> Create_PropertyValueSource(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4521,14 +4410,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.RemoteException> RemoteException
         #nullable enable annotations
         {
             get => _RemoteException ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.RemoteException>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.RemoteException));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.RemoteException> Create_RemoteException(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4551,7 +4438,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] RendererDiagnosticsPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4580,7 +4466,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void RendererDiagnosticsSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Visual.RendererDiagnostics? value)
         {
             if (value is null)
@@ -4597,7 +4482,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndObject();
         }
 
-
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] RendererDiagnosticsCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
             new()
@@ -4610,14 +4494,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.RequestedNode> RequestedNode
         #nullable enable annotations
         {
             get => _RequestedNode ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.RequestedNode>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Tree.RequestedNode));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.RequestedNode> Create_RequestedNode(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4640,7 +4522,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] RequestedNodePropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4751,7 +4632,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void RequestedNodeSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Tree.RequestedNode? value)
         {
             if (value is null)
@@ -4773,7 +4653,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] RequestedNodeCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -4807,14 +4686,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.ResourceBindingDiagnostic> ResourceBindingDiagnostic
         #nullable enable annotations
         {
             get => _ResourceBindingDiagnostic ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.ResourceBindingDiagnostic>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Visual.ResourceBindingDiagnostic));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.ResourceBindingDiagnostic> Create_ResourceBindingDiagnostic(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4837,7 +4714,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] ResourceBindingDiagnosticPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -4912,7 +4788,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void ResourceBindingDiagnosticSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Visual.ResourceBindingDiagnostic? value)
         {
             if (value is null)
@@ -4930,7 +4805,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] ResourceBindingDiagnosticCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -4962,7 +4836,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         private void ResourceFilterSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Application.ResourceFilter? value)
         {
             if (value is null)
@@ -4979,7 +4852,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] ResourceFilterCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -5002,14 +4874,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Application.ResourceProviderMetadata> ResourceProviderMetadata
         #nullable enable annotations
         {
             get => _ResourceProviderMetadata ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Application.ResourceProviderMetadata>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Application.ResourceProviderMetadata));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Application.ResourceProviderMetadata> Create_ResourceProviderMetadata(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -5032,7 +4902,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] ResourceProviderMetadataPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -5205,7 +5074,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void ResourceProviderMetadataSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Application.ResourceProviderMetadata? value)
         {
             if (value is null)
@@ -5233,7 +5101,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] ResourceProviderMetadataCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -5303,14 +5170,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.RoutedEventChainLink> RoutedEventChainLink
         #nullable enable annotations
         {
             get => _RoutedEventChainLink ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.RoutedEventChainLink>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Visual.RoutedEventChainLink));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.RoutedEventChainLink> Create_RoutedEventChainLink(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -5334,7 +5199,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.RuntimeObjectReference> Create_RuntimeObjectReference(global::System.Text.Json.JsonSerializerOptions options)
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.Runtime.RuntimeObjectReference>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.RuntimeObjectReference> jsonTypeInfo))
@@ -5356,7 +5220,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] RuntimeObjectReferencePropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -5427,7 +5290,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void RuntimeObjectReferenceSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Runtime.RuntimeObjectReference? value)
         {
             if (value is null)
@@ -5446,7 +5308,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] RuntimeObjectReferenceCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -5480,14 +5341,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchResponse.SearchItem> SearchItem
         #nullable enable annotations
         {
             get => _SearchItem ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchResponse.SearchItem>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchResponse.SearchItem));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchResponse.SearchItem> Create_SearchItem(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -5510,7 +5369,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] SearchItemPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -5559,7 +5417,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void SearchItemSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Tree.ElementsTreeSearchResponse.SearchItem value)
         {
             writer.WriteStartObject();
@@ -5571,7 +5428,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] TextInputInputEventPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -5622,7 +5478,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void TextInputInputEventSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Visual.TextInputInputEvent? value)
         {
             if (value is null)
@@ -5639,7 +5494,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] TextInputInputEventCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -5664,7 +5518,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.TreeId> Create_TreeId(global::System.Text.Json.JsonSerializerOptions options)
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.Tree.TreeId>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.TreeId> jsonTypeInfo))
@@ -5686,7 +5539,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] TreeIdPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -5715,7 +5567,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void TreeIdSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Tree.TreeId value)
         {
             writer.WriteStartObject();
@@ -5724,7 +5575,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] TreeIdCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -5738,14 +5588,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.TreeInfo> TreeInfo
         #nullable enable annotations
         {
             get => _TreeInfo ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.TreeInfo>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Tree.TreeInfo));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.TreeInfo> Create_TreeInfo(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -5768,7 +5616,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] TreeInfoPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -5817,7 +5664,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void TreeInfoSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Tree.TreeInfo? value)
         {
             if (value is null)
@@ -5835,7 +5681,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] TreeInfoCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -5860,14 +5705,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.TreeNode> TreeNode
         #nullable enable annotations
         {
             get => _TreeNode ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.TreeNode>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Tree.TreeNode));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Tree.TreeNode> Create_TreeNode(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -5890,7 +5733,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] TreeNodePropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6147,14 +5989,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.TypeDefinition> TypeDefinition
         #nullable enable annotations
         {
             get => _TypeDefinition ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.TypeDefinition>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.TypeDefinition));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.TypeDefinition> Create_TypeDefinition(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6177,7 +6017,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] TypeDefinitionPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6308,7 +6147,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void TypeDefinitionSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Runtime.TypeDefinition? value)
         {
             if (value is null)
@@ -6330,7 +6168,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] TypeDefinitionCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -6384,14 +6221,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId> TypeId
         #nullable enable annotations
         {
             get => _TypeId ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.TypeId));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId> Create_TypeId(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6414,7 +6249,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] TypeIdPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6443,7 +6277,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void TypeIdSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Runtime.TypeId value)
         {
             writer.WriteStartObject();
@@ -6453,7 +6286,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             writer.WriteEndObject();
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.TypeReference> TypeReference
         #nullable enable annotations
@@ -6461,14 +6293,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             get => _TypeReference ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Runtime.TypeReference>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Runtime.TypeReference));
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.UnknownBindingDiagnostic> UnknownBindingDiagnostic
         #nullable enable annotations
         {
             get => _UnknownBindingDiagnostic ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.UnknownBindingDiagnostic>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Visual.UnknownBindingDiagnostic));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.UnknownBindingDiagnostic> Create_UnknownBindingDiagnostic(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6491,7 +6321,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] UnknownBindingDiagnosticPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6563,7 +6392,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void UnknownBindingDiagnosticSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Visual.UnknownBindingDiagnostic? value)
         {
             if (value is null)
@@ -6581,7 +6409,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] UnknownBindingDiagnosticCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -6613,14 +6440,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.ValueStoreDiagnostic> ValueStoreDiagnostic
         #nullable enable annotations
         {
             get => _ValueStoreDiagnostic ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.ValueStoreDiagnostic>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Visual.ValueStoreDiagnostic));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.ValueStoreDiagnostic> Create_ValueStoreDiagnostic(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6644,7 +6469,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.ValueStoreDiagnosticSetter> Create_ValueStoreDiagnosticSetter(global::System.Text.Json.JsonSerializerOptions options)
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::CynoNor.DiagnosticsProtocol.Visual.ValueStoreDiagnosticSetter>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.ValueStoreDiagnosticSetter> jsonTypeInfo))
@@ -6666,7 +6490,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] ValueStoreDiagnosticSetterPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6719,7 +6542,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void ValueStoreDiagnosticSetterSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.Visual.ValueStoreDiagnosticSetter? value)
         {
             if (value is null)
@@ -6737,7 +6559,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] ValueStoreDiagnosticSetterCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -6762,14 +6583,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.VisualCapabilities> VisualCapabilities
         #nullable enable annotations
         {
             get => _VisualCapabilities ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.VisualCapabilities>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.Visual.VisualCapabilities));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.Visual.VisualCapabilities> Create_VisualCapabilities(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6793,14 +6612,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return jsonTypeInfo;
         }
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.XamlDiagnosticsEvent> XamlDiagnosticsEvent
         #nullable enable annotations
         {
             get => _XamlDiagnosticsEvent ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.XamlDiagnosticsEvent>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.IDE.XamlDiagnosticsEvent));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.XamlDiagnosticsEvent> Create_XamlDiagnosticsEvent(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6823,7 +6640,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] XamlDiagnosticsEventPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6876,7 +6692,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             return properties;
         }
 
-
         private void XamlDiagnosticsEventSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::CynoNor.DiagnosticsProtocol.IDE.XamlDiagnosticsEvent? value)
         {
             if (value is null)
@@ -6893,7 +6708,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
 
             writer.WriteEndObject();
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[] XamlDiagnosticsEventCtorParamInit() => new global::System.Text.Json.Serialization.Metadata.JsonParameterInfoValues[]
         {
@@ -6918,14 +6732,12 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             },
         };
 
-
         #nullable disable annotations
         public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.XamlTargetResult> XamlTargetResult
         #nullable enable annotations
         {
             get => _XamlTargetResult ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.XamlTargetResult>)Options.GetTypeInfo(typeof(global::CynoNor.DiagnosticsProtocol.IDE.XamlTargetResult));
         }
-
 
         private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::CynoNor.DiagnosticsProtocol.IDE.XamlTargetResult> Create_XamlTargetResult(global::System.Text.Json.JsonSerializerOptions options)
         {
@@ -6948,7 +6760,6 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             jsonTypeInfo.OriginatingResolver = this;
             return jsonTypeInfo;
         }
-
 
         private static global::System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] XamlTargetResultPropInit(global::System.Text.Json.JsonSerializerOptions options)
         {
