@@ -58,12 +58,14 @@ internal sealed class CallProxy : IRealProxy
         var callId = Interlocked.Increment(ref s_lastCallId);
         await using var cancel = cancellationToken.Register(() =>
             _ = Send(Command(baseCall, callId, StreamingMethodCallCommand.EnumeratorCancel), NoResult));
+        var completed = false;
         try
         {
             while (true)
             {
                 var result = await Send(Command(baseCall, callId, StreamingMethodCallCommand.EnumeratorCreateOrMoveNext), typeof(T)).ConfigureAwait(false);
-                if (result.Exception?.Message == RequestHandler.EnumeratorCompletedMessage)
+                // The server drops an enumerator once it has ended, so there is nothing left to dispose.
+                if (completed = result.Exception?.Message == RequestHandler.EnumeratorCompletedMessage)
                     yield break;
                 if (result.Exception != null)
                     throw result.Exception.ToException();
@@ -72,7 +74,8 @@ internal sealed class CallProxy : IRealProxy
         }
         finally
         {
-            await Send(Command(baseCall, callId, StreamingMethodCallCommand.EnumeratorDispose), NoResult).ConfigureAwait(false);
+            if (!completed)
+                await Send(Command(baseCall, callId, StreamingMethodCallCommand.EnumeratorDispose), NoResult).ConfigureAwait(false);
         }
     }
 

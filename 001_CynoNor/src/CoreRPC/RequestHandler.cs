@@ -89,25 +89,15 @@ internal sealed class RequestHandler : IRequestHandler
         {
             case StreamingMethodCallCommand.ObserverSubscribe:
                 // No answer here: the stream answers once per value, then once at its end.
-                await RunOnContext(async () =>
-                {
-                    var stream = (ILiveStream)Activator.CreateInstance(typeof(ObserverStream<>).MakeGenericType(valueType), this, req, info.CallId)!;
-                    _streams[info.CallId] = stream;
-                    await stream.StartAsync(await Invoke(call, req.Context).ConfigureAwait(false)).ConfigureAwait(false);
-                    return null;
-                }).ConfigureAwait(false);
+                await Start((ILiveStream)Activator.CreateInstance(typeof(ObserverStream<>).MakeGenericType(valueType), this, req, info.CallId)!,
+                    req, call, info.CallId).ConfigureAwait(false);
                 break;
 
             case StreamingMethodCallCommand.EnumeratorCreateOrMoveNext:
                 if (!_streams.TryGetValue(info.CallId, out var live))
                 {
                     live = (ILiveStream)Activator.CreateInstance(typeof(EnumeratorStream<>).MakeGenericType(valueType))!;
-                    _streams[info.CallId] = live;
-                    await RunOnContext(async () =>
-                    {
-                        await live.StartAsync(await Invoke(call, req.Context).ConfigureAwait(false)).ConfigureAwait(false);
-                        return null;
-                    }).ConfigureAwait(false);
+                    await Start(live, req, call, info.CallId).ConfigureAwait(false);
                 }
                 var next = await RunOnContext(() => ((IEnumeratorStream)live).MoveNextAsync()).ConfigureAwait(false);
                 if (next is StreamEnd)
@@ -138,6 +128,28 @@ internal sealed class RequestHandler : IRequestHandler
 
             default:
                 throw new NotSupportedException($"Unknown streaming command {info.CallCommand}.");
+        }
+    }
+
+    /// <summary>
+    /// Runs the call and hands its observable or enumerable to the stream, which is live from then
+    /// until it ends or is disposed.
+    /// </summary>
+    private async Task Start(ILiveStream stream, IRequest req, MethodCall call, int callId)
+    {
+        _streams[callId] = stream;
+        try
+        {
+            await RunOnContext(async () =>
+            {
+                await stream.StartAsync(await Invoke(call, req.Context).ConfigureAwait(false)).ConfigureAwait(false);
+                return null;
+            }).ConfigureAwait(false);
+        }
+        catch
+        {
+            _streams.TryRemove(new KeyValuePair<int, ILiveStream>(callId, stream));
+            throw;
         }
     }
 
