@@ -8,7 +8,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace CynoNor.DiagnosticsSupport;
+namespace CynoNor.DiagnosticsSupport.Messaging;
 
 internal sealed class NamedPipeMessaging
 {

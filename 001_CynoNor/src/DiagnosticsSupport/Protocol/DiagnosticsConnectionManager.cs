@@ -153,7 +153,7 @@ internal sealed class DiagnosticsConnectionManager : IAsyncDisposable
         }
         catch (Exception e)
         {
-            _logger?.Error(e, "An exception occurred while connecting to the developer tools");
+            _logger?.Error(e, $"An exception occurred while connecting to the developer tools");
             pendingCts?.Cancel();
             throw new DiagnosticsActivationException("An exception occurred while connecting to the developer tools", e);
         }
@@ -291,7 +291,7 @@ internal sealed class DiagnosticsConnectionManager : IAsyncDisposable
                 // Catch, log, and wrap other exceptions.
                 catch (Exception e)
                 {
-                    _logger?.Error(e, "Error executing DevTools runner");
+                    _logger?.Error(e, $"Error executing DevTools runner");
                     throw new DevToolsNotFoundException(e);
                 }
             }
@@ -445,8 +445,7 @@ internal sealed class DiagnosticsConnectionManager : IAsyncDisposable
             // we use ping-pong no-op to check that target process is alive and responding.
             var pingMessage = new PingPongMessage(
                 Tag: Guid.NewGuid().ToString(),
-                SentAt: DateTime.UtcNow,
-                ExpiresAfter: null);
+                Timestamp: DateTime.UtcNow);
 
             var pongMessage = await connection.Connection.PingServer(pingMessage, linkedCts.Token);
             if (pingMessage.Tag != pongMessage.Tag)

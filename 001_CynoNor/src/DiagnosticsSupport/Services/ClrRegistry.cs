@@ -1,4 +1,3 @@
-using CynoNor.DiagnosticsSupport.Reflection;
 using CynoNor.DiagnosticsSupport.Utilities;
 using CynoNor.DiagnosticsProtocol.Runtime;
 using System.Diagnostics.CodeAnalysis;

@@ -1,13 +1,18 @@
 using System;
 using Avalonia.Controls;
 using Avalonia.Input;
+using Avalonia.Input.Platform;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
 
 namespace CynoNor.DiagnosticsSupport.Avalonia.Controls;
 
-class ErrorWindow : Window
+partial class ErrorWindow : Window
 {
+    public ErrorWindow() : this(new InvalidOperationException())
+    {
+    }
+
     public ErrorWindow(Exception exception, string? details = null)
     {
         Type = exception.GetType().Name;

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using Avalonia.Logging;
+using CynoNor.DiagnosticsProtocol.Application;
+
+namespace CynoNor.DiagnosticsSupport.Logging;
+
+/// <summary>
+/// Avalonia's log sink for the developer tools: while someone observes it, it stands in
+/// Logger.Sink and hands each event to the observers and to the sink it replaced.
+/// </summary>
+public sealed class AvaloniaSink : ILogSink, ILoggerObservable
+{
+    public static AvaloniaSink Instance { get; } = new();
+
+    private readonly List<ILoggerObserver> _observers = [];
+    private ILogSink? _inner;
+
+    private AvaloniaSink()
+    {
+    }
+
+    public IDisposable Subscribe(ILoggerObserver observer)
+    {
+        lock (_observers)
+        {
+            if (_observers.Count == 0)
+            {
+                _inner = Logger.Sink;
+                Logger.Sink = this;
+            }
+            _observers.Add(observer);
+        }
+        return DiagnosticsProtocol.Disposable.Create(() =>
+        {
+            lock (_observers)
+            {
+                if (_observers.Remove(observer) && _observers.Count == 0 && Logger.Sink == this)
+                    Logger.Sink = _inner;
+            }
+        });
+    }
+
+    public bool IsEnabled(LogEventLevel level, string area)
+    {
+        if (_inner?.IsEnabled(level, area) == true)
+            return true;
+        foreach (var observer in Snapshot())
+            if (observer.IsEnabled((LogEntryVerbosity)level, area))
+                return true;
+        return false;
+    }
+
+    public void Log(LogEventLevel level, string area, object? source, string messageTemplate) =>
+        Log(level, area, source, messageTemplate, []);
+
+    public void Log(LogEventLevel level, string area, object? source, string messageTemplate, params object?[] propertyValues)
+    {
+        if (_inner?.IsEnabled(level, area) == true)
+            _inner.Log(level, area, source, messageTemplate, propertyValues);
+        foreach (var observer in Snapshot())
+            if (observer.IsEnabled((LogEntryVerbosity)level, area))
+                observer.Log((LogEntryVerbosity)level, area, source, messageTemplate, null, propertyValues);
+    }
+
+    private ILoggerObserver[] Snapshot()
+    {
+        lock (_observers)
+            return _observers.ToArray();
+    }
+}

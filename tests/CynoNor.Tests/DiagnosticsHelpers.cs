@@ -1,0 +1,83 @@
+using System.Net;
+using System.Net.Sockets;
+using Avalonia;
+using CynoNor.DiagnosticsProtocol.Protocol;
+using CynoNor.DiagnosticsSupport;
+using CynoNor.DiagnosticsSupport.Protocol;
+using DevTools;
+
+namespace CynoNor.Tests;
+
+/// <summary>
+/// The app side as DeveloperTools joins it, the tools side as the DevTools stand-in does.
+/// </summary>
+internal static class DiagnosticsHelpers
+{
+    public static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+
+    public static string PipeName() => "cynonor-diag-test-" + Guid.NewGuid().ToString("N")[..12];
+
+    public static byte[] VersionBytes =>
+        [(byte)DiagnosticsConsts.ProtocolVersion.Major, (byte)DiagnosticsConsts.ProtocolVersion.Minor, (byte)DiagnosticsConsts.ProtocolVersion.Build];
+
+    public static CoreRpcDiagnosticsConnectionFactory Factory(DiagnosticLogger? logger = null) =>
+        DeveloperTools.CreateConnectionFactory(Application.Current!, "Test app", null, logger);
+
+    public static DiagnosticsConnectionManager Manager(DiagnosticLogger? logger = null) =>
+        new(new DiagnosticsConnectionManagerOptions(), Factory(logger),
+            new SingleInstanceLock(new ApplicationEnvironment { UserDataFolder = Directory.CreateTempSubdirectory("cynonor-diag-").FullName }),
+            logger);
+
+    public static async Task<Session> ConnectTools(string pipe, string sessionId = "tools")
+    {
+        using var timeout = new CancellationTokenSource(Wait);
+        return new Session(sessionId, await NamedPipeClientTransport.ConnectAsync(pipe, VersionBytes, int.MaxValue, timeout.Token));
+    }
+
+    public static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+}
+
+/// <summary>
+/// Records what it was asked to start; waits for Release when given a gate.
+/// </summary>
+internal sealed record RecordingRunner(TaskCompletionSource? Gate = null) : DeveloperToolsRunner
+{
+    public List<string> Runs { get; } = [];
+
+    protected internal override Task RunAsync(string args, CancellationToken cancellationToken)
+    {
+        lock (Runs)
+            Runs.Add(args);
+        return Gate?.Task ?? Task.CompletedTask;
+    }
+}
+
+internal sealed class RecordingLogger : DiagnosticLogger
+{
+    public List<string> Lines { get; } = [];
+
+    private void Add(FormattableString message)
+    {
+        lock (Lines)
+            Lines.Add(message.ToString());
+    }
+
+    public override void Verbose(FormattableString message) => Add(message);
+    public override void Debug(FormattableString message) => Add(message);
+    public override void Info(FormattableString message) => Add(message);
+    public override void Warning(FormattableString message) => Add(message);
+    public override void Error(Exception? exception, FormattableString message) => Add(message);
+
+    public int Count(string text)
+    {
+        lock (Lines)
+            return Lines.Count(l => l.Contains(text));
+    }
+}
