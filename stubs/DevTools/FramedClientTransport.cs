@@ -149,5 +149,9 @@ internal sealed class NamedPipeClientTransport : FramedClientTransport
         }
     }
 
-    public override void Dispose() => _pipe.Dispose();
+    public override void Dispose()
+    {
+        Close(new IOException("The tools closed the pipe."));
+        _pipe.Dispose();
+    }
 }

@@ -58,10 +58,10 @@ internal sealed class HttpStreamingServer : IDisposable
                 response.ContentType = "application/octet-stream";
                 response.SendChunked = true;
                 var session = new HttpSessionTransport(response);
-                await session.WriteFrameAsync(BitConverter.GetBytes(0), CancellationToken.None);
                 _sessions[sessionId] = session;
                 session.Closed += _ => _sessions.TryRemove(new(sessionId, session));
                 SessionStarted?.Invoke(sessionId, session);
+                await session.WriteFrameAsync(BitConverter.GetBytes(0), CancellationToken.None);
                 return;
             }
             else if (request.HttpMethod == "POST" && request.Url?.AbsolutePath == "/response"

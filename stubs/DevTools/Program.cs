@@ -68,7 +68,10 @@ internal sealed class Tools
         {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words is ["quit"])
-                break;
+            {
+                _quit.TrySetResult();
+                return;
+            }
             if (words.Length > 0)
                 await RunCommandAsync(words[0], words[1..]);
         }
@@ -104,25 +107,23 @@ internal sealed class Tools
     {
         var sessionId = Arg(args, SessionIdArgumentName) ?? "manual";
         Console.WriteLine($"DevTools: activation {string.Join(' ', args).Trim()}");
-        if (_session is { Transport.IsClosed: false } live && live.Id == sessionId)
-        {
-            await RunCommandAsync("ping", []);
-            return;
-        }
-        if (Arg(args, NamedPipeArgumentName) is not { } pipe)
-            return;
         await _gate.WaitAsync();
         try
         {
-            var version = DiagnosticsConsts.ProtocolVersion;
-            using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10));
-            var transport = await NamedPipeClientTransport.ConnectAsync(pipe,
-                [(byte)version.Major, (byte)version.Minor, (byte)version.Build], (int)DiagnosticsConsts.MaxContentLength, timeout.Token);
-            await AttachAsync(new Session(sessionId, transport));
+            if (_session is { Transport.IsClosed: false } live && live.Id == sessionId)
+                await RunCommandAsync("ping", []);
+            else if (Arg(args, NamedPipeArgumentName) is { } pipe)
+            {
+                var version = DiagnosticsConsts.ProtocolVersion;
+                using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10));
+                var transport = await NamedPipeClientTransport.ConnectAsync(pipe,
+                    [(byte)version.Major, (byte)version.Minor, (byte)version.Build], (int)DiagnosticsConsts.MaxContentLength, timeout.Token);
+                await AttachAsync(new Session(sessionId, transport));
+            }
         }
         catch (Exception e)
         {
-            Console.WriteLine($"DevTools: could not connect to pipe {pipe}: {e.Message}");
+            Console.WriteLine($"DevTools: could not connect: {e.Message}");
         }
         finally
         {

@@ -44,8 +44,8 @@ public class AttachTests
         Assert.Contains($"--named-pipe {pipe}", started);
         await using var tools = await ConnectTools(pipe, args[2]);
         var product = await tools.Target.GetProduct();
-        Assert.Equal(("Tray app", "Avalonia", Environment.ProcessId),
-            (product.ProductName, product.Framework.Framework, (int)product.Process.ProcessId));
+        Assert.Equal(("Tray app", "Avalonia", Environment.ProcessId, System.Reflection.Assembly.GetEntryAssembly()!.GetName().Version!.ToString()),
+            (product.ProductName, product.Framework.Framework, (int)product.Process.ProcessId, product.EntryAssembly.Version));
         Assert.Contains("GetProduct", (await tools.Target.GetCapabilities()).Services["ITargetService"]);
         window.Close();
     }

@@ -74,7 +74,7 @@ internal class TargetHandler : ITargetService
         var entryAssemblyInformation = entryAssembly is not null 
             ? new EntryAssemblyInformation(
                 entryAssembly.GetName().Name ?? "reflection",
-                entryAssembly.GetCustomAttribute<AssemblyVersionAttribute>()?.Version ?? "0.0.0",
+                entryAssembly.GetName().Version?.ToString() ?? "0.0.0",
                 entryAssembly.GetCustomAttribute<TargetFrameworkAttribute>()?.FrameworkDisplayName,
                 entryAssembly.GetCustomAttribute<AssemblyConfigurationAttribute>()?.Configuration)
             : null;
