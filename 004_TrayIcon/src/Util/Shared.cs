@@ -2,7 +2,10 @@ using Microsoft.Win32;
 using RestSharp;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading.Tasks;
 
 namespace TrayIcon.Util
@@ -148,6 +151,71 @@ namespace TrayIcon.Util
             return rStartDate;
         }
 
+
+        /// <summary>
+        /// Path of a file in this user's data folder for the app, the folder created when missing.
+        /// </summary>
+        public static string UserDataPath(string fileName)
+        {
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "TrayIcon");
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, fileName);
+        }
+
+        /// <summary>
+        /// Keeps the value under the key in this user's settings file; callers pass values that are
+        /// already encrypted where they are secret.
+        /// </summary>
+        public static void SecureSave(string key, string? value)
+        {
+            var path = UserDataPath("settings.json");
+            var values = File.Exists(path)
+                ? Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string?>>(File.ReadAllText(path)) ?? new()
+                : new Dictionary<string, string?>();
+            values[key] = value;
+            File.WriteAllText(path, Newtonsoft.Json.JsonConvert.SerializeObject(values, Newtonsoft.Json.Formatting.Indented));
+        }
+
+        /// <summary>
+        /// Null when nothing was saved under the key.
+        /// </summary>
+        public static string? SecureLoad(string key)
+        {
+            var path = UserDataPath("settings.json");
+            if (!File.Exists(path)) return null;
+            var values = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string?>>(File.ReadAllText(path));
+            return values != null && values.TryGetValue(key, out var value) ? value : null;
+        }
+
+        /// <summary>
+        /// AES with a key made from pKey by SHA-256 and a fresh IV, given as Base64 of IV and cipher.
+        /// </summary>
+        public static string? Encrypt(string pText, string pKey)
+        {
+            using var aes = Aes.Create();
+            aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(pKey));
+            var cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(pText), aes.IV);
+            return Convert.ToBase64String([.. aes.IV, .. cipher]);
+        }
+
+        /// <summary>
+        /// "" for "", and null for text that Encrypt did not make with this key.
+        /// </summary>
+        public static string? Decrypt(string pText, string pKey)
+        {
+            if (pText == "") return "";
+            try
+            {
+                var data = Convert.FromBase64String(pText);
+                using var aes = Aes.Create();
+                aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(pKey));
+                return Encoding.UTF8.GetString(aes.DecryptCbc(data.AsSpan(16), data.AsSpan(0, 16)));
+            }
+            catch (Exception ex) when (ex is FormatException or CryptographicException or ArgumentException)
+            {
+                return null;
+            }
+        }
 
         public static string GetVersion()
         {
