@@ -36,8 +36,9 @@ public static class Harness
     public static string SettingsFile => Path.Combine(Root, "config", "TrayIcon", "settings.json");
     public static TestServer Server = null!;
 
+    /// <summary>Skia draws the text, so that a click on a text such as the About page's links reaches it.</summary>
     public static AppBuilder BuildAvaloniaApp() =>
-        AppBuilder.Configure<App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+        AppBuilder.Configure<App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false }).WithInterFont();
 
     [ModuleInitializer]
     internal static void Init()
@@ -52,6 +53,7 @@ public static class Harness
         }
         Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
+        Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile)!);
         Environment.SetEnvironmentVariable("TRAYICON_APIURL", Server.Url);
         Environment.SetEnvironmentVariable("TRAYICON_APIURLSOPHIA", Server.Url + "sophiaoffice/");
     }
