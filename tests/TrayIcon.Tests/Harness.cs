@@ -75,7 +75,7 @@ public static class Harness
     public static List<Window> WatchWindows()
     {
         var opened = new List<Window>();
-        Window.WindowOpenedEvent.AddClassHandler(typeof(Window), (window, _) => opened.Add((Window)window));
+        Window.WindowOpenedEvent.AddClassHandler(typeof(Window), (window, _) => opened.Add((Window)window!));
         return opened;
     }
 
