@@ -17,6 +17,9 @@ public partial class App : Application
     public override void Initialize()
     {
         AvaloniaXamlLoader.Load(this);
+#if DEBUG
+        CynoNor.DiagnosticsSupport.DeveloperTools.SetupDevToolsFor(this);
+#endif
     }
 
     public override void OnFrameworkInitializationCompleted()

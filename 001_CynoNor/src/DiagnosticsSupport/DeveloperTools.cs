@@ -24,14 +24,19 @@ namespace CynoNor.DiagnosticsSupport;
 /// </summary>
 public static class DeveloperTools
 {
+    private static int s_attached;
+
     /// <summary>
-    /// Attaches the developer tools to the application, once per process: the options' gesture
-    /// (F12) on any of its windows starts the tools if needed and connects to them. Call it from
-    /// the application's Initialize or OnFrameworkInitializationCompleted. The settings named in
-    /// DiagnosticsConsts.Env, where set, override the options.
+    /// Attaches the developer tools to the application, once per process (later calls do nothing):
+    /// the options' gesture (F12) on any of its windows starts the tools if needed and connects to
+    /// them. Call it from the application's Initialize or OnFrameworkInitializationCompleted. The
+    /// settings named in DiagnosticsConsts.Env, where set, override the options.
     /// </summary>
     public static void SetupDevToolsFor<T>(T application, DeveloperToolsOptions? options = null) where T : Application
     {
+        // A process that makes its application again (a headless test host does) keeps the first attachment.
+        if (Interlocked.Exchange(ref s_attached, 1) != 0)
+            return;
         options = ApplySettings(options ?? new DeveloperToolsOptions(), Environment.GetEnvironmentVariable);
         var logger = options.DiagnosticLogger ?? AvaloniaDiagnosticLogger.TryCreate();
         var appName = options.ApplicationName ?? typeof(T).FullName ?? typeof(T).Name;
