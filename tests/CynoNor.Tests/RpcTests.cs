@@ -13,7 +13,8 @@ namespace CynoNor.Tests;
 
 /// <summary>
 /// Calls go from a proxy through the engine and the in-process transport to a service object, as the
-/// diagnostics connection joins them; until the real handlers compile, the service is this test's.
+/// diagnostics connection joins them. The service is this test's, so that each dispatch rule has a
+/// target that shows it; TransportTests call the real TargetHandler.
 /// </summary>
 public class RpcTests : IAsyncDisposable
 {
