@@ -53,13 +53,19 @@ public class TransportTests
         var pipe = PipeName();
         await using var connection = Factory().StartNamedPipes("s1", pipe);
         var disconnected = connection.WaitForDisconnected(new CancellationTokenSource(Wait).Token);
-        var tools = await ConnectTools(pipe);
+        var tools = new System.IO.Pipes.NamedPipeClientStream(".", pipe, System.IO.Pipes.PipeDirection.InOut);
+        await tools.ConnectAsync(new CancellationTokenSource(Wait).Token);
+        using var call = new MemoryStream();
+        await new SystemTextJsonMethodCallSerializer(DevToolsSourceGenerationContext.Default).SerializeCallAsync(call, RpcClientContext.Instance,
+            nameof(ITargetService), new CoreRPC.Transferable.MethodCall { Method = typeof(ITargetService).GetMethod(nameof(ITargetService.GetProduct))!, Arguments = [] });
+        await tools.WriteAsync((byte[])[.. BitConverter.GetBytes(VersionBytes.Length), .. VersionBytes, .. BitConverter.GetBytes(int.MaxValue),
+            .. BitConverter.GetBytes(1), .. BitConverter.GetBytes((int)call.Length), .. call.ToArray()]);
 
-        var call = tools.Target.GetProduct();
-        tools.Transport.Dispose();
+        // The tools leave with the handshake reply and the answer unread.
+        await Task.Delay(500);
+        await tools.DisposeAsync();
 
         await disconnected;
-        await Assert.ThrowsAnyAsync<IOException>(() => call);
     }
 
     [AvaloniaFact]

@@ -30,8 +30,9 @@ internal sealed class NamedPipeHost
     }
 
     /// <summary>
-    /// Raised once, when the client's connection ends: with null when it closed the pipe, else with
-    /// what broke it (a refused handshake among them). Not raised when listening is cancelled.
+    /// Raised once, when the client's connection ends: with null when it closed the pipe, however
+    /// abruptly, else with what broke it (a refused handshake among them). Not raised when listening
+    /// is cancelled.
     /// </summary>
     public event EventHandler<Exception?>? Disconnected;
 
@@ -53,11 +54,9 @@ internal sealed class NamedPipeHost
             await HandshakeAsync(pipe, cancellationToken).ConfigureAwait(false);
             _pipe = pipe;
             var header = new byte[8];
-            // A close between frames is the client's normal goodbye.
-            while (await pipe.ReadAtLeastAsync(header, header.Length, throwOnEndOfStream: false, cancellationToken).ConfigureAwait(false) is var read && read > 0)
+            // The client closing the pipe ends the loop.
+            while (await pipe.ReadAtLeastAsync(header, header.Length, throwOnEndOfStream: false, cancellationToken).ConfigureAwait(false) == header.Length)
             {
-                if (read < header.Length)
-                    throw new EndOfStreamException();
                 var length = BitConverter.ToInt32(header, 4);
                 if (length < 0)
                     throw new InvalidDataException($"Frame length {length} is negative.");
@@ -69,6 +68,10 @@ internal sealed class NamedPipeHost
         catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
         {
             return;
+        }
+        catch (IOException) when (_pipe != null)
+        {
+            // The client left mid-frame, or with answers unread (the pipe reports a reset): it closed.
         }
         catch (Exception e)
         {
