@@ -8,10 +8,12 @@ using Avalonia.Input;
 using Avalonia.Reactive;
 using Avalonia.Threading;
 using CynoNor.DiagnosticsProtocol.Protocol;
+using CynoNor.DiagnosticsProtocol.Runtime;
 using CynoNor.DiagnosticsProtocol.Serialization;
 using CynoNor.DiagnosticsProtocol.Target;
 using CynoNor.DiagnosticsSupport.Avalonia;
 using CynoNor.DiagnosticsSupport.Avalonia.Controls;
+using CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups;
 using CynoNor.DiagnosticsSupport.Discovery;
 using CynoNor.DiagnosticsSupport.Protocol;
 using CynoNor.DiagnosticsSupport.Services;
@@ -99,6 +101,9 @@ public static class DeveloperTools
     /// </summary>
     private static void RegisterHandlers(DiagnosticsTargetSelector selector, Application application, string appName)
     {
+        // Shared by the handlers: values to protocol variants and back, and the application's top levels.
+        var converter = new AvnRuntimeObjectConverter(new VariantConverter(new AvnFrameworkVariantConverter()));
+        var topLevelGroup = new AvaloniaApplicationTopLevelGroup(application);
         var framework = new FrameworkInformation("Avalonia", typeof(Application).Assembly.GetName().Version!);
         selector.Register<ITargetService, TargetHandler>(
             new TargetHandler(() => appName, framework, SupportedFrameworkCompatibility.Any, selector));

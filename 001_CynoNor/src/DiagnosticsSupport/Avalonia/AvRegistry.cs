@@ -18,7 +18,7 @@ internal static class AvRegistry
     public static ObjectRegistry<RoutedEvent> RoutedEvents { get; } = new();
 
     [return: NotNullIfNotNull("property")]
-    public static PropertyReference? AsPropertyReference(AvaloniaProperty? property)
+    public static PropertyReference? AsPropertyReference(this AvaloniaProperty? property)
     {
         if (property is null)
         {

@@ -531,7 +531,7 @@ internal class AvnFrameworkVariantConverter : IFrameworkVariantConverter
             reader.Read();
             double h = GetDoubleSafe(ref reader);
             reader.Read();
-            return new RelativeRect(new(x, y, w, h), relative ? RelativeUnit.Relative : RelativeUnit.Absolute);
+            return new RelativeRect(new Rect(x, y, w, h), relative ? RelativeUnit.Relative : RelativeUnit.Absolute);
         }
         
         if (typeId == WellKnownTypes.Vector)

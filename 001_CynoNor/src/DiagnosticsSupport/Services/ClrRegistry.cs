@@ -62,7 +62,7 @@ internal static class ClrRegistry
     }
 
     [return: NotNullIfNotNull(nameof(type))]
-    public static TypeReference? AsTypeReference(Type? type)
+    public static TypeReference? AsTypeReference(this Type? type)
     {
         if (type is null)
             return null;
@@ -84,7 +84,7 @@ internal static class ClrRegistry
     /// Converts an object to an object reference. The object must have been previously registered.
     /// </summary>
     [return: NotNullIfNotNull(nameof(obj))]
-    public static RuntimeObjectReference? AsObjectReference(object? obj, string? displayPreview = null)
+    public static RuntimeObjectReference? AsObjectReference(this object? obj, string? displayPreview = null)
     {
         if (obj is null)
             return null;
@@ -99,7 +99,7 @@ internal static class ClrRegistry
     /// Converts an object to a null object reference.
     /// </summary>
     [return: NotNullIfNotNull(nameof(obj))]
-    public static RuntimeObjectReference? AsNullReference(object? obj, string? displayPreview = null)
+    public static RuntimeObjectReference? AsNullReference(this object? obj, string? displayPreview = null)
     {
         if (obj is null)
             return null;
@@ -111,7 +111,7 @@ internal static class ClrRegistry
             { DisplayPreview = displayPreview ?? (obj as Exception)?.Message };
     }
 
-    public static string? ToDisplayPreview(object? obj)
+    public static string? ToDisplayPreview(this object? obj)
     {
         if (obj is null)
             return null;

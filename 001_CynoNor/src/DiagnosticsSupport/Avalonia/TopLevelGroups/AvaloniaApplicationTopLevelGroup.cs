@@ -47,7 +47,9 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups
             {
                 case IClassicDesktopStyleApplicationLifetime desktop:
                     return new ClassicDesktopStyleApplicationLifetimeTopLevelGroup(desktop);
-                case ISingleTopLevelApplicationLifetime { TopLevel: { } topLevel }:
+                // TopLevel is public at run time only (Avalonia's reference assembly hides it).
+                case ISingleTopLevelApplicationLifetime single
+                    when typeof(ISingleTopLevelApplicationLifetime).GetProperty("TopLevel")?.GetValue(single) is TopLevel topLevel:
                     return new SingleViewTopLevelGroup(topLevel);
                 case ISingleViewApplicationLifetime { MainView: { } mainView }:
                 {
@@ -107,13 +109,22 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups
         /// when none is registered. They are read live, and no change is raised for them.
         /// </summary>
         public string? PlatformWindowing =>
-            AvaloniaLocator.Current.GetService<global::Avalonia.Platform.IWindowingPlatform>()?.GetType().FullName;
+            GetPlatformService(typeof(global::Avalonia.Platform.IWindowingPlatform))?.GetType().FullName;
 
         public string? PlatformRendering =>
-            AvaloniaLocator.Current.GetService<global::Avalonia.Platform.IPlatformRenderInterface>()?.GetType().FullName;
+            GetPlatformService(typeof(global::Avalonia.Platform.IPlatformRenderInterface))?.GetType().FullName;
 
         public string? PlatformGraphics =>
-            AvaloniaLocator.Current.GetService<global::Avalonia.Platform.IPlatformGraphics>()?.GetType().FullName;
+            GetPlatformService(typeof(global::Avalonia.Platform.IPlatformGraphics))?.GetType().FullName;
+
+        /// <summary>
+        /// AvaloniaLocator.Current is public at run time only (Avalonia's reference assembly hides it).
+        /// </summary>
+        private static object? GetPlatformService(Type serviceType)
+        {
+            var locator = typeof(AvaloniaLocator).GetProperty("Current")?.GetValue(null);
+            return locator?.GetType().GetMethod("GetService", [typeof(Type)])?.Invoke(locator, [serviceType]);
+        }
 
         public void Dispose()
         {

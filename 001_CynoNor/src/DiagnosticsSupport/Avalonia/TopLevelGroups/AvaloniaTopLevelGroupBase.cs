@@ -120,7 +120,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups
         private void OnEmbeddedControlRootLoaded(Control control, RoutedEventArgs e)
         {
             // An embedded root is recognised through its child's Loaded and Unloaded events.
-            if (control.VisualParent is not EmbeddableControlRoot embeddedControlRoot)
+            if (control.GetVisualParent() is not EmbeddableControlRoot embeddedControlRoot)
                 return;
 
             var topLevelInfo = GetOrAddEmbeddedTopLevelInfo(embeddedControlRoot);
@@ -138,7 +138,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups
 
         private void OnEmbeddedControlRootUnloaded(Control control, RoutedEventArgs args)
         {
-            if (control.VisualParent is not EmbeddableControlRoot embeddedControlRoot)
+            if (control.GetVisualParent() is not EmbeddableControlRoot embeddedControlRoot)
                 return;
             
             if (ClrRegistry.Object.TryGetKey(embeddedControlRoot, out var key)
