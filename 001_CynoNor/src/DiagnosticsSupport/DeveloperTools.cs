@@ -7,12 +7,17 @@ using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Reactive;
 using Avalonia.Threading;
+using CynoNor.DiagnosticsProtocol.Application;
+using CynoNor.DiagnosticsProtocol.Debugger;
+using CynoNor.DiagnosticsProtocol.Profiler;
 using CynoNor.DiagnosticsProtocol.Protocol;
 using CynoNor.DiagnosticsProtocol.Runtime;
 using CynoNor.DiagnosticsProtocol.Serialization;
 using CynoNor.DiagnosticsProtocol.Target;
+using CynoNor.DiagnosticsProtocol.Visual;
 using CynoNor.DiagnosticsSupport.Avalonia;
 using CynoNor.DiagnosticsSupport.Avalonia.Controls;
+using CynoNor.DiagnosticsSupport.Avalonia.Handlers;
 using CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups;
 using CynoNor.DiagnosticsSupport.Discovery;
 using CynoNor.DiagnosticsSupport.Protocol;
@@ -43,7 +48,7 @@ public static class DeveloperTools
         var logger = options.DiagnosticLogger ?? AvaloniaDiagnosticLogger.TryCreate();
         var appName = options.ApplicationName ?? typeof(T).FullName ?? typeof(T).Name;
 
-        var factory = CreateConnectionFactory(application, appName, new AvaloniaSynchronizationContext(), logger);
+        var factory = CreateConnectionFactory(application, appName, new AvaloniaSynchronizationContext(), logger, options.GetLoggerObservable());
         var manager = new DiagnosticsConnectionManager(
             new DiagnosticsConnectionManagerOptions { WaitForDebugger = options.WaitForDebugger },
             factory, new SingleInstanceLock(new ApplicationEnvironment()), logger);
@@ -86,10 +91,10 @@ public static class DeveloperTools
     /// Connections whose calls reach the application's handlers, run on the given (UI) context.
     /// </summary>
     internal static CoreRpcDiagnosticsConnectionFactory CreateConnectionFactory(Application application, string appName,
-        SynchronizationContext? uiContext, DiagnosticLogger? logger)
+        SynchronizationContext? uiContext, DiagnosticLogger? logger, ILoggerObservable[]? loggers = null)
     {
         var selector = new DiagnosticsTargetSelector();
-        RegisterHandlers(selector, application, appName);
+        RegisterHandlers(selector, application, appName, loggers ?? []);
         return new CoreRpcDiagnosticsConnectionFactory(selector, RpcClientContext.Instance,
             DevToolsSourceGenerationContext.Default, uiContext, logger);
     }
@@ -99,7 +104,7 @@ public static class DeveloperTools
     /// attach/transport one register theirs here: ITreeService, IRuntimeService, IVisualService,
     /// IApplicationService, IDebuggerService, IPerformanceService, ICompositionService.
     /// </summary>
-    private static void RegisterHandlers(DiagnosticsTargetSelector selector, Application application, string appName)
+    private static void RegisterHandlers(DiagnosticsTargetSelector selector, Application application, string appName, ILoggerObservable[] loggers)
     {
         // Shared by the handlers: values to protocol variants and back, and the application's top levels.
         var converter = new AvnRuntimeObjectConverter(new VariantConverter(new AvnFrameworkVariantConverter()));
@@ -107,6 +112,12 @@ public static class DeveloperTools
         var framework = new FrameworkInformation("Avalonia", typeof(Application).Assembly.GetName().Version!);
         selector.Register<ITargetService, TargetHandler>(
             new TargetHandler(() => appName, framework, SupportedFrameworkCompatibility.Any, selector));
+        selector.Register<IVisualService, VisualHandler>(new VisualHandler(converter));
+        // Breakpoints that log reach the tools through the application's log stream.
+        var debugger = new DebuggerHandler();
+        selector.Register<IDebuggerService, DebuggerHandler>(debugger);
+        selector.Register<IApplicationService, ApplicationHandler>(new ApplicationHandler(application, topLevelGroup, converter, [.. loggers, debugger]));
+        selector.Register<IPerformanceService, PerformanceHandler>(new PerformanceHandler(converter));
     }
 
     /// <summary>

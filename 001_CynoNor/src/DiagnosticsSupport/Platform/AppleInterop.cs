@@ -36,6 +36,12 @@ internal static partial class AppleInterop
     [DllImport(CoreFoundationLibrary)]
     private static extern void CFRelease(IntPtr ptr);
 
+    [DllImport(LibObjCLibrary)]
+    private static extern IntPtr objc_getClass(string name);
+
+    [DllImport(LibObjCLibrary)]
+    private static extern IntPtr sel_registerName(string name);
+
     /// <summary>
     /// Wrapper for sending an Objective-C message without parameters to an object 
     /// (which get's queried first by accessing the obj-c runtime)

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CynoNor.DiagnosticsProtocol.Application;
-using CynoNor.DiagnosticsProtocol.Primitives;
 using CynoNor.DiagnosticsProtocol.Runtime;
 using CynoNor.DiagnosticsSupport.Platform;
 using Microsoft.Extensions.Logging;
@@ -63,7 +62,7 @@ internal abstract class ApplicationHandlerBase : IApplicationService
 
     public Task<XamlReloadResult> ReloadXamlAsync(XamlReloadRequest request)
     {
-        // Any exception becomes a failed result with AppliedCount 0 and one Error diagnostic, so
+        // Any exception becomes a failed result with UpdatedInstanceCount 0 and one Error diagnostic, so
         // the caller never receives a faulted task.
         try
         {
@@ -74,14 +73,14 @@ internal abstract class ApplicationHandlerBase : IApplicationService
             string errorText = e.Message;
             return Task.FromResult(new XamlReloadResult(
                 Success: false,
-                AppliedCount: 0,
+                UpdatedInstanceCount: 0,
                 Diagnostics:
                 [
                     new XamlReloadDiagnostic(
                         Severity: XamlReloadSeverity.Error,
                         Message: e.Message)
                 ],
-                ErrorText: errorText));
+                ErrorMessage: errorText));
         }
     }
 

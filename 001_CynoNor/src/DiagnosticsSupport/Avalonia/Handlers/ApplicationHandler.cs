@@ -9,7 +9,6 @@ using Avalonia.Styling;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using CynoNor.DiagnosticsProtocol.Application;
-using CynoNor.DiagnosticsProtocol.Network;
 using CynoNor.DiagnosticsProtocol.Runtime;
 using CynoNor.DiagnosticsSupport.Services;
 using CynoNor.DiagnosticsSupport.Utilities;
@@ -131,9 +130,9 @@ internal partial class ApplicationHandler : ApplicationHandlerBase
                     parseDiagnostics.Add(new XamlReloadDiagnostic(
                         Severity: severity,
                         Message: diagnostic.Title,
-                        ErrorCode: diagnostic.Id,
-                        LineNumber: diagnostic.LineNumber,
-                        LinePosition: diagnostic.LinePosition));
+                        Code: diagnostic.Id,
+                        Line: diagnostic.LineNumber,
+                        Column: diagnostic.LinePosition));
 
                     // The original severity is returned unchanged, so the loader treats each
                     // diagnostic as it would without this handler.
@@ -161,7 +160,7 @@ internal partial class ApplicationHandler : ApplicationHandlerBase
                 }
                 return new XamlReloadResult(
                     Success: false,
-                    RebuiltCount: 0,
+                    UpdatedInstanceCount: 0,
                     Diagnostics: parseDiagnostics,
                     ErrorMessage: $"XAML parse error: {exception.Message}");
             }
@@ -170,7 +169,7 @@ internal partial class ApplicationHandler : ApplicationHandlerBase
             {
                 return new XamlReloadResult(
                     Success: false,
-                    RebuiltCount: 0,
+                    UpdatedInstanceCount: 0,
                     Diagnostics: new[] { new XamlReloadDiagnostic(XamlReloadSeverity.Error, "XAML parsing returned null") },
                     ErrorMessage: "XAML parsing returned null");
             }
@@ -261,14 +260,14 @@ internal partial class ApplicationHandler : ApplicationHandlerBase
 
             return new XamlReloadResult(
                 Success: reloadedCount > 0,
-                RebuiltCount: reloadedCount,
+                UpdatedInstanceCount: reloadedCount,
                 Diagnostics: diagnostics.Count > 0 ? diagnostics : null);
         }
         catch (Exception ex)
         {
             return new XamlReloadResult(
                 Success: false,
-                RebuiltCount: 0,
+                UpdatedInstanceCount: 0,
                 Diagnostics: new[] { new XamlReloadDiagnostic(XamlReloadSeverity.Error, ex.Message) },
                 ErrorMessage: ex.Message);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 
 #nullable enable
 
@@ -17,12 +18,32 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
     {
         private System.IDisposable? _subscription;
 
+        // Avalonia 12 keeps the input manager and the raw input members out of its reference
+        // assemblies; they are reached at run time by name.
+        [UnsafeAccessor(UnsafeAccessorKind.StaticMethod, Name = "get_Instance")]
+        private static extern IInputManager? GetInputManager([UnsafeAccessorType("Avalonia.Input.InputManager, Avalonia.Base")] object? inputManagerType);
+
+        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_PreProcess")]
+        private static extern IObservable<RawInputEventArgs> GetPreProcess(IInputManager inputManager);
+
+        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_Type")]
+        private static extern RawKeyEventType GetKeyEventType(RawKeyEventArgs input);
+
+        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_Modifiers")]
+        private static extern RawInputModifiers GetModifiers(RawKeyEventArgs input);
+
+        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_PhysicalKey")]
+        private static extern PhysicalKey GetPhysicalKey(RawKeyEventArgs input);
+
+        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "set_Handled")]
+        private static extern void SetHandled(RawInputEventArgs input, bool handled);
+
         /// <summary>
         /// Subscribes to input pre-processing only while at least one observer exists; if
         /// InputManager.Instance is null, no subscription is made.
         /// </summary>
         protected override void OnFirstSubscribed() =>
-            _subscription = InputManager.Instance?.PreProcess.Subscribe(this);
+            _subscription = GetInputManager(null) is { } inputManager ? GetPreProcess(inputManager).Subscribe(this) : null;
 
         protected override void OnLastUnsubscribed() =>
             _subscription?.Dispose();
@@ -33,9 +54,9 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
 
         public void OnNext(RawInputEventArgs input)
         {
-            if (input is RawKeyEventArgs keyInput && keyInput.Type == RawKeyEventType.KeyDown)
+            if (input is RawKeyEventArgs keyInput && GetKeyEventType(keyInput) == RawKeyEventType.KeyDown)
             {
-                var hotKey = new HotKey(keyInput.Modifiers, keyInput.PhysicalKey.ToString());
+                var hotKey = new HotKey(GetModifiers(keyInput), GetPhysicalKey(keyInput).ToString());
                 foreach (var observers in this)
                 {
                     // Lookup key is the HotKey's string form, built from modifiers plus physical
@@ -48,7 +69,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                         }
                         // Marks the press handled so the app does not also act on a matched
                         // hotkey.
-                        keyInput.Handled = true;
+                        SetHandled(keyInput, true);
                     }
                 }
             }
