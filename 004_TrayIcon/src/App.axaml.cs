@@ -18,7 +18,10 @@ public partial class App : Application
     {
         AvaloniaXamlLoader.Load(this);
 #if DEBUG
-        CynoNor.DiagnosticsSupport.DeveloperTools.SetupDevToolsFor(this);
+        var options = new CynoNor.DiagnosticsSupport.DeveloperToolsOptions();
+        // Avalonia's own log events reach the tools' log view.
+        options.AddAvaloniaLoggerObservable();
+        CynoNor.DiagnosticsSupport.DeveloperTools.SetupDevToolsFor(this, options);
 #endif
     }
 

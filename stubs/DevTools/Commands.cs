@@ -25,5 +25,12 @@ internal static class Commands
         }),
     };
 
+    // The visual, application, debugger and performance commands.
+    static Commands()
+    {
+        foreach (var command in ServiceCommands.All)
+            All.Add(command.Key, command.Value);
+    }
+
     public static void Print<T>(T value) => Console.WriteLine(JsonSerializer.Serialize(value, s_print.GetTypeInfo(typeof(T))));
 }
