@@ -17,9 +17,18 @@ internal class LogListener(ILoggerObservable[] observables, RuntimeObjectConvert
 {
     private IDisposable[] _subscriptions = [];
 
+    /// <summary>
+    /// The watchers, copied whenever one comes or goes: logs arrive on any thread.
+    /// </summary>
+    private ObserversListPerParam[] _watchers = [];
+
     public new IObservable<LogEntry> Get(LogEntryFilter? filter) => base.Get(filter ?? new LogEntryFilter());
 
     protected override void OnFirstSubscribed() => _subscriptions = observables.Select(o => o.Subscribe(this)).ToArray();
+
+    protected override void OnSubscribed(ObserversListPerParam watcher) => _watchers = this.ToArray();
+
+    protected override void OnUnsubscribed(ObserversListPerParam watcher) => _watchers = this.ToArray();
 
     protected override void OnLastUnsubscribed()
     {
@@ -28,11 +37,11 @@ internal class LogListener(ILoggerObservable[] observables, RuntimeObjectConvert
         _subscriptions = [];
     }
 
-    public bool IsEnabled(LogEntryVerbosity level, string area) => this.ToArray().Any(o => Accepts(o.Param, level, area));
+    public bool IsEnabled(LogEntryVerbosity level, string area) => _watchers.Any(o => Accepts(o.Param, level, area));
 
     public void Log(LogEntryVerbosity level, string area, object? source, string? messageTemplate, Exception? exception, params ReadOnlySpan<object?> propertyValues)
     {
-        var watchers = this.ToArray().Where(o => Accepts(o.Param, level, area)).ToArray();
+        var watchers = _watchers.Where(o => Accepts(o.Param, level, area)).ToArray();
         if (watchers.Length == 0)
             return;
 
