@@ -3,8 +3,10 @@
 using Avalonia.Reactive;
 using CoreRPC;
 using CynoNor.DiagnosticsProtocol.Protocol;
+using CynoNor.DiagnosticsProtocol.Runtime;
 using CynoNor.DiagnosticsProtocol.Serialization;
 using CynoNor.DiagnosticsProtocol.Target;
+using CynoNor.DiagnosticsProtocol.Tree;
 
 namespace DevTools;
 
@@ -21,6 +23,8 @@ internal sealed class Session : IAsyncDisposable
         Id = id;
         Transport = transport;
         Target = Service<ITargetService>();
+        Tree = Service<ITreeService>();
+        Runtime = Service<IRuntimeService>();
         // The app pings to see whether the tools are still there; each ping is answered.
         _pongs = Target.PingServer().Subscribe(new AnonymousObserver<PingPongMessage>(ping => _ = Target.PongClient(ping), _ => { }));
     }
@@ -28,6 +32,8 @@ internal sealed class Session : IAsyncDisposable
     public string Id { get; }
     public FramedClientTransport Transport { get; }
     public ITargetService Target { get; }
+    public ITreeService Tree { get; }
+    public IRuntimeService Runtime { get; }
 
     /// <summary>
     /// A proxy of one of the app's services, named as the app registers it.

@@ -128,7 +128,37 @@ public class RpcTests : IAsyncDisposable
         await Assert.ThrowsAsync<ObjectDisposedException>(() => client.GetProduct());
     }
 
+    [Fact]
+    public async Task Subscription_ends_on_the_context_its_calls_run_on()
+    {
+        var context = new ThreadPoolContext();
+        await using var handler = _engine.CreateRequestHandler(new Selector(_service), null, context, new ErrorText());
+        var client = _engine.CreateProxy<ITargetService>(new InProcessClientTransport(handler), new AvaloniaTargetNameExtractor());
+        var subscription = client.PingServer().Subscribe(new Collector());
+        for (var i = 0; i < 400 && _service.Pings.Count == 0; i++)
+            await Task.Delay(25);
+
+        subscription.Dispose();
+        for (var i = 0; i < 400 && _service.Pings.Count > 0; i++)
+            await Task.Delay(25);
+
+        Assert.Equal(0, _service.Pings.Count);
+        Assert.Same(context, _service.Pings.UnsubscribedOn);
+    }
+
     private static PingPongMessage Ping(string tag) => new(tag, DateTime.UnixEpoch);
+
+    /// <summary>
+    /// Runs what is posted on the thread pool, as the current context there.
+    /// </summary>
+    private sealed class ThreadPoolContext : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object? state) => ThreadPool.QueueUserWorkItem(_ =>
+        {
+            SetSynchronizationContext(this);
+            d(state);
+        });
+    }
 
     private async Task<MethodCallResult> Send(string json)
     {
@@ -216,10 +246,16 @@ public class RpcTests : IAsyncDisposable
             get { lock (_observers) return _observers.Count; }
         }
 
+        public SynchronizationContext? UnsubscribedOn { get; private set; }
+
         public IDisposable Subscribe(IObserver<T> observer)
         {
             lock (_observers) _observers.Add(observer);
-            return new Unsubscribe(() => { lock (_observers) _observers.Remove(observer); });
+            return new Unsubscribe(() =>
+            {
+                UnsubscribedOn = SynchronizationContext.Current;
+                lock (_observers) _observers.Remove(observer);
+            });
         }
 
         public void Publish(T value)

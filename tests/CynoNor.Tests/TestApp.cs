@@ -10,6 +10,7 @@ namespace CynoNor.Tests;
 /// </summary>
 public class TestApp : Application
 {
+    /// <summary>Skia draws, so that text is hit and images are encoded as in the app.</summary>
     public static AppBuilder BuildAvaloniaApp() =>
-        AppBuilder.Configure<TestApp>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+        AppBuilder.Configure<TestApp>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false }).WithInterFont();
 }

@@ -122,7 +122,7 @@ internal sealed class RequestHandler : IRequestHandler
             case StreamingMethodCallCommand.ObserverDispose:
                 if (!_streams.TryRemove(info.CallId, out var ended))
                     throw new ObjectDisposedException(DisposedMessage);
-                ended.Close(null);
+                await CloseOnContext(ended, null).ConfigureAwait(false);
                 await Respond(req, s => _serializer.SerializeResultAsync(s, null, typeof(void))).ConfigureAwait(false);
                 break;
 
@@ -156,14 +156,23 @@ internal sealed class RequestHandler : IRequestHandler
     /// <summary>
     /// Ends every live stream: an observer's client is told with DisposedException.
     /// </summary>
-    public ValueTask DisposeAsync()
+    public async ValueTask DisposeAsync()
     {
         _disposed = true;
         foreach (var id in _streams.Keys)
             if (_streams.TryRemove(id, out var stream))
-                stream.Close(new RemoteException { Type = nameof(ObjectDisposedException), Message = DisposedMessage });
-        return ValueTask.CompletedTask;
+                await CloseOnContext(stream, new RemoteException { Type = nameof(ObjectDisposedException), Message = DisposedMessage }).ConfigureAwait(false);
     }
+
+    /// <summary>
+    /// Ends a stream where its calls run: disposing a subscription reaches the target as a call does.
+    /// </summary>
+    private Task CloseOnContext(ILiveStream stream, RemoteException? farewell) =>
+        RunOnContext(() =>
+        {
+            stream.Close(farewell);
+            return Task.FromResult<object?>(null);
+        });
 
     private Task<object?> Invoke(MethodCall call, object? context) =>
         _interceptor?.Intercept(call, context, () => InvokeTarget(call)) ?? InvokeTarget(call);

@@ -11,8 +11,10 @@ using CynoNor.DiagnosticsProtocol.Protocol;
 using CynoNor.DiagnosticsProtocol.Runtime;
 using CynoNor.DiagnosticsProtocol.Serialization;
 using CynoNor.DiagnosticsProtocol.Target;
+using CynoNor.DiagnosticsProtocol.Tree;
 using CynoNor.DiagnosticsSupport.Avalonia;
 using CynoNor.DiagnosticsSupport.Avalonia.Controls;
+using CynoNor.DiagnosticsSupport.Avalonia.Handlers;
 using CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups;
 using CynoNor.DiagnosticsSupport.Discovery;
 using CynoNor.DiagnosticsSupport.Protocol;
@@ -89,7 +91,7 @@ public static class DeveloperTools
         SynchronizationContext? uiContext, DiagnosticLogger? logger)
     {
         var selector = new DiagnosticsTargetSelector();
-        RegisterHandlers(selector, application, appName);
+        RegisterHandlers(selector, application, appName, logger);
         return new CoreRpcDiagnosticsConnectionFactory(selector, RpcClientContext.Instance,
             DevToolsSourceGenerationContext.Default, uiContext, logger);
     }
@@ -99,7 +101,7 @@ public static class DeveloperTools
     /// attach/transport one register theirs here: ITreeService, IRuntimeService, IVisualService,
     /// IApplicationService, IDebuggerService, IPerformanceService, ICompositionService.
     /// </summary>
-    private static void RegisterHandlers(DiagnosticsTargetSelector selector, Application application, string appName)
+    private static void RegisterHandlers(DiagnosticsTargetSelector selector, Application application, string appName, DiagnosticLogger? logger)
     {
         // Shared by the handlers: values to protocol variants and back, and the application's top levels.
         var converter = new AvnRuntimeObjectConverter(new VariantConverter(new AvnFrameworkVariantConverter()));
@@ -107,6 +109,11 @@ public static class DeveloperTools
         var framework = new FrameworkInformation("Avalonia", typeof(Application).Assembly.GetName().Version!);
         selector.Register<ITargetService, TargetHandler>(
             new TargetHandler(() => appName, framework, SupportedFrameworkCompatibility.Any, selector));
+        selector.Register<ITreeService, TreeHandler>(new TreeHandler(
+            [new AvaloniaElementTree(topLevelGroup, ElementTreeKind.Logical), new AvaloniaElementTree(topLevelGroup, ElementTreeKind.Visual)],
+            new OverlayInspectListener()));
+        // Avalonia's properties win over the CLR properties of the same name.
+        selector.Register<IRuntimeService, RuntimeHandler>(new RuntimeHandler(converter, [new AvaloniaPropertyHandler(), new ClrPropertyHandler()], logger));
     }
 
     /// <summary>

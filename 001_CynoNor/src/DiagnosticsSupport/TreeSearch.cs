@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 
 namespace CynoNor.DiagnosticsSupport;
@@ -26,6 +27,13 @@ internal abstract class TreeSearchProcessor<TElement, TItemId>
 	{
 		private readonly List<TElement> _foundItemsWithinScope;
 		private readonly TreeSearchProcessor<TElement, TItemId> _processor;
+
+		public SearchState(TreeSearchProcessor<TElement, TItemId> processor, TreeSearchRequest<TItemId> request, List<TElement> found)
+		{
+			_processor = processor;
+			Request = request;
+			_foundItemsWithinScope = found;
+		}
 
 		public TreeSearchRequest<TItemId> Request { get; }
 
@@ -92,6 +100,35 @@ internal abstract class TreeSearchProcessor<TElement, TItemId>
 			_foundItemsWithinScope.Clear();
 		}
 	}
+
+	/// <summary>
+	/// The same scope and term as the last search step to the next match (the previous one, going
+	/// back) among those found then, stepping over any that no longer match; another scope or term
+	/// searches anew, from the first match (the last, going back).
+	/// </summary>
+	public TreeSearchResponse<TItemId> PerformSearch(TreeSearchRequest<TItemId> request)
+	{
+		bool NoLongerMatches(TElement element) => !Predicate(element, request.SearchTerm);
+
+		if (_searchState is { } state
+			&& state.Request.ScopeNodeId.Equals(request.ScopeNodeId)
+			&& state.Request.SearchTerm == request.SearchTerm)
+		{
+			return (request.Forward ? state.GetNext(NoLongerMatches) : state.GetPrevious(NoLongerMatches)) ?? TreeSearchResponse<TItemId>.Empty;
+		}
+
+		Reset();
+		_searchState = null;
+		if (!TryGetElementNode(request.ScopeNodeId, out var root) || root is null)
+			return TreeSearchResponse<TItemId>.Empty;
+
+		_searchState = state = new SearchState(this, request,
+			EnumerateChildren(root).Where(element => Predicate(element, request.SearchTerm)).ToList());
+		return (request.Forward ? state.GetCurrent() : state.GetPrevious(NoLongerMatches)) ?? TreeSearchResponse<TItemId>.Empty;
+	}
+
+	protected static bool SearchContains(string? text, string searchTerm) =>
+		text?.Contains(searchTerm, StringComparison.OrdinalIgnoreCase) == true;
 
 	protected abstract IEnumerable<TElement> EnumerateChildren(TElement root);
 

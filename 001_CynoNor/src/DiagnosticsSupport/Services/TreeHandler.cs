@@ -194,7 +194,7 @@ internal sealed class TreeHandler : ITreeService
                                 (!request.StopOnNextTemplate || !newTemplateRoot) && depth <= maxDepth,
                             0,
                             includeContentPreview: request.IncludeContentPreview,
-                            parentId: request.NodeId);
+                            parentOverride: request.NodeId);
                     children.Add(child);
                 }
             }

@@ -11,8 +11,9 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Controls;
 
 /// <summary>
 /// What the developer tools draw over a top level: the highlighted control with its margin,
-/// border, padding and content, rulers and extension lines. One per adorner layer, made on first
-/// use; it takes no input, and is left out of the trees the tools are shown.
+/// border, padding and content, rulers and extension lines, and its InfoToolTip below it. One per
+/// adorner layer, made on first use; it takes no input, and is left out of the trees the tools are
+/// shown.
 /// </summary>
 internal class DiagnosticsOverlayLayer : Canvas
 {
@@ -32,12 +33,14 @@ internal class DiagnosticsOverlayLayer : Canvas
     private static readonly List<WeakReference<DiagnosticsOverlayLayer>> s_layers = [];
 
     private readonly Highlight _highlight = new();
+    private readonly InfoToolTip _toolTip = new() { IsVisible = false };
 
     public DiagnosticsOverlayLayer()
     {
         IsHitTestVisible = false;
         SetValue(IsDebugOverlayProperty, true);
         Children.Add(_highlight);
+        Children.Add(_toolTip);
     }
 
     /// <summary>
@@ -51,6 +54,8 @@ internal class DiagnosticsOverlayLayer : Canvas
             return layer;
 
         layer = new DiagnosticsOverlayLayer();
+        // Adorning the top level, the layer is arranged over all of it.
+        AdornerLayer.SetAdornedElement(layer, TopLevel.GetTopLevel(visual));
         adornerLayer.Children.Add(layer);
         lock (s_layers)
         {
@@ -80,12 +85,22 @@ internal class DiagnosticsOverlayLayer : Canvas
         _highlight.Control = control;
         _highlight.Config = config ?? new HighlightConfig();
         _highlight.InvalidateVisual();
+
+        _toolTip.IsVisible = _highlight.Config.ShowInfo && control.TransformToVisual(this) is not null;
+        if (_toolTip.IsVisible)
+        {
+            var bounds = new Rect(control.Bounds.Size).TransformToAABB(control.TransformToVisual(this)!.Value);
+            _toolTip.DataContext = new InfoToolTipModel(control, withProperties: true);
+            _toolTip.Measure(Size.Infinity);
+            _toolTip.MoveAndResize(bounds.BottomLeft, _toolTip.DesiredSize);
+        }
     }
 
     public void Clear()
     {
         _highlight.Control = null;
         _highlight.InvalidateVisual();
+        _toolTip.IsVisible = false;
     }
 
     protected override Size ArrangeOverride(Size finalSize)

@@ -15,9 +15,11 @@ using Avalonia.VisualTree;
 namespace CynoNor.DiagnosticsSupport.Avalonia.Controls
 {
     /// <summary>
-    /// A control which shows rich tool tips for arbitrary values.
+    /// A control which shows rich tool tips for arbitrary values. It is placed by the
+    /// DiagnosticsOverlayLayer, a Canvas, through MoveAndResize (IManagedPopupPositionerPopup's members
+    /// stay, but the interface is not implementable outside Avalonia's own assemblies).
     /// </summary>
-    internal class InfoToolTip : UserControl, IManagedPopupPositionerPopup
+    internal partial class InfoToolTip : UserControl
     {
         static InfoToolTip()
         {
@@ -37,7 +39,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Controls
             
             // Feeds the SystemAccentColor resource used for the type name; the top level is only
             // reachable once attached, and without one the resource becomes null.
-            Resources["SystemAccentColor"] = TopLevel.GetTopLevel(this)?.PlatformSettings?.GetColorValues().AccentColor1;
+            Resources["SystemAccentColor"] = TopLevel.GetTopLevel(this) is null ? null : global::Avalonia.Application.Current?.PlatformSettings?.GetColorValues().AccentColor1;
         }
         
         /// <summary>
@@ -55,11 +57,5 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Controls
         public Rect ParentClientAreaScreenGeometry => Parent is Panel p ? p.Bounds : default;
 
         public double Scaling => 1;
-        
-        public void InitializeComponent(bool loadXaml = true)
-        {
-           if (loadXaml) global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
-            
-        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data;
@@ -65,15 +66,19 @@ internal static class AvnPropertyHelper
         return field;
     }
 
+    // AvaloniaPropertyValue's constructor is public at run time only (Avalonia's reference assembly hides it).
+    [UnsafeAccessor(UnsafeAccessorKind.Constructor)]
+    private static extern AvaloniaPropertyValue NewAvaloniaPropertyValue(AvaloniaProperty property, object? value, BindingPriority priority, string? diagnostic, bool isOverriddenCurrentValue);
+
     public static AvaloniaPropertyValue? TryGetVirtualPropertyValue(AvaloniaObject avaloniaObject, AvaloniaProperty property)
     {
         if (avaloniaObject is global::Avalonia.Controls.Grid grid)
         {
             if (property == Grid.ColumnDefinitionsProperty)
-                return new AvaloniaPropertyValue(property, grid.ColumnDefinitions,  BindingPriority.LocalValue, null, true);
+                return NewAvaloniaPropertyValue(property, grid.ColumnDefinitions,  BindingPriority.LocalValue, null, true);
 
             if (property == Grid.RowDefinitionsProperty)
-                return new AvaloniaPropertyValue(property, grid.RowDefinitions,  BindingPriority.LocalValue, null, true);
+                return NewAvaloniaPropertyValue(property, grid.RowDefinitions,  BindingPriority.LocalValue, null, true);
         }
 
         return null;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
 using Avalonia;
@@ -30,6 +31,31 @@ internal class OverlayInspectListener :
     private IDisposable? _inputSubscription;
     private IDisposable? _focusSubscription;
     private DispatcherOperation? _inspectNotification;
+
+    // The raw input members are public at run time only (Avalonia's reference assembly hides them).
+    [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_InputHitTestResult")]
+    private static extern (IInputElement? element, IInputElement? firstEnabledAncestor) GetInputHitTestResult(RawPointerEventArgs e);
+
+    [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_Type")]
+    private static extern RawPointerEventType GetType(RawPointerEventArgs e);
+
+    [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_Root")]
+    private static extern IInputRoot GetRoot(RawInputEventArgs e);
+
+    [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "set_Handled")]
+    private static extern void SetHandled(RawInputEventArgs e, bool handled);
+
+    /// <summary>
+    /// The input manager's raw input before it is processed; the manager is internal to Avalonia.
+    /// </summary>
+    private static IObservable<RawInputEventArgs> PreProcess
+    {
+        get
+        {
+            var manager = Type.GetType("Avalonia.Input.InputManager, Avalonia.Base")!.GetProperty("Instance")!.GetValue(null);
+            return (IObservable<RawInputEventArgs>)typeof(IInputManager).GetProperty("PreProcess")!.GetValue(manager)!;
+        }
+    }
 
 
     public IObservable<InspectEvent> Inspect(InspectParams inspectParams, IElementTree tree)
@@ -77,7 +103,7 @@ internal class OverlayInspectListener :
     {
         // Input and focus hooks are attached only while at least one observer exists, and detached
         // with the last one.
-        _inputSubscription = InputManager.Instance!.PreProcess.Subscribe(this);
+        _inputSubscription = PreProcess.Subscribe(this);
         _focusSubscription = InputElement.GotFocusEvent.Raised.Subscribe(this);
         base.OnFirstSubscribed();
     }
@@ -118,8 +144,8 @@ internal class OverlayInspectListener :
     {
         if (value is RawPointerEventArgs rawPointer)
         {
-            var visual = rawPointer.InputHitTestResult.visual as InputElement;
-            switch (rawPointer.Type)
+            var visual = GetInputHitTestResult(rawPointer).element as InputElement;
+            switch (GetType(rawPointer))
             {
                 case RawPointerEventType.Move
                     or RawPointerEventType.TouchUpdate:
@@ -129,7 +155,7 @@ internal class OverlayInspectListener :
                     }
                     // A hover never marks input handled, so the app still sees pointer moves while
                     // highlighting.
-                    value.Handled = RaiseInspectEvent(visual, false);
+                    SetHandled(value, RaiseInspectEvent(visual, false));
                     break;
 
                 case RawPointerEventType.LeftButtonDown
@@ -138,10 +164,10 @@ internal class OverlayInspectListener :
                     {
                         break;
                     }
-                    value.Handled = RaiseInspectEvent(visual, true);
+                    SetHandled(value, RaiseInspectEvent(visual, true));
                     break;
                 case RawPointerEventType.LeaveWindow:
-                    if (rawPointer.Root is not Visual root)
+                    if (GetRoot(rawPointer) is not Visual root)
                     {
                         break;
                     }
