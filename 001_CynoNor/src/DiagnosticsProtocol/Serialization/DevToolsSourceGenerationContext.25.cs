@@ -56,6 +56,7 @@ namespace CynoNor.DiagnosticsProtocol.Serialization;
 [JsonSerializable(typeof(IReadOnlyCollection<TypeDefinition>))]
 [JsonSerializable(typeof(InspectParams))]
 [JsonSerializable(typeof(IEnumerable<TreeNode>))]
+[JsonSerializable(typeof(IEnumerable<TypeId>))]
 [JsonSerializable(typeof(IReadOnlyCollection<EventDefinition>))]
 // Events
 [JsonSerializable(typeof(RoutedEventRaisedParams))]

@@ -707,6 +707,10 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
             {
                 return Create_IReadOnlyListTypeId(options);
             }
+            if (type == typeof(global::System.Collections.Generic.IEnumerable<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>))
+            {
+                return Create_IEnumerableTypeId(options);
+            }
             if (type == typeof(global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.ValueVariant>))
             {
                 return Create_IReadOnlyListValueVariant(options);
@@ -1908,6 +1912,49 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
         }
 
         private void IReadOnlyListTypeIdSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>? value)
+        {
+            if (value is null)
+            {
+                writer.WriteNullValue();
+                return;
+            }
+
+            writer.WriteStartArray();
+
+            foreach (global::CynoNor.DiagnosticsProtocol.Runtime.TypeId element in value)
+            {
+                TypeIdSerializeHandler(writer, element);
+            }
+
+            writer.WriteEndArray();
+        }
+
+        #nullable disable annotations
+        public global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IEnumerable<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>> IEnumerableTypeId
+        #nullable enable annotations
+        {
+            get => _IEnumerableTypeId ??= (global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IEnumerable<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>>)Options.GetTypeInfo(typeof(global::System.Collections.Generic.IEnumerable<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>));
+        }
+
+        private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IEnumerable<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>> Create_IEnumerableTypeId(global::System.Text.Json.JsonSerializerOptions options)
+        {
+            if (!TryGetTypeInfoForRuntimeCustomConverter<global::System.Collections.Generic.IEnumerable<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IEnumerable<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>> jsonTypeInfo))
+            {
+                var info = new global::System.Text.Json.Serialization.Metadata.JsonCollectionInfoValues<global::System.Collections.Generic.IEnumerable<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>>
+                {
+                    ObjectCreator = null,
+                    SerializeHandler = IEnumerableTypeIdSerializeHandler
+                };
+
+                jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateIEnumerableInfo<global::System.Collections.Generic.IEnumerable<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>, global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>(options, info);
+                jsonTypeInfo.NumberHandling = null;
+            }
+
+            jsonTypeInfo.OriginatingResolver = this;
+            return jsonTypeInfo;
+        }
+
+        private void IEnumerableTypeIdSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.Collections.Generic.IEnumerable<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>? value)
         {
             if (value is null)
             {

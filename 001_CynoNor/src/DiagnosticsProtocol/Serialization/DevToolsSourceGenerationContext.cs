@@ -212,6 +212,7 @@ namespace CynoNor.DiagnosticsProtocol.Serialization
     private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Application.XamlReloadDiagnostic>> _IReadOnlyListXamlReloadDiagnostic;
     private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Profiler.PerformanceMetricValue>> _IReadOnlyListPerformanceMetricValue;
     private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>> _IReadOnlyListTypeId;
+    private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IEnumerable<global::CynoNor.DiagnosticsProtocol.Runtime.TypeId>> _IEnumerableTypeId;
     private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Runtime.ValueVariant>> _IReadOnlyListValueVariant;
     private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Tree.TreeNode>> _IReadOnlyListTreeNode;
     private global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::System.Collections.Generic.IReadOnlyList<global::CynoNor.DiagnosticsProtocol.Visual.ValueStoreDiagnosticFrame>> _IReadOnlyListValueStoreDiagnosticFrame;

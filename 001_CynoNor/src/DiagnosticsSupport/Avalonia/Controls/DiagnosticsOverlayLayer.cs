@@ -54,8 +54,6 @@ internal class DiagnosticsOverlayLayer : Canvas
             return layer;
 
         layer = new DiagnosticsOverlayLayer();
-        // Adorning the top level, the layer is arranged over all of it.
-        AdornerLayer.SetAdornedElement(layer, TopLevel.GetTopLevel(visual));
         adornerLayer.Children.Add(layer);
         lock (s_layers)
         {
@@ -101,6 +99,15 @@ internal class DiagnosticsOverlayLayer : Canvas
         _highlight.Control = null;
         _highlight.InvalidateVisual();
         _toolTip.IsVisible = false;
+    }
+
+    /// <summary>
+    /// The layer asks for all the room its adorner layer has, which arranges it at the size it asks.
+    /// </summary>
+    protected override Size MeasureOverride(Size availableSize)
+    {
+        var size = base.MeasureOverride(availableSize);
+        return double.IsInfinity(availableSize.Width) || double.IsInfinity(availableSize.Height) ? size : availableSize;
     }
 
     protected override Size ArrangeOverride(Size finalSize)
