@@ -15,6 +15,7 @@ using CynoNor.DiagnosticsProtocol.Runtime;
 using CynoNor.DiagnosticsProtocol.Serialization;
 using CynoNor.DiagnosticsProtocol.Target;
 using CynoNor.DiagnosticsProtocol.Visual;
+using CynoNor.DiagnosticsProtocol.Tree;
 using CynoNor.DiagnosticsSupport.Avalonia;
 using CynoNor.DiagnosticsSupport.Avalonia.Controls;
 using CynoNor.DiagnosticsSupport.Avalonia.Handlers;
@@ -94,17 +95,16 @@ public static class DeveloperTools
         SynchronizationContext? uiContext, DiagnosticLogger? logger, ILoggerObservable[]? loggers = null)
     {
         var selector = new DiagnosticsTargetSelector();
-        RegisterHandlers(selector, application, appName, loggers ?? []);
+        RegisterHandlers(selector, application, appName, logger, loggers ?? []);
         return new CoreRpcDiagnosticsConnectionFactory(selector, RpcClientContext.Instance,
             DevToolsSourceGenerationContext.Default, uiContext, logger);
     }
 
     /// <summary>
-    /// The services the developer tools can call, one handler each. The issues after the
-    /// attach/transport one register theirs here: ITreeService, IRuntimeService, IVisualService,
-    /// IApplicationService, IDebuggerService, IPerformanceService, ICompositionService.
+    /// The services the developer tools can call, one handler each (ICompositionService has none:
+    /// its handler stays out of the build, see the README).
     /// </summary>
-    private static void RegisterHandlers(DiagnosticsTargetSelector selector, Application application, string appName, ILoggerObservable[] loggers)
+    private static void RegisterHandlers(DiagnosticsTargetSelector selector, Application application, string appName, DiagnosticLogger? logger, ILoggerObservable[] loggers)
     {
         // Shared by the handlers: values to protocol variants and back, and the application's top levels.
         var converter = new AvnRuntimeObjectConverter(new VariantConverter(new AvnFrameworkVariantConverter()));
@@ -112,6 +112,11 @@ public static class DeveloperTools
         var framework = new FrameworkInformation("Avalonia", typeof(Application).Assembly.GetName().Version!);
         selector.Register<ITargetService, TargetHandler>(
             new TargetHandler(() => appName, framework, SupportedFrameworkCompatibility.Any, selector));
+        selector.Register<ITreeService, TreeHandler>(new TreeHandler(
+            [new AvaloniaElementTree(topLevelGroup, ElementTreeKind.Logical), new AvaloniaElementTree(topLevelGroup, ElementTreeKind.Visual)],
+            new OverlayInspectListener()));
+        // Avalonia's properties win over the CLR properties of the same name.
+        selector.Register<IRuntimeService, RuntimeHandler>(new RuntimeHandler(converter, [new AvaloniaPropertyHandler(), new ClrPropertyHandler()], logger));
         selector.Register<IVisualService, VisualHandler>(new VisualHandler(converter));
         // Breakpoints that log reach the tools through the application's log stream.
         var debugger = new DebuggerHandler();
