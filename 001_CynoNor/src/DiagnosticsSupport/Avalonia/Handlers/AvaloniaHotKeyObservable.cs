@@ -18,14 +18,8 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
     {
         private System.IDisposable? _subscription;
 
-        // Avalonia 12 keeps the input manager and the raw input members out of its reference
-        // assemblies; they are reached at run time by name.
-        [UnsafeAccessor(UnsafeAccessorKind.StaticMethod, Name = "get_Instance")]
-        private static extern IInputManager? GetInputManager([UnsafeAccessorType("Avalonia.Input.InputManager, Avalonia.Base")] object? inputManagerType);
-
-        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_PreProcess")]
-        private static extern IObservable<RawInputEventArgs> GetPreProcess(IInputManager inputManager);
-
+        // Avalonia 12 keeps the raw input members out of its reference assemblies; they are reached
+        // at run time by name (see AvaloniaInput).
         [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_Type")]
         private static extern RawKeyEventType GetKeyEventType(RawKeyEventArgs input);
 
@@ -35,15 +29,12 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
         [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_PhysicalKey")]
         private static extern PhysicalKey GetPhysicalKey(RawKeyEventArgs input);
 
-        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "set_Handled")]
-        private static extern void SetHandled(RawInputEventArgs input, bool handled);
-
         /// <summary>
         /// Subscribes to input pre-processing only while at least one observer exists; if
         /// InputManager.Instance is null, no subscription is made.
         /// </summary>
         protected override void OnFirstSubscribed() =>
-            _subscription = GetInputManager(null) is { } inputManager ? GetPreProcess(inputManager).Subscribe(this) : null;
+            _subscription = AvaloniaInput.PreProcess?.Subscribe(this);
 
         protected override void OnLastUnsubscribed() =>
             _subscription?.Dispose();
@@ -69,7 +60,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                         }
                         // Marks the press handled so the app does not also act on a matched
                         // hotkey.
-                        SetHandled(keyInput, true);
+                        AvaloniaInput.SetHandled(keyInput, true);
                     }
                 }
             }

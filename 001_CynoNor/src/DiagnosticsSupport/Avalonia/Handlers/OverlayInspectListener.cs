@@ -42,21 +42,6 @@ internal class OverlayInspectListener :
     [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_Root")]
     private static extern IInputRoot GetRoot(RawInputEventArgs e);
 
-    [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "set_Handled")]
-    private static extern void SetHandled(RawInputEventArgs e, bool handled);
-
-    /// <summary>
-    /// The input manager's raw input before it is processed; the manager is internal to Avalonia.
-    /// </summary>
-    private static IObservable<RawInputEventArgs> PreProcess
-    {
-        get
-        {
-            var manager = Type.GetType("Avalonia.Input.InputManager, Avalonia.Base")!.GetProperty("Instance")!.GetValue(null);
-            return (IObservable<RawInputEventArgs>)typeof(IInputManager).GetProperty("PreProcess")!.GetValue(manager)!;
-        }
-    }
-
 
     public IObservable<InspectEvent> Inspect(InspectParams inspectParams, IElementTree tree)
     {
@@ -103,7 +88,7 @@ internal class OverlayInspectListener :
     {
         // Input and focus hooks are attached only while at least one observer exists, and detached
         // with the last one.
-        _inputSubscription = PreProcess.Subscribe(this);
+        _inputSubscription = AvaloniaInput.PreProcess!.Subscribe(this);
         _focusSubscription = InputElement.GotFocusEvent.Raised.Subscribe(this);
         base.OnFirstSubscribed();
     }
@@ -155,7 +140,7 @@ internal class OverlayInspectListener :
                     }
                     // A hover never marks input handled, so the app still sees pointer moves while
                     // highlighting.
-                    SetHandled(value, RaiseInspectEvent(visual, false));
+                    AvaloniaInput.SetHandled(value, RaiseInspectEvent(visual, false));
                     break;
 
                 case RawPointerEventType.LeftButtonDown
@@ -164,7 +149,7 @@ internal class OverlayInspectListener :
                     {
                         break;
                     }
-                    SetHandled(value, RaiseInspectEvent(visual, true));
+                    AvaloniaInput.SetHandled(value, RaiseInspectEvent(visual, true));
                     break;
                 case RawPointerEventType.LeaveWindow:
                     if (GetRoot(rawPointer) is not Visual root)
