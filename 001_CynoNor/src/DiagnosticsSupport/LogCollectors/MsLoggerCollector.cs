@@ -1,6 +1,6 @@
 using System;
-using System.Collections.Generic;
 using CynoNor.DiagnosticsProtocol.Application;
+using CynoNor.DiagnosticsSupport.Logging;
 using Microsoft.Extensions.Logging;
 
 namespace CynoNor.DiagnosticsSupport.LogCollectors;
@@ -12,32 +12,13 @@ namespace CynoNor.DiagnosticsSupport.LogCollectors;
 public sealed class MsLoggerCollector(LogLevel minLevel) : ILoggerProvider, ILoggerObservable
 {
     private readonly LogLevel _minLevel = minLevel;
-    private readonly List<ILoggerObserver> _observers = [];
+    private readonly LoggerObservers _observers = new();
 
     public ILogger CreateLogger(string categoryName) => new CollectorLogger(this, categoryName);
 
-    public IDisposable Subscribe(ILoggerObserver observer)
-    {
-        lock (_observers)
-            _observers.Add(observer);
-        return DiagnosticsProtocol.Disposable.Create(() =>
-        {
-            lock (_observers)
-                _observers.Remove(observer);
-        });
-    }
+    public IDisposable Subscribe(ILoggerObserver observer) => _observers.Subscribe(observer);
 
-    public void Dispose()
-    {
-        lock (_observers)
-            _observers.Clear();
-    }
-
-    private ILoggerObserver[] Snapshot()
-    {
-        lock (_observers)
-            return _observers.ToArray();
-    }
+    public void Dispose() => _observers.Clear();
 
     /// <summary>
     /// Trace and Debug map to Verbose and Debug, and so on up to Critical as Fatal.
@@ -49,14 +30,14 @@ public sealed class MsLoggerCollector(LogLevel minLevel) : ILoggerProvider, ILog
         public IDisposable? BeginScope<TState>(TState state) where TState : notnull => null;
 
         public bool IsEnabled(LogLevel logLevel) =>
-            logLevel >= owner._minLevel && logLevel != LogLevel.None && owner.Snapshot().Length > 0;
+            logLevel >= owner._minLevel && logLevel != LogLevel.None && owner._observers.Current.Length > 0;
 
         public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception? exception, Func<TState, Exception?, string> formatter)
         {
             if (!IsEnabled(logLevel))
                 return;
             var verbosity = ToVerbosity(logLevel);
-            foreach (var observer in owner.Snapshot())
+            foreach (var observer in owner._observers.Current)
                 if (observer.IsEnabled(verbosity, category))
                     observer.Log(verbosity, category, null, formatter(state, exception), exception);
         }

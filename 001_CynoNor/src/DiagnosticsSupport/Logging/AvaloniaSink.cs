@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Avalonia.Logging;
 using CynoNor.DiagnosticsProtocol.Application;
 
@@ -13,39 +12,29 @@ public sealed class AvaloniaSink : ILogSink, ILoggerObservable
 {
     public static AvaloniaSink Instance { get; } = new();
 
-    private readonly List<ILoggerObserver> _observers = [];
+    private readonly LoggerObservers _observers = new();
     private ILogSink? _inner;
 
     private AvaloniaSink()
     {
     }
 
-    public IDisposable Subscribe(ILoggerObserver observer)
-    {
-        lock (_observers)
+    public IDisposable Subscribe(ILoggerObserver observer) =>
+        _observers.Subscribe(observer, () =>
         {
-            if (_observers.Count == 0)
-            {
-                _inner = Logger.Sink;
-                Logger.Sink = this;
-            }
-            _observers.Add(observer);
-        }
-        return DiagnosticsProtocol.Disposable.Create(() =>
+            _inner = Logger.Sink;
+            Logger.Sink = this;
+        }, () =>
         {
-            lock (_observers)
-            {
-                if (_observers.Remove(observer) && _observers.Count == 0 && Logger.Sink == this)
-                    Logger.Sink = _inner;
-            }
+            if (Logger.Sink == this)
+                Logger.Sink = _inner;
         });
-    }
 
     public bool IsEnabled(LogEventLevel level, string area)
     {
         if (_inner?.IsEnabled(level, area) == true)
             return true;
-        foreach (var observer in Snapshot())
+        foreach (var observer in _observers.Current)
             if (observer.IsEnabled((LogEntryVerbosity)level, area))
                 return true;
         return false;
@@ -58,14 +47,8 @@ public sealed class AvaloniaSink : ILogSink, ILoggerObservable
     {
         if (_inner?.IsEnabled(level, area) == true)
             _inner.Log(level, area, source, messageTemplate, propertyValues);
-        foreach (var observer in Snapshot())
+        foreach (var observer in _observers.Current)
             if (observer.IsEnabled((LogEntryVerbosity)level, area))
                 observer.Log((LogEntryVerbosity)level, area, source, messageTemplate, null, propertyValues);
-    }
-
-    private ILoggerObserver[] Snapshot()
-    {
-        lock (_observers)
-            return _observers.ToArray();
     }
 }
