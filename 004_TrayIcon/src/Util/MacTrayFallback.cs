@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using static TrayIcon.Util.OSNotification.MacNative;
 
 namespace TrayIcon.Util
 {
@@ -12,18 +13,6 @@ namespace TrayIcon.Util
         private const long NSApplicationActivationPolicyAccessory = 1;
         private const double NSVariableStatusItemLength = -1;
 
-        [DllImport("/usr/lib/libobjc.A.dylib")]
-        private static extern nint objc_getClass(string name);
-
-        [DllImport("/usr/lib/libobjc.A.dylib")]
-        private static extern nint sel_registerName(string name);
-
-        [DllImport("/usr/lib/libobjc.A.dylib", EntryPoint = "objc_msgSend")]
-        private static extern nint SendIntPtr(nint receiver, nint selector);
-
-        [DllImport("/usr/lib/libobjc.A.dylib", EntryPoint = "objc_msgSend")]
-        private static extern void SendVoid(nint receiver, nint selector, nint argument);
-
         [DllImport("/usr/lib/libobjc.A.dylib", EntryPoint = "objc_msgSend")]
         private static extern void SendVoidLong(nint receiver, nint selector, long argument);
 
@@ -32,9 +21,6 @@ namespace TrayIcon.Util
 
         [DllImport("/usr/lib/libobjc.A.dylib", EntryPoint = "objc_msgSend")]
         private static extern nint SendIntPtr3(nint receiver, nint selector, nint first, nint second, nint third);
-
-        [DllImport("/usr/lib/libobjc.A.dylib", EntryPoint = "objc_msgSend", CharSet = CharSet.Ansi)]
-        private static extern nint SendUtf8String(nint receiver, nint selector, [MarshalAs(UnmanagedType.LPUTF8Str)] string argument);
 
         public static void Run()
         {
@@ -65,12 +51,6 @@ namespace TrayIcon.Util
             SendVoid(statusItem, sel_registerName("setMenu:"), menu);
 
             SendIntPtr(app, sel_registerName("run"));
-        }
-
-        private static nint CreateNSString(string value)
-        {
-            nint alloc = SendIntPtr(objc_getClass("NSString"), sel_registerName("alloc"));
-            return SendUtf8String(alloc, sel_registerName("initWithUTF8String:"), value);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace TrayIcon.Util
 {
     public static class OSNotification
     {
-        private static class MacNative
+        internal static class MacNative
         {
             [DllImport("/usr/lib/libobjc.A.dylib")]
             public static extern nint objc_getClass(string name);
