@@ -181,7 +181,9 @@ internal sealed class AvaloniaPropertyHandler : IFrameworkPropertyHandler
     }
 
     public IObservable<MemberId> OnPropertyChanged(object obj, IEnumerable<MemberId> properties) =>
-        obj is AvaloniaObject target ? new PropertyChanges(target, properties.ToHashSet()) : Observable.Empty<MemberId>();
+        obj is AvaloniaObject target
+            ? new PropertyChanges(target, properties.Where(IsFrameworkProperty).Select(GetProperty).ToHashSet())
+            : Observable.Empty<MemberId>();
 
     private static Bitmap Reload(Bitmap bitmap)
     {
@@ -202,16 +204,15 @@ internal sealed class AvaloniaPropertyHandler : IFrameworkPropertyHandler
     /// <summary>
     /// The ids of the watched properties of an object as they change; banned properties are never reported.
     /// </summary>
-    private sealed class PropertyChanges(AvaloniaObject target, HashSet<MemberId> watched) : IObservable<MemberId>
+    private sealed class PropertyChanges(AvaloniaObject target, HashSet<AvaloniaProperty> watched) : IObservable<MemberId>
     {
         public IDisposable Subscribe(IObserver<MemberId> observer)
         {
             EventHandler<AvaloniaPropertyChangedEventArgs> handler = (_, e) =>
             {
-                if (!AvnPropertyHelper.IsPropertyBanned(e.Property)
-                    && AvRegistry.AvaloniaProperties.GetOrCreateKey(e.Property) is var id && watched.Contains(id))
+                if (watched.Contains(e.Property) && !AvnPropertyHelper.IsPropertyBanned(e.Property))
                 {
-                    observer.OnNext(id);
+                    observer.OnNext(AvRegistry.AvaloniaProperties.GetOrCreateKey(e.Property));
                 }
             };
             target.PropertyChanged += handler;
