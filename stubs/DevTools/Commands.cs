@@ -104,13 +104,14 @@ internal static class Commands
                 await image.CopyToAsync(file);
             Console.WriteLine($"saved {new FileInfo(w[2]).Length} bytes to {w[2]}");
         }),
-        ["stop"] = ("ends inspect, changes and watch", (_, _) =>
+        ["stop"] = ("ends the streams that commands started", (_, _) =>
         {
             lock (s_listening)
             {
                 s_listening.ForEach(subscription => subscription.Dispose());
                 s_listening.Clear();
             }
+            ServiceCommands.s_hitsWatched = false;
             return Task.CompletedTask;
         }),
     };
@@ -118,16 +119,13 @@ internal static class Commands
     // The visual, application, debugger and performance commands.
     static Commands()
     {
-        // Both sets have a "stop": it ends the streams of each.
         foreach (var (name, command) in ServiceCommands.All)
-            All[name] = All.TryGetValue(name, out var own)
-                ? ($"{own.Help}; {command.Help}", async (session, words) => { await own.Run(session, words); await command.Run(session, words); })
-                : command;
+            All.Add(name, command);
     }
 
-    private static void Listen<T>(IObservable<T> source, Action<T> print)
+    internal static void Listen<T>(IObservable<T> source, Action<T> print, Action<Exception>? failed = null)
     {
-        var subscription = source.Subscribe(new AnonymousObserver<T>(print, e => Console.WriteLine($"DevTools: stream failed: {e.Message}")));
+        var subscription = source.Subscribe(new AnonymousObserver<T>(print, failed ?? (e => Console.WriteLine($"DevTools: stream failed: {e.Message}"))));
         lock (s_listening)
             s_listening.Add(subscription);
     }

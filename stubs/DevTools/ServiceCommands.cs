@@ -3,7 +3,6 @@
 // ids from the tree, property ids from the properties, event ids from "events"). A streaming
 // command prints what arrives until "stop".
 using System.Text.Json.Nodes;
-using Avalonia.Reactive;
 using CynoNor.DiagnosticsProtocol.Application;
 using CynoNor.DiagnosticsProtocol.Debugger;
 using CynoNor.DiagnosticsProtocol.Profiler;
@@ -14,20 +13,19 @@ namespace DevTools;
 
 internal static class ServiceCommands
 {
-    private static readonly List<IDisposable> s_streams = [];
-    private static bool s_hitsWatched;
+    internal static bool s_hitsWatched;
 
     private static IVisualService Visual(Session s) => s.Service<IVisualService>();
     private static IApplicationService App(Session s) => s.Service<IApplicationService>();
     private static RuntimeObjectId Id(string word) => new(int.Parse(word));
 
     private static void Watch<T>(IObservable<T> stream, string name, Func<T, string>? format = null) =>
-        s_streams.Add(stream.Subscribe(new AnonymousObserver<T>(v =>
+        Commands.Listen(stream, v =>
         {
             Console.WriteLine($"[{name}] {format?.Invoke(v)}");
             if (format is null)
                 Commands.Print(v);
-        }, e => Console.WriteLine($"[{name}] ended: {e.Message}"))));
+        }, e => Console.WriteLine($"[{name}] ended: {e.Message}"));
 
     private static string Name(RuntimeObjectReference o) => $"{o.TypeReference.Name}#{o.Id.Value}";
 
@@ -146,13 +144,6 @@ internal static class ServiceCommands
                 AllowedActivityTypes = [PerformanceActivityType.ActivityStarted, PerformanceActivityType.ActivityEnded],
                 AllowedOperations = null!,
             }), "activities");
-            return Task.CompletedTask;
-        }),
-        ["stop"] = ("stop: end the streams started by commands", (_, _) =>
-        {
-            s_streams.ForEach(d => d.Dispose());
-            s_streams.Clear();
-            s_hitsWatched = false;
             return Task.CompletedTask;
         }),
     };
