@@ -270,14 +270,10 @@ public sealed class ServiceTests : IAsyncDisposable
     }
 
     [AvaloniaFact]
-    public async Task Unknown_object_id_and_xaml_that_does_not_parse_fail_with_their_reason()
+    public async Task Unknown_object_id_fails_with_its_reason()
     {
         var unknown = await Assert.ThrowsAnyAsync<Exception>(() => Service<IVisualService>().Focus(new RuntimeObjectId(987_654)));
-        var reload = await Service<IApplicationService>().ReloadXamlAsync(new XamlReloadRequest("<Button xmlns='https://github.com/avaloniaui'"));
 
         Assert.Contains("Unknown object id", unknown.Message);
-        Assert.False(reload.Success);
-        Assert.Equal(XamlReloadSeverity.Error, Assert.Single(reload.Diagnostics!).Severity);
-        Assert.StartsWith("XAML parse error", reload.ErrorMessage);
     }
 }

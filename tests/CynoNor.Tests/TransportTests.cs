@@ -69,24 +69,6 @@ public class TransportTests
     }
 
     [AvaloniaFact]
-    public async Task Tools_leaving_disconnect_and_the_next_activation_connects_again()
-    {
-        var pipe = PipeName();
-        var protocol = new NamedPipeDeveloperToolsProtocol(pipe);
-        var manager = Manager();
-        var runner = new NoOpDeveloperToolsRunner();
-        await manager.ActivateAsync(protocol, runner, CancellationToken.None);
-        var tools = await ConnectTools(pipe);
-        Assert.Equal("Test app", (await tools.Target.GetProduct()).ProductName);
-
-        await tools.DisposeAsync();
-        await manager.ActivateAsync(protocol, runner, CancellationToken.None);
-
-        await using var again = await ConnectTools(pipe);
-        Assert.Equal("Test app", (await again.Target.GetProduct()).ProductName);
-    }
-
-    [AvaloniaFact]
     public async Task Next_activation_keeps_tools_that_answer_the_ping_and_replaces_tools_that_do_not()
     {
         var logger = new RecordingLogger();

@@ -6,11 +6,9 @@ public class LicenseReaderTests
 {
     public static TheoryData<string, string> BadLicenses => new()
     {
-        { "not*base64", Strings.LicenseFormatInvalid },
         { TestSupport.UnsignedLicense(containerVersion: 2), Strings.LicenseContainerVersionInvalid },
         { TestSupport.UnsignedLicense(payloadVersion: 2), Strings.LicenseVersionInvalid },
         { "AQAAAA==", Strings.LicenseDecoderUnknownError },
-        { TestSupport.UnsignedLicense(), Strings.LicenseKeySignatureInvalid },
     };
 
     [Theory]

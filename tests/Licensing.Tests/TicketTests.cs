@@ -46,21 +46,6 @@ public class TicketTests
     }
 
     [Fact]
-    public void Serializer_RoundTripsTickets_AndKeepsAbsentTimesAbsent()
-    {
-        var stream = new MemoryStream();
-        TicketSerializer.WriteLibTicket(new LibraryLicenseTicket { Identifier = "id", Subject = "s", ValidUntil = Now }, stream);
-        TicketSerializer.WriteAppTicket(new AppLicenseTicket { Identifier = "app", Audience = "aud", BuildExpiresAt = Now }, stream);
-        stream.Position = 0;
-
-        var lib = TicketSerializer.ReadLibTicket(stream);
-        var app = TicketSerializer.ReadAppTicket(stream);
-
-        Assert.Equal(("id", "s", Now, (DateTimeOffset?)null), (lib.Identifier, lib.Subject, lib.ValidUntil, lib.BuildExpiresAt));
-        Assert.Equal(("app", "", "aud", (DateTimeOffset?)null, Now), (app.Identifier, app.Subject, app.Audience, app.ValidUntil, app.BuildExpiresAt));
-    }
-
-    [Fact]
     public void Serializer_RejectsAnotherVersion()
     {
         var error = Assert.Throws<LicenseException>(() => TicketSerializer.ReadLibTicket(new MemoryStream(BitConverter.GetBytes(2))));
@@ -68,18 +53,20 @@ public class TicketTests
     }
 
     [Fact]
-    public void Store_SavesGetsAndRemoves_UnderTheHashedName()
+    public void Store_SavesGetsAndRemoves_UnderTheHashedName_KeepingAbsentTimesAbsent()
     {
         var folder = TestSupport.TempFolder();
         var store = new TicketStore(folder);
-        store.SaveTicket("key/1", new LibraryLicenseTicket { Identifier = "id" });
-        store.SaveLicense("app", new AppLicenseTicket { Audience = "aud" });
+        store.SaveTicket("key/1", new LibraryLicenseTicket { Identifier = "id", Subject = "s", ValidUntil = Now });
+        store.SaveLicense("app", new AppLicenseTicket { Identifier = "app", Audience = "aud", BuildExpiresAt = Now });
 
         var name = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes("key/1"))).Replace('/', '_').Replace('=', '_') + ".libticket";
         Assert.True(File.Exists(Path.Combine(folder, name)));
-        Assert.Equal("id", store.GetTicket("key/1")!.Identifier);
+        var lib = store.GetTicket("key/1")!;
+        var app = store.GetLicense("app")!;
+        Assert.Equal(("id", "s", Now, (DateTimeOffset?)null), (lib.Identifier, lib.Subject, lib.ValidUntil, lib.BuildExpiresAt));
+        Assert.Equal(("app", "", "aud", (DateTimeOffset?)null, Now), (app.Identifier, app.Subject, app.Audience, app.ValidUntil, app.BuildExpiresAt));
         Assert.Equal("id", Assert.Single(store.GetTickets()).Identifier);
-        Assert.Equal("aud", store.GetLicense("app")!.Audience);
 
         store.RemoveTicket("key/1");
         Assert.Null(store.GetTicket("key/1"));
