@@ -1,7 +1,9 @@
 using System.Net;
 using System.Net.Sockets;
 using Avalonia;
+using CoreRPC;
 using CynoNor.DiagnosticsProtocol.Protocol;
+using CynoNor.DiagnosticsProtocol.Serialization;
 using CynoNor.DiagnosticsSupport;
 using CynoNor.DiagnosticsSupport.Protocol;
 using DevTools;
@@ -14,6 +16,7 @@ namespace CynoNor.Tests;
 internal static class DiagnosticsHelpers
 {
     public static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+    private static readonly Engine s_engine = new(new SystemTextJsonMethodCallSerializer(DevToolsSourceGenerationContext.Default), RpcClientContext.Instance);
 
     public static string PipeName() => "cynonor-diag-test-" + Guid.NewGuid().ToString("N")[..12];
 
@@ -33,6 +36,12 @@ internal static class DiagnosticsHelpers
         using var timeout = new CancellationTokenSource(Wait);
         return new Session(sessionId, await NamedPipeClientTransport.ConnectAsync(pipe, VersionBytes, int.MaxValue, timeout.Token));
     }
+
+    /// <summary>
+    /// The tools' proxy of a service over an in-process transport, by default the latest one started.
+    /// </summary>
+    public static T InProcessService<T>(InProcessClientTransport? transport = null) where T : class =>
+        s_engine.CreateProxy<T>(transport ?? InProcessClientTransport.CurrentTransport!, new AvaloniaTargetNameExtractor());
 
     public static int FreePort()
     {

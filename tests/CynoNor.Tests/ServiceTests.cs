@@ -10,13 +10,11 @@ using Avalonia.Logging;
 using Avalonia.Media;
 using Avalonia.Reactive;
 using Avalonia.Styling;
-using CoreRPC;
 using CynoNor.DiagnosticsProtocol.Application;
 using CynoNor.DiagnosticsProtocol.Debugger;
 using CynoNor.DiagnosticsProtocol.Profiler;
 using CynoNor.DiagnosticsProtocol.Protocol;
 using CynoNor.DiagnosticsProtocol.Runtime;
-using CynoNor.DiagnosticsProtocol.Serialization;
 using CynoNor.DiagnosticsProtocol.Visual;
 using CynoNor.DiagnosticsSupport;
 using CynoNor.DiagnosticsSupport.Avalonia;
@@ -38,7 +36,6 @@ namespace CynoNor.Tests;
 public sealed class ServiceTests : IAsyncDisposable
 {
     private static readonly RuntimeObjectConverter s_converter = new AvnRuntimeObjectConverter(new VariantConverter(new AvnFrameworkVariantConverter()));
-    private static readonly Engine s_engine = new(new SystemTextJsonMethodCallSerializer(DevToolsSourceGenerationContext.Default), RpcClientContext.Instance);
     private readonly MsLoggerCollector _msLogger = new(Microsoft.Extensions.Logging.LogLevel.Information);
     private readonly IDiagnosticsConnection _connection;
     private readonly InProcessClientTransport _transport;
@@ -63,7 +60,7 @@ public sealed class ServiceTests : IAsyncDisposable
         return _connection.DisposeAsync();
     }
 
-    private T Service<T>() where T : class => s_engine.CreateProxy<T>(_transport, new AvaloniaTargetNameExtractor());
+    private T Service<T>() where T : class => InProcessService<T>(_transport);
 
     private static RuntimeObjectId Id(object target) => target.AsObjectReference().Id;
 

@@ -161,8 +161,7 @@ public class TransportTests
 
         await manager.ActivateAsync(new InProcessDeveloperToolsProtocol(), DeveloperToolsRunner.Local, CancellationToken.None);
 
-        var target = new Engine(new SystemTextJsonMethodCallSerializer(DevToolsSourceGenerationContext.Default), RpcClientContext.Instance)
-            .CreateProxy<ITargetService>(InProcessClientTransport.CurrentTransport!, new AvaloniaTargetNameExtractor());
+        var target = InProcessService<ITargetService>();
         Assert.Equal("Test app", (await target.GetProduct()).ProductName);
     }
 }

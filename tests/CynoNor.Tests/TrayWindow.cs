@@ -7,10 +7,8 @@ using Avalonia.Controls;
 using Avalonia.Reactive;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
-using CoreRPC;
 using CynoNor.DiagnosticsProtocol.Protocol;
 using CynoNor.DiagnosticsProtocol.Runtime;
-using CynoNor.DiagnosticsProtocol.Serialization;
 using CynoNor.DiagnosticsProtocol.Tree;
 using CynoNor.DiagnosticsSupport.Protocol;
 using CynoNor.DiagnosticsSupport.Services;
@@ -29,7 +27,6 @@ namespace CynoNor.Tests;
 internal sealed class TrayWindow : IAsyncDisposable
 {
     private static readonly string s_service = StartNotificationService();
-    private static readonly Engine s_engine = new(new SystemTextJsonMethodCallSerializer(DevToolsSourceGenerationContext.Default), RpcClientContext.Instance);
     private readonly IDiagnosticsConnection _connection;
     private readonly IDisposable _listening;
 
@@ -50,8 +47,8 @@ internal sealed class TrayWindow : IAsyncDisposable
                 app.Resources[key] = value;
         }
         _connection = DiagnosticsHelpers.Factory().StartInProcess("tree");
-        Tree = s_engine.CreateProxy<ITreeService>(InProcessClientTransport.CurrentTransport!, new AvaloniaTargetNameExtractor());
-        Runtime = s_engine.CreateProxy<IRuntimeService>(InProcessClientTransport.CurrentTransport!, new AvaloniaTargetNameExtractor());
+        Tree = DiagnosticsHelpers.InProcessService<ITreeService>();
+        Runtime = DiagnosticsHelpers.InProcessService<IRuntimeService>();
         _listening = Tree.ChildNodesChanged().Subscribe(new AnonymousObserver<ChildNodesChanged>(Changes.Enqueue));
         Environment.SetEnvironmentVariable("TRAYICON_APIURLSOPHIA", s_service);
         Window = new MainWindow { Width = 900, Height = 700 };
