@@ -3,12 +3,12 @@ using Avalonia.Controls;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
-using Avalonia.Reactive;
+using System.IO.Pipes;
 using CynoNor.DiagnosticsProtocol.Protocol;
 using CynoNor.DiagnosticsSupport;
 using CynoNor.DiagnosticsSupport.Avalonia.Controls;
-using CynoNor.DiagnosticsSupport.Messaging;
 using CynoNor.DiagnosticsSupport.Protocol;
+using DevTools;
 using Xunit;
 using static CynoNor.Tests.DiagnosticsHelpers;
 
@@ -19,25 +19,25 @@ namespace CynoNor.Tests;
 /// </summary>
 public class AttachTests
 {
-    // SetupDevToolsFor attaches once per process, so this is its only test.
+    // SetupDevToolsFor attaches once per process, and its connections answer on the dispatcher of the
+    // test that attached (each test has its own): this is its only test, the gesture and discovery both.
     [AvaloniaFact]
-    public async Task F12_starts_the_tools_hands_them_the_arguments_and_they_connect_over_the_pipe()
+    public async Task F12_and_a_discovery_request_start_the_tools_hand_them_the_arguments_and_they_connect()
     {
         DiagnosticsConsts.DevToolsAppId = PipeName();
-        var activation = new TaskCompletionSource<string[]>(TaskCreationOptions.RunContinuationsAsynchronously);
-        using var listening = new NamedPipeMessaging(DiagnosticsConsts.DevToolsAppId).ListenForArguments()
-            .Subscribe(new AnonymousObserver<string[]>(args => activation.TrySetResult(args)));
+        var nextActivation = ListenForActivations(DiagnosticsConsts.DevToolsAppId, out var listening);
+        using var _ = listening;
         var runner = new RecordingRunner();
         var pipe = PipeName();
         DeveloperTools.SetupDevToolsFor(Application.Current!, new DeveloperToolsOptions
         {
-            Runner = runner, Protocol = new NamedPipeDeveloperToolsProtocol(pipe), ApplicationName = "Tray app",
+            Runner = runner, Protocol = new NamedPipeDeveloperToolsProtocol(pipe), ApplicationName = "Tray app", EnableDiscovery = true,
         });
         var window = new Window();
         window.Show();
 
         window.KeyPress(Key.F12, RawInputModifiers.None, PhysicalKey.F12, null);
-        var args = await activation.Task.WaitAsync(Wait);
+        var args = await nextActivation();
 
         var started = Assert.Single(runner.Runs);
         Assert.Equal(started.Trim(), string.Join(' ', args).Trim());
@@ -48,6 +48,25 @@ public class AttachTests
             (product.ProductName, product.Framework.Framework, (int)product.Process.ProcessId, product.EntryAssembly.Version));
         Assert.Contains("GetProduct", (await tools.Target.GetCapabilities()).Services["ITargetService"]);
         window.Close();
+
+        // A discovering tool asks this process to connect to its HTTP port.
+        var port = FreePort();
+        var httpStarted = new TaskCompletionSource<Session>(TaskCreationOptions.RunContinuationsAsynchronously);
+        using var server = new HttpStreamingServer(port);
+        server.SessionStarted += (id, transport) => httpStarted.TrySetResult(new Session(id, transport));
+        var reply = new byte[4];
+        await using (var discovery = new NamedPipeClientStream(".", $"{DiagnosticsConsts.DiscoveryPipePrefix}_{Environment.ProcessId}"))
+        {
+            await discovery.ConnectAsync(TestContext.Current.CancellationToken);
+            await discovery.WriteAsync((byte[])[1, 1, .. BitConverter.GetBytes(port)], TestContext.Current.CancellationToken);
+            await discovery.ReadExactlyAsync(reply, TestContext.Current.CancellationToken);
+        }
+        await using var httpTools = await httpStarted.Task.WaitAsync(Wait);
+        args = await nextActivation();
+
+        Assert.Equal(Environment.ProcessId, BitConverter.ToInt32(reply));
+        Assert.Equal(("Tray app", httpTools.Id), ((await httpTools.Target.GetProduct()).ProductName, args[2]));
+        Assert.Contains($"--http-port {port}", string.Join(' ', args));
     }
 
     [AvaloniaFact]
@@ -64,6 +83,19 @@ public class AttachTests
 
         Assert.NotNull(opened);
         Assert.Contains("dotnet tool install --global", InstallWindow.DevToolsInstallCommand);
+        opened.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task Tools_that_never_take_the_arguments_fail_the_activation_and_open_the_error_window()
+    {
+        ErrorWindow? opened = null;
+        using var handler = Window.WindowOpenedEvent.AddClassHandler<ErrorWindow>((window, _) => opened = window);
+        var manager = Manager(options: new DiagnosticsConnectionManagerOptions { PipeName = PipeName(), PipeArgumentsTimeout = TimeSpan.FromMilliseconds(100) });
+
+        await DeveloperTools.ActivateAsync(manager, new NamedPipeDeveloperToolsProtocol(PipeName()), new RecordingRunner());
+
+        Assert.Equal(nameof(DevToolsUnreachableException), opened!.Type);
         opened.Close();
     }
 

@@ -1,10 +1,13 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Channels;
 using Avalonia;
+using Avalonia.Reactive;
 using CoreRPC;
 using CynoNor.DiagnosticsProtocol.Protocol;
 using CynoNor.DiagnosticsProtocol.Serialization;
 using CynoNor.DiagnosticsSupport;
+using CynoNor.DiagnosticsSupport.Messaging;
 using CynoNor.DiagnosticsSupport.Protocol;
 using DevTools;
 
@@ -26,10 +29,21 @@ internal static class DiagnosticsHelpers
     public static CoreRpcDiagnosticsConnectionFactory Factory(DiagnosticLogger? logger = null) =>
         DeveloperTools.CreateConnectionFactory(Application.Current!, "Test app", null, logger);
 
-    public static DiagnosticsConnectionManager Manager(DiagnosticLogger? logger = null) =>
-        new(new DiagnosticsConnectionManagerOptions(), Factory(logger),
-            new SingleInstanceLock(new ApplicationEnvironment { UserDataFolder = Directory.CreateTempSubdirectory("cynonor-diag-").FullName }),
+    public static DiagnosticsConnectionManager Manager(DiagnosticLogger? logger = null, DiagnosticsConnectionManagerOptions? options = null,
+        ApplicationEnvironment? environment = null) =>
+        new(options ?? new DiagnosticsConnectionManagerOptions(), Factory(logger),
+            new SingleInstanceLock(environment ?? new ApplicationEnvironment { UserDataFolder = Directory.CreateTempSubdirectory("cynonor-diag-").FullName }),
             logger);
+
+    /// <summary>
+    /// Each activation's arguments that the app hands the running tools over the given pipe, in turn.
+    /// </summary>
+    public static Func<Task<string[]>> ListenForActivations(string appId, out IDisposable listening)
+    {
+        var activations = Channel.CreateUnbounded<string[]>();
+        listening = new NamedPipeMessaging(appId).ListenForArguments().Subscribe(new AnonymousObserver<string[]>(args => activations.Writer.TryWrite(args)));
+        return () => activations.Reader.ReadAsync().AsTask().WaitAsync(Wait);
+    }
 
     public static async Task<Session> ConnectTools(string pipe, string sessionId = "tools")
     {

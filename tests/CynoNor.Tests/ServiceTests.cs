@@ -98,6 +98,43 @@ public sealed class ServiceTests : IAsyncDisposable
         Assert.Contains(":pressed", (await visual.GetVisualCapabilities(Id(_button))).AvailablePseudoclasses);
     }
 
+    /// <summary>
+    /// Popups need the theme's window template (its overlay layer): the tray app's MainWindow has it.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Frozen_popups_stay_open_when_the_pointer_presses_outside_them()
+    {
+        await using var tray = new TrayWindow();
+        var visual = Service<IVisualService>();
+        var (before, after) = (Popup(), Popup());
+        before.Open();
+
+        await visual.SetPopupsFreeze(Id(tray.Window), true);
+        after.Open();
+        tray.Window.MouseDown(new Point(20, 650), MouseButton.Left);
+        Assert.Equal((true, true), (before.IsOpen, after.IsOpen));
+        await visual.SetPopupsFreeze(Id(tray.Window), false);
+        tray.Window.MouseDown(new Point(20, 650), MouseButton.Left);
+
+        Assert.Equal((false, false), (before.IsOpen, after.IsOpen));
+
+        Popup Popup()
+        {
+            var pane = tray.Find<StackPanel>();
+            var popup = new Popup { PlacementTarget = pane.Children[0], IsLightDismissEnabled = true, Child = new Border { Width = 20, Height = 20 } };
+            pane.Children.Add(popup);
+            return popup;
+        }
+    }
+
+    [AvaloniaFact]
+    public async Task Renderer_diagnostics_set_the_debug_overlays_of_the_window()
+    {
+        await Service<IVisualService>().SetRendererDiagnostics(Id(_window), new RendererDiagnostics { DebugOverlays = RendererDebugOverlays.Fps | RendererDebugOverlays.DirtyRects });
+
+        Assert.Equal(Avalonia.Rendering.RendererDebugOverlays.Fps | Avalonia.Rendering.RendererDebugOverlays.DirtyRects, _window.RendererDiagnostics.DebugOverlays);
+    }
+
     [AvaloniaFact]
     public async Task Pointer_input_clicks_a_button_and_its_routed_events_come_through()
     {
@@ -184,6 +221,16 @@ public sealed class ServiceTests : IAsyncDisposable
 
         Assert.Equal(asset.Length, whole!.Length);
         await Assert.ThrowsAnyAsync<Exception>(() => application.OpenAsset(new OpenAssetRequest(asset.AssetUri, MaxSize: 100)));
+    }
+
+    [AvaloniaFact]
+    public async Task App_icon_on_linux_is_the_default_window_icon_of_the_entry_assembly()
+    {
+        await using var icon = await Service<IApplicationService>().GetAppIcon();
+
+        var bytes = new MemoryStream();
+        await icon!.CopyToAsync(bytes);
+        Assert.Equal(await File.ReadAllBytesAsync(Path.Combine(AppContext.BaseDirectory, "notification.ico")), bytes.ToArray());
     }
 
     [AvaloniaFact]
