@@ -1,8 +1,13 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Channels;
 using Avalonia;
+using Avalonia.Reactive;
+using CoreRPC;
 using CynoNor.DiagnosticsProtocol.Protocol;
+using CynoNor.DiagnosticsProtocol.Serialization;
 using CynoNor.DiagnosticsSupport;
+using CynoNor.DiagnosticsSupport.Messaging;
 using CynoNor.DiagnosticsSupport.Protocol;
 using DevTools;
 
@@ -14,6 +19,7 @@ namespace CynoNor.Tests;
 internal static class DiagnosticsHelpers
 {
     public static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+    private static readonly Engine s_engine = new(new SystemTextJsonMethodCallSerializer(DevToolsSourceGenerationContext.Default), RpcClientContext.Instance);
 
     public static string PipeName() => "cynonor-diag-test-" + Guid.NewGuid().ToString("N")[..12];
 
@@ -23,16 +29,33 @@ internal static class DiagnosticsHelpers
     public static CoreRpcDiagnosticsConnectionFactory Factory(DiagnosticLogger? logger = null) =>
         DeveloperTools.CreateConnectionFactory(Application.Current!, "Test app", null, logger);
 
-    public static DiagnosticsConnectionManager Manager(DiagnosticLogger? logger = null) =>
-        new(new DiagnosticsConnectionManagerOptions(), Factory(logger),
-            new SingleInstanceLock(new ApplicationEnvironment { UserDataFolder = Directory.CreateTempSubdirectory("cynonor-diag-").FullName }),
+    public static DiagnosticsConnectionManager Manager(DiagnosticLogger? logger = null, DiagnosticsConnectionManagerOptions? options = null,
+        ApplicationEnvironment? environment = null) =>
+        new(options ?? new DiagnosticsConnectionManagerOptions(), Factory(logger),
+            new SingleInstanceLock(environment ?? new ApplicationEnvironment { UserDataFolder = Directory.CreateTempSubdirectory("cynonor-diag-").FullName }),
             logger);
+
+    /// <summary>
+    /// Each activation's arguments that the app hands the running tools over the given pipe, in turn.
+    /// </summary>
+    public static Func<Task<string[]>> ListenForActivations(string appId, out IDisposable listening)
+    {
+        var activations = Channel.CreateUnbounded<string[]>();
+        listening = new NamedPipeMessaging(appId).ListenForArguments().Subscribe(new AnonymousObserver<string[]>(args => activations.Writer.TryWrite(args)));
+        return () => activations.Reader.ReadAsync().AsTask().WaitAsync(Wait);
+    }
 
     public static async Task<Session> ConnectTools(string pipe, string sessionId = "tools")
     {
         using var timeout = new CancellationTokenSource(Wait);
         return new Session(sessionId, await NamedPipeClientTransport.ConnectAsync(pipe, VersionBytes, int.MaxValue, timeout.Token));
     }
+
+    /// <summary>
+    /// The tools' proxy of a service over an in-process transport, by default the latest one started.
+    /// </summary>
+    public static T InProcessService<T>(InProcessClientTransport? transport = null) where T : class =>
+        s_engine.CreateProxy<T>(transport ?? InProcessClientTransport.CurrentTransport!, new AvaloniaTargetNameExtractor());
 
     public static int FreePort()
     {

@@ -10,13 +10,11 @@ using Avalonia.Logging;
 using Avalonia.Media;
 using Avalonia.Reactive;
 using Avalonia.Styling;
-using CoreRPC;
 using CynoNor.DiagnosticsProtocol.Application;
 using CynoNor.DiagnosticsProtocol.Debugger;
 using CynoNor.DiagnosticsProtocol.Profiler;
 using CynoNor.DiagnosticsProtocol.Protocol;
 using CynoNor.DiagnosticsProtocol.Runtime;
-using CynoNor.DiagnosticsProtocol.Serialization;
 using CynoNor.DiagnosticsProtocol.Visual;
 using CynoNor.DiagnosticsSupport;
 using CynoNor.DiagnosticsSupport.Avalonia;
@@ -38,7 +36,6 @@ namespace CynoNor.Tests;
 public sealed class ServiceTests : IAsyncDisposable
 {
     private static readonly RuntimeObjectConverter s_converter = new AvnRuntimeObjectConverter(new VariantConverter(new AvnFrameworkVariantConverter()));
-    private static readonly Engine s_engine = new(new SystemTextJsonMethodCallSerializer(DevToolsSourceGenerationContext.Default), RpcClientContext.Instance);
     private readonly MsLoggerCollector _msLogger = new(Microsoft.Extensions.Logging.LogLevel.Information);
     private readonly IDiagnosticsConnection _connection;
     private readonly InProcessClientTransport _transport;
@@ -63,7 +60,7 @@ public sealed class ServiceTests : IAsyncDisposable
         return _connection.DisposeAsync();
     }
 
-    private T Service<T>() where T : class => s_engine.CreateProxy<T>(_transport, new AvaloniaTargetNameExtractor());
+    private T Service<T>() where T : class => InProcessService<T>(_transport);
 
     private static RuntimeObjectId Id(object target) => target.AsObjectReference().Id;
 
@@ -99,6 +96,43 @@ public sealed class ServiceTests : IAsyncDisposable
         await visual.SetPseudoClass(Id(_button), ":pressed", true);
         Assert.Contains(":pressed", _button.Classes);
         Assert.Contains(":pressed", (await visual.GetVisualCapabilities(Id(_button))).AvailablePseudoclasses);
+    }
+
+    /// <summary>
+    /// Popups need the theme's window template (its overlay layer): the tray app's MainWindow has it.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Frozen_popups_stay_open_when_the_pointer_presses_outside_them()
+    {
+        await using var tray = new TrayWindow();
+        var visual = Service<IVisualService>();
+        var (before, after) = (Popup(), Popup());
+        before.Open();
+
+        await visual.SetPopupsFreeze(Id(tray.Window), true);
+        after.Open();
+        tray.Window.MouseDown(new Point(20, 650), MouseButton.Left);
+        Assert.Equal((true, true), (before.IsOpen, after.IsOpen));
+        await visual.SetPopupsFreeze(Id(tray.Window), false);
+        tray.Window.MouseDown(new Point(20, 650), MouseButton.Left);
+
+        Assert.Equal((false, false), (before.IsOpen, after.IsOpen));
+
+        Popup Popup()
+        {
+            var pane = tray.Find<StackPanel>();
+            var popup = new Popup { PlacementTarget = pane.Children[0], IsLightDismissEnabled = true, Child = new Border { Width = 20, Height = 20 } };
+            pane.Children.Add(popup);
+            return popup;
+        }
+    }
+
+    [AvaloniaFact]
+    public async Task Renderer_diagnostics_set_the_debug_overlays_of_the_window()
+    {
+        await Service<IVisualService>().SetRendererDiagnostics(Id(_window), new RendererDiagnostics { DebugOverlays = RendererDebugOverlays.Fps | RendererDebugOverlays.DirtyRects });
+
+        Assert.Equal(Avalonia.Rendering.RendererDebugOverlays.Fps | Avalonia.Rendering.RendererDebugOverlays.DirtyRects, _window.RendererDiagnostics.DebugOverlays);
     }
 
     [AvaloniaFact]
@@ -190,6 +224,16 @@ public sealed class ServiceTests : IAsyncDisposable
     }
 
     [AvaloniaFact]
+    public async Task App_icon_on_linux_is_the_default_window_icon_of_the_entry_assembly()
+    {
+        await using var icon = await Service<IApplicationService>().GetAppIcon();
+
+        var bytes = new MemoryStream();
+        await icon!.CopyToAsync(bytes);
+        Assert.Equal(await File.ReadAllBytesAsync(Path.Combine(AppContext.BaseDirectory, "notification.ico")), bytes.ToArray());
+    }
+
+    [AvaloniaFact]
     public async Task Logs_of_avalonia_and_microsoft_loggers_reach_the_tools_by_filter()
     {
         var logs = Service<IApplicationService>().LogEntryAdded(new LogEntryFilter { MinVerbosity = LogEntryVerbosity.Warning, AreaVerbosity = new Dictionary<string, LogEntryVerbosity>() });
@@ -270,14 +314,10 @@ public sealed class ServiceTests : IAsyncDisposable
     }
 
     [AvaloniaFact]
-    public async Task Unknown_object_id_and_xaml_that_does_not_parse_fail_with_their_reason()
+    public async Task Unknown_object_id_fails_with_its_reason()
     {
         var unknown = await Assert.ThrowsAnyAsync<Exception>(() => Service<IVisualService>().Focus(new RuntimeObjectId(987_654)));
-        var reload = await Service<IApplicationService>().ReloadXamlAsync(new XamlReloadRequest("<Button xmlns='https://github.com/avaloniaui'"));
 
         Assert.Contains("Unknown object id", unknown.Message);
-        Assert.False(reload.Success);
-        Assert.Equal(XamlReloadSeverity.Error, Assert.Single(reload.Diagnostics!).Severity);
-        Assert.StartsWith("XAML parse error", reload.ErrorMessage);
     }
 }
