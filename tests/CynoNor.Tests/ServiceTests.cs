@@ -7,6 +7,7 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Logging;
+using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
 using Avalonia.Reactive;
 using Avalonia.Styling;
@@ -50,7 +51,7 @@ public sealed class ServiceTests : IAsyncDisposable
             [AvaloniaSink.Instance, _msLogger]).StartInProcess("services");
         _transport = InProcessClientTransport.CurrentTransport!;
         _window = new Window { Content = new StackPanel { Children = { _button, _textBox } } };
-        _window.Styles.Add(new Style(x => x.OfType<Button>()) { Setters = { new Setter(TemplatedControl.FontSizeProperty, 21.0) } });
+        _window.Styles.Add(new Style(x => x.OfType<Button>()) { Setters = { new Setter(TemplatedControl.FontSizeProperty, 21.0), new Setter(TemplatedControl.BackgroundProperty, new DynamicResourceExtension("Accent")) } });
         _window.Show();
     }
 
@@ -173,13 +174,30 @@ public sealed class ServiceTests : IAsyncDisposable
     public async Task Value_store_diagnostic_lists_the_style_setters_of_a_button()
     {
         var fontSize = (MemberId)AvRegistry.AvaloniaProperties.GetOrCreateKey(TemplatedControl.FontSizeProperty);
+        var background = (MemberId)AvRegistry.AvaloniaProperties.GetOrCreateKey(TemplatedControl.BackgroundProperty);
 
-        var store = await Service<IVisualService>().GetValueStoreDiagnostic(Id(_button), [fontSize]);
+        var store = await Service<IVisualService>().GetValueStoreDiagnostic(Id(_button), [fontSize, background]);
 
         var frame = Assert.Single(store.ValueStoreFrames);
         Assert.Equal(ValueStoreDiagnosticFrameType.Style, frame.FrameType);
         Assert.Equal("Button", frame.SourceSelector);
         Assert.Equal(21.0, s_converter.AsObjectValue(frame.Setters[fontSize].Value));
+        Assert.Null(frame.Setters[fontSize].Expression);
+        Assert.Equal("Accent", Assert.IsType<ResourceBindingDiagnostic>(frame.Setters[background].Expression).ResourceKey);
+    }
+
+    [AvaloniaFact]
+    public async Task Binding_diagnostic_of_a_notification_title_names_its_path_and_source()
+    {
+        await using var tray = new TrayWindow();
+        var title = tray.Find<TextBlock>(t => t.Text == "Training moved")!;
+        var text = (MemberId)AvRegistry.AvaloniaProperties.GetOrCreateKey(TextBlock.TextProperty);
+
+        var binding = Assert.IsType<BindingDiagnostic>(await Service<IVisualService>().GetExpressionDiagnostic(Id(title), text));
+
+        Assert.Equal("Title", binding.Description);
+        Assert.Equal(Id(title.DataContext!), binding.Source!.Id);
+        Assert.Equal("OneWay", binding.Mode);
     }
 
     [AvaloniaFact]

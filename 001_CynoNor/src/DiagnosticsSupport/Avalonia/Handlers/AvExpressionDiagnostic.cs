@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Avalonia;
@@ -113,58 +114,61 @@ internal static class AvExpressionDiagnostic
 
         if (e is not null)
         {
-            // The data validation state is read through the IValueEntry interface. The error is
-            // wrapped so that it can be sent to the remote side.
-            var state = ((IValueEntry)e).GetDataValidationState(out _, out var error);
+            // The data validation state is read through the internal IValueEntry interface. The
+            // error is wrapped so that it can be sent to the remote side.
+            object?[] args = [null, null];
+            var state = (bool)s_getDataValidationState.Invoke(e, args)!;
+            var error = (Exception?)args[1];
             var exception = error is null ? null : new RemoteException(error);
             validation = new ExpressionValidation(state, exception);
         }
 
         // Reading LeafNode can throw. Such expressions are skipped entirely instead of being
         // half-described.
-        if (e is BindingExpression bindingExpression && IsLeafNodeInaccessible(bindingExpression))
+        if (e?.GetType().Name == "BindingExpression" && IsLeafNodeInaccessible((UntypedBindingExpressionBase)e))
             return null;
 
-        // The arms are ordered from the most to the least specific. The two
+        // The arms are ordered from the most to the least specific. The binding classes are
+        // internal to Avalonia, so they are told by name and read by reflection. The last two
         // UntypedBindingExpressionBase arms must stay in this order, or dynamic resources fall
         // into the unknown case.
         return e switch
         {
-            MultiBindingExpression multiBinding => new MultiBindingDiagnostic
+            UntypedBindingExpressionBase multiBinding when e.GetType().Name == "MultiBindingExpression" => new MultiBindingDiagnostic
             {
-                Bindings = multiBinding.Expressions.Select(a => FromExpression(a, BindingMode.OneWay, objectConverter)).ToArray(),
-                StringFormat = (multiBinding.Converter as StringFormatMultiValueConverter)?.Format,
-                Converter = multiBinding.Converter is StringFormatMultiValueConverter { Inner: { } inner }
+                Bindings = Read<UntypedBindingExpressionBase[]>(multiBinding, "Expressions")!.Select(a => FromExpression(a, BindingMode.OneWay, objectConverter)).ToArray(),
+                StringFormat = (Read<IMultiValueConverter>(multiBinding, "Converter") as StringFormatMultiValueConverter)?.Format,
+                Converter = Read<IMultiValueConverter>(multiBinding, "Converter") is StringFormatMultiValueConverter { Inner: { } inner }
                     ? inner.AsObjectReference(GetConverterDescription(inner))
-                    : multiBinding.Converter?.AsObjectReference(GetConverterDescription(multiBinding.Converter)),
-                ConverterCulture = multiBinding.ConverterCulture?.Name,
-                ConverterParameter = objectConverter.AsRuntimeVariant(multiBinding.ConverterParameter),
-                FallbackValue = objectConverter.AsRuntimeVariant(multiBinding.ConverterParameter),
-                TargetNullValue = objectConverter.AsRuntimeVariant(multiBinding.TargetNullValue),
+                    : Read<IMultiValueConverter>(multiBinding, "Converter")?.AsObjectReference(GetConverterDescription(Read<IMultiValueConverter>(multiBinding, "Converter"))),
+                ConverterCulture = Read<CultureInfo>(multiBinding, "ConverterCulture")?.Name,
+                ConverterParameter = objectConverter.AsRuntimeVariant(Read<object>(multiBinding, "ConverterParameter")),
+                FallbackValue = objectConverter.AsRuntimeVariant(Read<object>(multiBinding, "FallbackValue")),
+                TargetNullValue = objectConverter.AsRuntimeVariant(Read<object>(multiBinding, "TargetNullValue")),
                 Validation = validation,
             },
-            BindingExpression binding => new BindingDiagnostic
+            UntypedBindingExpressionBase binding when e.GetType().Name == "BindingExpression" => new BindingDiagnostic
             {
-                Description = string.IsNullOrWhiteSpace(binding.Description) ? "." : binding.Description,
+                Description = Read<string>(binding, "Description") is { } description && !string.IsNullOrWhiteSpace(description) ? description : ".",
                 Mode = GetBindingMode(binding) is var mode && mode == BindingMode.Default ? defaultMode.ToString() : mode.ToString(),
-                UpdateSourceTrigger = binding.UpdateSourceTrigger.ToString(),
-                StringFormat = binding.StringFormat,
-                Converter = binding.Converter.AsObjectReference(GetConverterDescription(binding.Converter)),
-                ConverterCulture = binding.ConverterCulture?.Name,
-                ConverterParameter = objectConverter.AsRuntimeVariant(binding.ConverterParameter),
-                FallbackValue = objectConverter.AsRuntimeVariant(binding.ConverterParameter),
-                TargetNullValue = objectConverter.AsRuntimeVariant(binding.TargetNullValue),
-                Source = (binding.LeafNode?.Source).AsObjectReference(),
-                IsSourceAttachedTreeNode = binding.LeafNode?.Source is StyledElement element && IsAttachedToTheTree(element),
+                UpdateSourceTrigger = Read<UpdateSourceTrigger>(binding, "UpdateSourceTrigger").ToString(),
+                StringFormat = Read<string>(binding, "StringFormat"),
+                Converter = Read<IValueConverter>(binding, "Converter").AsObjectReference(GetConverterDescription(Read<IValueConverter>(binding, "Converter"))),
+                ConverterCulture = Read<CultureInfo>(binding, "ConverterCulture")?.Name,
+                ConverterParameter = objectConverter.AsRuntimeVariant(Read<object>(binding, "ConverterParameter")),
+                FallbackValue = objectConverter.AsRuntimeVariant(Read<object>(binding, "FallbackValue")),
+                TargetNullValue = objectConverter.AsRuntimeVariant(Read<object>(binding, "TargetNullValue")),
+                Source = LeafSource(binding).AsObjectReference(),
+                IsSourceAttachedTreeNode = LeafSource(binding) is StyledElement element && IsAttachedToTheTree(element),
                 Validation = validation,
             },
-            TemplateBindingExpression templateBinding => new TemplatedBindingDiagnostic
+            UntypedBindingExpressionBase templateBinding when e.GetType().Name == "TemplateBindingExpression" => new TemplatedBindingDiagnostic
             {
-                Property = templateBinding.TargetProperty.AsPropertyReference(),
-                Mode = GetBindingMode(templateBinding) is var mode && mode == BindingMode.Default ? defaultMode.ToString() : mode.ToString(),
+                Property = Read<AvaloniaProperty>(templateBinding, "TargetProperty").AsPropertyReference(),
+                Mode = GetTemplateBindingMode(templateBinding) is var mode && mode == BindingMode.Default ? defaultMode.ToString() : mode.ToString(),
                 Validation = validation,
             },
-            IndexerBindingExpression indexerBinding => new IndexedBindingDiagnostic
+            UntypedBindingExpressionBase indexerBinding when e.GetType().Name == "IndexerBindingExpression" => new IndexedBindingDiagnostic
             {
                 Property = GetIndexerBindingSourceProperty(indexerBinding).AsPropertyReference(),
                 Source = GetIndexerBindingSource(indexerBinding).AsObjectReference(),
@@ -172,13 +176,13 @@ internal static class AvExpressionDiagnostic
             },
             UntypedBindingExpressionBase untypedBindingExpression when e.GetType().Name == "DynamicResourceExpression" => new ResourceBindingDiagnostic
             {
-                ResourceKey = untypedBindingExpression.Description.Split(' ').Last(),
+                ResourceKey = Read<string>(untypedBindingExpression, "Description").Split(' ').Last(),
                 IsDynamic = true,
                 Validation = validation,
             },
             UntypedBindingExpressionBase untypedBindingExpression => new UnknownBindingDiagnostic
             {
-                Description = untypedBindingExpression.Description,
+                Description = Read<string>(untypedBindingExpression, "Description"),
                 Validation = validation,
             },
             not null => new UnknownBindingDiagnostic
@@ -192,7 +196,7 @@ internal static class AvExpressionDiagnostic
 
     /// <summary>
     /// Walks the logical parents up to the first Visual. The element counts as attached only when
-    /// that visual has a VisualRoot. A chain with no Visual gives false.
+    /// that visual has a top level. A chain with no Visual gives false.
     /// </summary>
     private static bool IsAttachedToTheTree(StyledElement element)
     {
@@ -204,7 +208,7 @@ internal static class AvExpressionDiagnostic
         }
 
         // The loop exits only once the element is a Visual, so this cast cannot fail.
-        return ((global::Avalonia.Visual)element).VisualRoot != null;
+        return global::Avalonia.Controls.TopLevel.GetTopLevel((global::Avalonia.Visual)element) != null;
     }
 
     /// <summary>
@@ -245,38 +249,49 @@ internal static class AvExpressionDiagnostic
     private static FieldInfo? s_mode2Field;
     private static FieldInfo? s_sourcePropertyField;
     private static FieldInfo? s_sourceField;
+    private static readonly MethodInfo s_getDataValidationState =
+        Type.GetType("Avalonia.PropertyStore.IValueEntry, Avalonia.Base")!.GetMethod("GetDataValidationState")!;
+
+    /// <summary>
+    /// Reads a property of one of Avalonia's internal binding classes by name.
+    /// </summary>
+    private static T? Read<T>(object target, string name) =>
+        (T?)target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)!.GetValue(target);
+
+    private static object? LeafSource(UntypedBindingExpressionBase binding) =>
+        Read<object>(binding, "LeafNode") is { } leaf ? Read<object>(leaf, "Source") : null;
 
     /// <summary>
     /// DynamicDependency keeps the private field when the app is trimmed. Without it the lookup
     /// returns null, and the method throws.
     /// </summary>
-    [DynamicDependency("_mode", typeof(BindingExpression))]
-    private static BindingMode GetBindingMode(BindingExpression expr)
+    [DynamicDependency("_mode", "Avalonia.Data.Core.BindingExpression", "Avalonia.Base")]
+    private static BindingMode GetBindingMode(UntypedBindingExpressionBase expr)
     {
         // _mode is private in Avalonia. If a library update renames it, this throws
         // MissingFieldException instead of guessing a mode.
-        var propertyInfo = s_mode1Field ??= typeof(BindingExpression).GetField("_mode", BindingFlags.Instance | BindingFlags.NonPublic);
+        var propertyInfo = s_mode1Field ??= expr.GetType().GetField("_mode", BindingFlags.Instance | BindingFlags.NonPublic);
         var value = propertyInfo?.GetValue(expr);
         if (value is null)
             throw new MissingFieldException($"Field _mode not found");
         return (BindingMode)value;
     }
 
-    [DynamicDependency("_mode", typeof(TemplateBindingExpression))]
-    private static BindingMode GetBindingMode(TemplateBindingExpression expr)
+    [DynamicDependency("_mode", "Avalonia.Data.TemplateBindingExpression", "Avalonia.Base")]
+    private static BindingMode GetTemplateBindingMode(UntypedBindingExpressionBase expr)
     {
-        var propertyInfo = s_mode2Field ??= typeof(TemplateBindingExpression).GetField("_mode", BindingFlags.Instance | BindingFlags.NonPublic);
+        var propertyInfo = s_mode2Field ??= expr.GetType().GetField("_mode", BindingFlags.Instance | BindingFlags.NonPublic);
         var value = propertyInfo?.GetValue(expr);
         if (value is null)
             throw new MissingFieldException($"Field _mode not found");
         return (BindingMode)value;
     }
 
-    [DynamicDependency("_sourceProperty", typeof(IndexerBindingExpression))]
-    private static AvaloniaProperty GetIndexerBindingSourceProperty(IndexerBindingExpression expr)
+    [DynamicDependency("_sourceProperty", "Avalonia.Data.Core.IndexerBindingExpression", "Avalonia.Base")]
+    private static AvaloniaProperty GetIndexerBindingSourceProperty(UntypedBindingExpressionBase expr)
     {
         var propertyInfo = s_sourcePropertyField ??=
-            typeof(IndexerBindingExpression).GetField("_sourceProperty", BindingFlags.Instance | BindingFlags.NonPublic);
+            expr.GetType().GetField("_sourceProperty", BindingFlags.Instance | BindingFlags.NonPublic);
         var value = propertyInfo?.GetValue(expr);
         if (value is null)
             throw new MissingFieldException($"Field _sourceProperty not found");
@@ -287,10 +302,10 @@ internal static class AvExpressionDiagnostic
     /// Unlike the methods above, this one has no DynamicDependency for _source, so trimming may
     /// remove the field and make this throw.
     /// </summary>
-    private static AvaloniaObject GetIndexerBindingSource(IndexerBindingExpression expr)
+    private static AvaloniaObject GetIndexerBindingSource(UntypedBindingExpressionBase expr)
     {
         var propertyInfo = s_sourceField ??=
-            typeof(IndexerBindingExpression).GetField("_source", BindingFlags.Instance | BindingFlags.NonPublic);
+            expr.GetType().GetField("_source", BindingFlags.Instance | BindingFlags.NonPublic);
         var value = propertyInfo?.GetValue(expr);
         if (value is null)
             throw new MissingFieldException($"Field _source not found");
@@ -301,11 +316,11 @@ internal static class AvExpressionDiagnostic
     /// Any exception from the LeafNode getter counts as inaccessible. The exception itself is
     /// discarded.
     /// </summary>
-    internal static bool IsLeafNodeInaccessible(BindingExpression exp)
+    internal static bool IsLeafNodeInaccessible(UntypedBindingExpressionBase exp)
     {
         try
         {
-            _ = exp.LeafNode;
+            _ = Read<object>(exp, "LeafNode");
             return false;
         }
         catch

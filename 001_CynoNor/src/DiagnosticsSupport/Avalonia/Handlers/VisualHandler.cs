@@ -152,15 +152,20 @@ internal class VisualHandler(RuntimeObjectConverter objectConverter) : IVisualSe
     }
 
     /// <summary>
-    /// Describing a live binding needs Avalonia's internal binding expression classes, which
-    /// AvExpressionDiagnostic.cs is written against; that file stays out of the build (README).
+    /// The binding that sets the given property of the object; null when no binding sets it.
     /// </summary>
-    public Task<ExpressionDiagnostic> GetExpressionDiagnostic(RuntimeObjectId objectId, MemberId propertyId) =>
-        throw new NotSupportedException("Binding expression diagnostics need Avalonia's internal binding classes (see the README).");
+    public Task<ExpressionDiagnostic> GetExpressionDiagnostic(RuntimeObjectId objectId, MemberId propertyId)
+    {
+        var target = Get<AvaloniaObject>(objectId);
+        var property = GetProperty(propertyId);
+        return Task.FromResult(AvExpressionDiagnostic.FromExpression(
+            BindingOperations.GetBindingExpressionBase(target, property), property.GetMetadata(target).DefaultBindingMode, objectConverter)!);
+    }
 
     /// <summary>
     /// The frames of the object's value store (styles, control themes, templates) that set the
-    /// given properties, or any property when none is given, with their setters' values.
+    /// given properties, or any property when none is given, with their setters' values and the
+    /// bindings or resources that give them.
     /// Avalonia 12 keeps these frames' members out of its reference assemblies: they are read by
     /// name.
     /// </summary>
@@ -178,8 +183,9 @@ internal class VisualHandler(RuntimeObjectConverter objectConverter) : IVisualSe
             {
                 var property = (AvaloniaProperty)Read(entry, "Property")!;
                 if (wanted.Count == 0 || wanted.Contains(property))
-                    setters[AvRegistry.AvaloniaProperties.GetOrCreateKey(property)] =
-                        new ValueStoreDiagnosticSetter(objectConverter.AsRuntimeVariant(Read(entry, "Value")), null!);
+                    setters[AvRegistry.AvaloniaProperties.GetOrCreateKey(property)] = new ValueStoreDiagnosticSetter(
+                        objectConverter.AsRuntimeVariant(Read(entry, "Value")),
+                        AvExpressionDiagnostic.FromExtension(Read(entry, "Value")!, property.GetMetadata(target).DefaultBindingMode, objectConverter)!);
             }
             if (setters.Count == 0)
                 continue;
