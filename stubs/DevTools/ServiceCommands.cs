@@ -1,9 +1,10 @@
 // STAND-IN code: the typed commands of the external developer-tools program for the app's visual,
-// application, debugger and performance services. Ids are the numbers the app hands out (object
-// ids from the tree, property ids from the properties, event ids from "events"). A streaming
-// command prints what arrives until "stop".
+// application, debugger, performance and composition services. Ids are the numbers the app hands
+// out (object ids from the tree, property ids from the properties, event ids from "events"). A
+// streaming command prints what arrives until "stop".
 using System.Text.Json.Nodes;
 using CynoNor.DiagnosticsProtocol.Application;
+using CynoNor.DiagnosticsProtocol.Composition;
 using CynoNor.DiagnosticsProtocol.Debugger;
 using CynoNor.DiagnosticsProtocol.Profiler;
 using CynoNor.DiagnosticsProtocol.Runtime;
@@ -145,6 +146,22 @@ internal static class ServiceCommands
                 AllowedOperations = null!,
             }), "activities");
             return Task.CompletedTask;
+        }),
+        ["snapshot"] = ("snapshot OBJECT [FILE.png]: the element's composition visuals (size, offset, drawn bytes), or all of it drawn into FILE.png", async (s, w) =>
+        {
+            var file = w.Length > 1 ? w[1] : null;
+            var snapshot = await s.Service<ICompositionService>().SnapshotTree(new CompositionSnapshotParameters(Id(w[0]))
+                { IncludeRenderInfo = true, MergeChildrenRenderInfo = file != null });
+            if (file != null)
+                File.WriteAllBytes(file, snapshot.RenderInfo!.Bitmap!);
+            Outline(snapshot, "");
+
+            static void Outline(CompositionVisualSnapshot v, string indent)
+            {
+                Console.WriteLine($"{indent}{v.RenderInfo?.Width}x{v.RenderInfo?.Height} at {v.RenderInfo?.Transform.M41},{v.RenderInfo?.Transform.M42}, {v.RenderInfo?.Bitmap?.Length ?? 0} bytes drawn");
+                foreach (var child in v.Children)
+                    Outline(child, indent + "  ");
+            }
         }),
     };
 }

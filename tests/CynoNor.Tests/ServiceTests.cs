@@ -12,6 +12,7 @@ using Avalonia.Media;
 using Avalonia.Reactive;
 using Avalonia.Styling;
 using CynoNor.DiagnosticsProtocol.Application;
+using CynoNor.DiagnosticsProtocol.Composition;
 using CynoNor.DiagnosticsProtocol.Debugger;
 using CynoNor.DiagnosticsProtocol.Profiler;
 using CynoNor.DiagnosticsProtocol.Protocol;
@@ -136,6 +137,33 @@ public sealed class ServiceTests : IAsyncDisposable
         Assert.Equal(Avalonia.Rendering.RendererDebugOverlays.Fps | Avalonia.Rendering.RendererDebugOverlays.DirtyRects, _window.RendererDiagnostics.DebugOverlays);
     }
 
+    /// <summary>
+    /// The compositor walks its visuals on its render loop, which the headless platform ticks on request.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Composition_snapshot_of_the_window_holds_the_button_drawn_and_the_whole_merged()
+    {
+        var composition = Service<ICompositionService>();
+
+        var tree = await Rendered(composition.SnapshotTree(new CompositionSnapshotParameters(Id(_window)) { IncludeRenderInfo = true }));
+        var merged = await Rendered(composition.SnapshotTree(new CompositionSnapshotParameters(Id(_button)) { IncludeRenderInfo = true, MergeChildrenRenderInfo = true }));
+
+        Assert.Equal((float)_window.ClientSize.Width, tree.RenderInfo!.Width);
+        var button = Flatten(tree).First(s => s.RenderInfo is { Width: 80, Height: 30, Bitmap.Length: > 0 });
+        Assert.Equal("PNG"u8.ToArray(), button.RenderInfo!.Bitmap![1..4]);
+        Assert.Equal((80f, 30f, true), (merged.RenderInfo!.Width, merged.RenderInfo.Height, merged.RenderInfo.Bitmap!.Length > 0));
+        Assert.True(await Service<IVisualService>().GetVisualCapabilities(Id(_button)) is { SupportsCompositor: true });
+
+        static async Task<CompositionVisualSnapshot> Rendered(Task<CompositionVisualSnapshot> snapshot)
+        {
+            for (var until = DateTime.UtcNow + Wait; !snapshot.IsCompleted && DateTime.UtcNow < until; await Task.Delay(10))
+                AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+            return await snapshot.WaitAsync(TimeSpan.Zero);
+        }
+
+        static IEnumerable<CompositionVisualSnapshot> Flatten(CompositionVisualSnapshot s) => s.Children.SelectMany(Flatten).Prepend(s);
+    }
+
     [AvaloniaFact]
     public async Task Pointer_input_clicks_a_button_and_its_routed_events_come_through()
     {
@@ -187,7 +215,7 @@ public sealed class ServiceTests : IAsyncDisposable
     }
 
     [AvaloniaFact]
-    public async Task Binding_diagnostic_of_a_notification_title_names_its_path_and_source()
+    public async Task Binding_diagnostic_of_a_notification_title_names_its_path_and_source_and_an_unbound_property_has_none()
     {
         await using var tray = new TrayWindow();
         var title = tray.Find<TextBlock>(t => t.Text == "Training moved")!;
@@ -198,6 +226,7 @@ public sealed class ServiceTests : IAsyncDisposable
         Assert.Equal("Title", binding.Description);
         Assert.Equal(Id(title.DataContext!), binding.Source!.Id);
         Assert.Equal("OneWay", binding.Mode);
+        Assert.Null(await Service<IVisualService>().GetExpressionDiagnostic(Id(title), (MemberId)AvRegistry.AvaloniaProperties.GetOrCreateKey(Layoutable.WidthProperty)));
     }
 
     [AvaloniaFact]

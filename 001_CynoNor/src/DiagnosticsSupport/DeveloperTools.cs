@@ -8,6 +8,7 @@ using Avalonia.Input;
 using Avalonia.Reactive;
 using Avalonia.Threading;
 using CynoNor.DiagnosticsProtocol.Application;
+using CynoNor.DiagnosticsProtocol.Composition;
 using CynoNor.DiagnosticsProtocol.Debugger;
 using CynoNor.DiagnosticsProtocol.Profiler;
 using CynoNor.DiagnosticsProtocol.Protocol;
@@ -101,8 +102,7 @@ public static class DeveloperTools
     }
 
     /// <summary>
-    /// The services the developer tools can call, one handler each (ICompositionService has none:
-    /// its handler stays out of the build, see the README).
+    /// The services the developer tools can call, one handler each.
     /// </summary>
     private static void RegisterHandlers(DiagnosticsTargetSelector selector, Application application, string appName, DiagnosticLogger? logger, ILoggerObservable[] loggers)
     {
@@ -123,6 +123,7 @@ public static class DeveloperTools
         selector.Register<IDebuggerService, DebuggerHandler>(debugger);
         selector.Register<IApplicationService, ApplicationHandler>(new ApplicationHandler(application, topLevelGroup, converter, [.. loggers, debugger]));
         selector.Register<IPerformanceService, PerformanceHandler>(new PerformanceHandler(converter));
+        selector.Register<ICompositionService, CompositionHandler>(new CompositionHandler());
     }
 
     /// <summary>

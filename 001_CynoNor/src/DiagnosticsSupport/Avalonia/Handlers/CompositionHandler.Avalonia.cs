@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Numerics;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Avalonia;
@@ -30,7 +31,34 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
         /// call throws MissingMethodException, which the capture code catches.
         /// </summary>
         [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "CreateCompositionVisualSnapshot")]
-        private static extern IBitmapImpl? CreateCompositionVisualSnapshot(ServerCompositor @this, ServerCompositionVisual visual, double scaling, bool includeChildren);
+        private static extern IBitmapImpl? CreateCompositionVisualSnapshot([UnsafeAccessorType(ServerNamespace + "ServerCompositor, Avalonia.Base")] object @this,
+            [UnsafeAccessorType(ServerNamespace + "ServerCompositionVisual, Avalonia.Base")] object visual, double scaling, bool includeChildren);
+
+        // Avalonia keeps its server-side composition classes and the members that reach them
+        // internal: they are bound by name here, and the server visuals' members are read by
+        // reflection.
+        private const string ServerNamespace = "Avalonia.Rendering.Composition.Server.";
+
+        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "InvokeServerJobAsync")]
+        private static extern Task<T> InvokeServerJobAsync<T>(Compositor @this, Func<T> job, bool postTarget);
+
+        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_Server")]
+        [return: UnsafeAccessorType(ServerNamespace + "ServerCompositionVisual, Avalonia.Base")]
+        private static extern object GetServer(CompositionVisual @this);
+
+        // Avalonia 12 keeps IBitmapImpl.Save out of its reference assemblies: the snapshot is
+        // encoded by a Bitmap around it. The snapshot's own using disposes it.
+        private sealed class SnapshotBitmap(IBitmapImpl bitmap) : Bitmap(bitmap);
+
+        private static void Save(IBitmapImpl? bitmap, Stream stream) => new SnapshotBitmap(bitmap!).Save(stream);
+
+        private static T? Read<T>(object target, string name)
+        {
+            // Walks up from the most derived class, so that a member hidden by a newer one is skipped.
+            for (var type = target.GetType(); ; type = type.BaseType!)
+                if (type.GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is { } property)
+                    return (T?)property.GetValue(target);
+        }
 
         public async Task<CompositionVisualSnapshot?> SnapshotTree(CompositionSnapshotParameters parameters)
         {
@@ -71,8 +99,8 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                 {
                     // The server-side visual tree is walked inside a compositor server job rather
                     // than on the calling thread.
-                    var snapshot = await cv.Compositor.InvokeServerJobAsync(() =>
-                        Snapshot(cv.Server, null, Matrix4x4.Identity, parameters));
+                    var snapshot = await InvokeServerJobAsync(cv.Compositor, () =>
+                        Snapshot(GetServer(cv), null, Matrix4x4.Identity, parameters), false);
                     return snapshot;
                 }
             }
@@ -84,17 +112,17 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
         /// Keeps ServerCompositor's methods from being trimmed so the unsafe accessor can still
         /// bind to them.
         /// </summary>
-        [DynamicDependency(DynamicallyAccessedMemberTypes.PublicMethods | DynamicallyAccessedMemberTypes.NonPublicMethods, typeof(ServerCompositor))]
+        [DynamicDependency(DynamicallyAccessedMemberTypes.PublicMethods | DynamicallyAccessedMemberTypes.NonPublicMethods, ServerNamespace + "ServerCompositor", "Avalonia.Base")]
         private static CompositionVisualSnapshot Snapshot(
-            ServerCompositionVisual visual,
-            ServerCompositionVisual? parent,
+            object visual,
+            object? parent,
             Matrix4x4 matrix,
             CompositionSnapshotParameters parameters, int nesting = 0)
         {
-            List<ServerCompositionVisual>? children = null;
+            IEnumerable<object>? children = null;
             // Unwrap children
-            if (visual is ServerCompositionContainerVisual cv)
-                children = cv.Children.List;
+            if (Type.GetType(ServerNamespace + "ServerCompositionContainerVisual, Avalonia.Base")!.IsInstanceOfType(visual))
+                children = Read<IEnumerable<object>>(Read<object>(visual, "Children")!, "List");
 
             CompositionVisualSnapshotRenderInfo? renderInfo = null;
 
@@ -102,7 +130,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
             {
                 MemoryStream? bitmapStream = null;
                 // Visuals with no own content get no bitmap, so Bitmap stays null.
-                if (visual.ComputeOwnContentBounds() is { } bounds && bounds != default)
+                if (visual.GetType().GetMethod("ComputeOwnContentBounds")!.Invoke(visual, null) is LtrbRect bounds && !bounds.Equals(default(LtrbRect)))
                 {
                     if (!TryCreateCompositionVisualSnapshot(out bitmapStream))
                         parameters = parameters with { IncludeRenderInfo = false };
@@ -115,9 +143,9 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                 // the path from this visual up to, but excluding, the parent is needed. If the
                 // parent is not on the chain, the full TransformMatrix is used instead.
                 if (parent == null)
-                    transform = visual.TransformMatrix;
+                    transform = Read<Matrix>(visual, "TransformMatrix");
                 else if (!ComputeTransformFromAncestor(visual, parent, out transform))
-                    transform = visual.TransformMatrix;
+                    transform = Read<Matrix>(visual, "TransformMatrix");
 
                 // Expands the 2D affine matrix to 4x4 with translation (M31, M32) in the bottom
                 // row, then composes it as local times parent. Example: a child offset (5,0) under
@@ -130,8 +158,8 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                 {
                     Bitmap = bitmapStream?.ToArray(),
                     Transform = matrix,
-                    Height = (float)visual.Size.Y,
-                    Width = (float)visual.Size.X
+                    Height = (float)Read<global::Avalonia.Vector>(visual, "Size").Y,
+                    Width = (float)Read<global::Avalonia.Vector>(visual, "Size").X
                 };
 
                 bool TryCreateCompositionVisualSnapshot(out MemoryStream? bitmapStream)
@@ -143,17 +171,17 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                         return false;
                     try
                     {
-                        using var bitmap = CreateCompositionVisualSnapshot(visual.Compositor, visual, 1, false);
+                        using var bitmap = CreateCompositionVisualSnapshot(Read<object>(visual, "Compositor")!, visual, 1, false);
                         if (parameters.CompressRenderInfo)
                         {
                             using (var gZipStream = new GZipStream(bitmapStream, CompressionLevel.Fastest, true))
                             {
-                                bitmap.Save(gZipStream);
+                                Save(bitmap, gZipStream);
                             }
                         }
                         else
                         {
-                            bitmap.Save(bitmapStream);
+                            Save(bitmap, bitmapStream);
                         }
 
                         bitmapStream.Seek(0, SeekOrigin.Begin);
@@ -172,7 +200,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
             {
                 RenderInfo = renderInfo,
                 Children = (parameters.MaxDepth == null || nesting < parameters.MaxDepth) ?
-                    (children?.Where(c => c is { Visible: true })
+                    (children?.Where(c => Read<bool>(c, "Visible"))
                         .Select(c => Snapshot(c, visual, matrix, parameters, nesting + 1)).ToArray()
                      ?? Array.Empty<CompositionVisualSnapshot>()) : Array.Empty<CompositionVisualSnapshot>()
             };
@@ -180,20 +208,20 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
 #pragma warning restore CS0618
 
         // Evaluate transform from visual to ancestor
-        private static bool ComputeTransformFromAncestor(ServerCompositionVisual visual, ServerCompositionVisual ancestor, out Matrix transform)
+        private static bool ComputeTransformFromAncestor(object visual, object ancestor, out Matrix transform)
         {
-            transform = visual.OwnTransform ?? Matrix.Identity;
+            transform = Read<Matrix?>(visual, "OwnTransform") ?? Matrix.Identity;
             // Returns false if ancestor is never reached. The ancestor's own transform is excluded
             // from the product.
-            while (visual.Parent != null)
+            while (Read<object>(visual, "Parent") is { } parent)
             {
-                visual = visual.Parent;
+                visual = parent;
                 if (visual == ancestor)
                 {
                     return true;
                 }
 
-                if (visual.OwnTransform is { } m)
+                if (Read<Matrix?>(visual, "OwnTransform") is { } m)
                     transform = transform * m;
             }
 

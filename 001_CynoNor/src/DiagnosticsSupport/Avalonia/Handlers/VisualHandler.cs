@@ -11,6 +11,7 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Reactive;
+using Avalonia.Rendering.Composition;
 using Avalonia.Styling;
 using CynoNor.DiagnosticsProtocol;
 using CynoNor.DiagnosticsProtocol.Runtime;
@@ -24,8 +25,8 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers;
 /// The visual service: acts on the app's elements, named by their object ids, on the UI thread.
 /// An id that names no object, or an object of the wrong kind, fails the call. Input is sent as
 /// the routed input events the platform would raise, to the element under the point (pointer) or
-/// the focused element (keys, text). No composition service is served (see the README), so
-/// SupportsCompositor stays false.
+/// the focused element (keys, text). The composition service snapshots any visual that has a
+/// composition visual.
 /// </summary>
 internal class VisualHandler(RuntimeObjectConverter objectConverter) : IVisualService
 {
@@ -103,6 +104,7 @@ internal class VisualHandler(RuntimeObjectConverter objectConverter) : IVisualSe
                 pseudoClasses.AddRange(attribute.PseudoClasses.Except(pseudoClasses));
         return Task.FromResult(new VisualCapabilities
         {
+            SupportsCompositor = target is Visual visual && ElementComposition.GetElementVisual(visual) != null,
             SupportsSelectors = target is StyledElement,
             CanFreezePopups = target is TopLevel,
             IsControl = target is Control,
