@@ -12,6 +12,7 @@ using Avalonia.PropertyStore;
 using CynoNor.DiagnosticsProtocol.Runtime;
 using CynoNor.DiagnosticsProtocol.Visual;
 using CynoNor.DiagnosticsSupport.Services;
+using static CynoNor.DiagnosticsSupport.Utilities.ReflectionHelper;
 
 namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers;
 
@@ -251,12 +252,6 @@ internal static class AvExpressionDiagnostic
     private static FieldInfo? s_sourceField;
     private static readonly MethodInfo s_getDataValidationState =
         Type.GetType("Avalonia.PropertyStore.IValueEntry, Avalonia.Base")!.GetMethod("GetDataValidationState")!;
-
-    /// <summary>
-    /// Reads a property of one of Avalonia's internal binding classes by name.
-    /// </summary>
-    private static T? Read<T>(object target, string name) =>
-        (T?)target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)!.GetValue(target);
 
     private static object? LeafSource(UntypedBindingExpressionBase binding) =>
         Read<object>(binding, "LeafNode") is { } leaf ? Read<object>(leaf, "Source") : null;

@@ -5,7 +5,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Numerics;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Avalonia;
@@ -15,6 +14,7 @@ using Avalonia.Rendering.Composition;
 using Avalonia.Rendering.Composition.Server;
 using CynoNor.DiagnosticsProtocol.Composition;
 using CynoNor.DiagnosticsSupport.Services;
+using static CynoNor.DiagnosticsSupport.Utilities.ReflectionHelper;
 
 namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
 {
@@ -52,13 +52,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
 
         private static void Save(IBitmapImpl? bitmap, Stream stream) => new SnapshotBitmap(bitmap!).Save(stream);
 
-        private static T? Read<T>(object target, string name)
-        {
-            // Walks up from the most derived class, so that a member hidden by a newer one is skipped.
-            for (var type = target.GetType(); ; type = type.BaseType!)
-                if (type.GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is { } property)
-                    return (T?)property.GetValue(target);
-        }
+        private static readonly Type s_containerVisualType = Type.GetType(ServerNamespace + "ServerCompositionContainerVisual, Avalonia.Base")!;
 
         public async Task<CompositionVisualSnapshot?> SnapshotTree(CompositionSnapshotParameters parameters)
         {
@@ -121,7 +115,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
         {
             IEnumerable<object>? children = null;
             // Unwrap children
-            if (Type.GetType(ServerNamespace + "ServerCompositionContainerVisual, Avalonia.Base")!.IsInstanceOfType(visual))
+            if (s_containerVisualType.IsInstanceOfType(visual))
                 children = Read<IEnumerable<object>>(Read<object>(visual, "Children")!, "List");
 
             CompositionVisualSnapshotRenderInfo? renderInfo = null;
@@ -154,12 +148,13 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                         (float)transform.M22,
                         (float)transform.M23, 0, 0, 0, (float)transform.M33, 0, (float)transform.M31, (float)transform.M32, 0, 1)
                     * matrix;
+                var size = Read<global::Avalonia.Vector>(visual, "Size");
                 renderInfo = new CompositionVisualSnapshotRenderInfo()
                 {
                     Bitmap = bitmapStream?.ToArray(),
                     Transform = matrix,
-                    Height = (float)Read<global::Avalonia.Vector>(visual, "Size").Y,
-                    Width = (float)Read<global::Avalonia.Vector>(visual, "Size").X
+                    Height = (float)size.Y,
+                    Width = (float)size.X
                 };
 
                 bool TryCreateCompositionVisualSnapshot(out MemoryStream? bitmapStream)

@@ -185,9 +185,11 @@ internal class VisualHandler(RuntimeObjectConverter objectConverter) : IVisualSe
             {
                 var property = (AvaloniaProperty)Read(entry, "Property")!;
                 if (wanted.Count == 0 || wanted.Contains(property))
-                    setters[AvRegistry.AvaloniaProperties.GetOrCreateKey(property)] = new ValueStoreDiagnosticSetter(
-                        objectConverter.AsRuntimeVariant(Read(entry, "Value")),
-                        AvExpressionDiagnostic.FromExtension(Read(entry, "Value")!, property.GetMetadata(target).DefaultBindingMode, objectConverter)!);
+                {
+                    var value = Read(entry, "Value");
+                    setters[AvRegistry.AvaloniaProperties.GetOrCreateKey(property)] = new ValueStoreDiagnosticSetter(objectConverter.AsRuntimeVariant(value),
+                        AvExpressionDiagnostic.FromExtension(value!, property.GetMetadata(target).DefaultBindingMode, objectConverter)!);
+                }
             }
             if (setters.Count == 0)
                 continue;
