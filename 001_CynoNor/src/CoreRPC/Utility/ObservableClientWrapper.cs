@@ -249,10 +249,6 @@ internal class ObservableClientWrapper<T> : IObservable<T>
                 _synchronizationContext.Post(static t =>
                 {
                     (IObserver<T> observer, T? value) = ((IObserver<T>, T?))t!;
-                    if (value == null)
-                    {
-                        throw new ArgumentNullException(nameof(value));
-                    }
                     observer.OnNext(value!);
                 }, (_observer, value));
             }
