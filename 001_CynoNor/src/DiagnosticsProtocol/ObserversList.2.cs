@@ -49,9 +49,19 @@ internal class ObserversList<T> : LinkedList<IObserver<T>>, IObservable<T>, IObs
     {
     }
 
+    private IObserver<T>[] Snapshot()
+    {
+        lock (this)
+        {
+            IObserver<T>[] observers = new IObserver<T>[Count];
+            CopyTo(observers, 0);
+            return observers;
+        }
+    }
+
     public void OnNext(T value)
     {
-        foreach (IObserver<T> observer in this)
+        foreach (IObserver<T> observer in Snapshot())
         {
             observer.OnNext(value);
         }
@@ -59,7 +69,7 @@ internal class ObserversList<T> : LinkedList<IObserver<T>>, IObservable<T>, IObs
 
     public void OnError(Exception exception)
     {
-        foreach (IObserver<T> observer in this)
+        foreach (IObserver<T> observer in Snapshot())
         {
             observer.OnError(exception);
         }
@@ -67,7 +77,7 @@ internal class ObserversList<T> : LinkedList<IObserver<T>>, IObservable<T>, IObs
 
     public void OnCompleted()
     {
-        foreach (IObserver<T> observer in this)
+        foreach (IObserver<T> observer in Snapshot())
         {
             observer.OnCompleted();
         }
