@@ -36,7 +36,7 @@ internal class ObserversList<T, TParam> : LinkedList<ObserversList<T, TParam>.Ob
 
             foreach (var entry in toComplete)
             {
-                foreach (var observer in entry)
+                foreach (var observer in new List<IObserver<T>>(entry))
                 {
                     if (error != null)
                     {
