@@ -193,7 +193,7 @@ namespace CynoNor.DiagnosticsProtocol.Runtime
                     var values when elementTypeReference.Id == WellKnownTypes.Int64 => values.Cast<long>().ToArray(),
                     var values when elementTypeReference.Id == WellKnownTypes.Int32 => values.Cast<int>().ToArray(),
                     var values when elementTypeReference.Id == WellKnownTypes.Double => values.Cast<double>().ToArray(),
-                    var values when elementTypeReference.Id == WellKnownTypes.ObjectId => new RuntimeObjectIdCollection(values.Cast<int>().Select(t => new RuntimeObjectId(t)).ToArray(), elementTypeReference),
+                    var values when elementTypeReference.Id == WellKnownTypes.ObjectId => new RuntimeObjectIdCollection(values.Cast<RuntimeObjectId>().ToArray(), elementTypeReference),
                     _ => throw new NotImplementedException($"Array of type {elementTypeReference.Name} is not implemented."),
                 },
                 _ => throw new NotImplementedException($"ValueVariant is not supported: {variant.GetType()}"),
@@ -311,7 +311,7 @@ namespace CynoNor.DiagnosticsProtocol.Runtime
             if (typeId == WellKnownTypes.Uri) return Uri.TryCreate(json.GetValue<string>(), UriKind.Absolute, out var value) ? value : null;
             if (typeId == WellKnownTypes.Guid) return Guid.TryParseExact(json.GetValue<string>(), "N", out var value) ? value : Guid.Empty;
             if (typeId == WellKnownTypes.TimeSpan) return TimeSpan.TryParseExact(json.GetValue<string>(), "c", CultureInfo.CurrentCulture, out var value) ? value : TimeSpan.Zero;
-            if (typeId == WellKnownTypes.DateTime) return DateTime.TryParseExact(json.GetValue<string>(), "o", CultureInfo.InvariantCulture, DateTimeStyles.None, out var value) ? value : DateTime.MinValue;
+            if (typeId == WellKnownTypes.DateTime) return DateTime.TryParseExact(json.GetValue<string>(), "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var value) ? value : DateTime.MinValue;
 
             // The framework converter gets the variant before the object-id and reference
             // fallbacks, so framework types that are stored as numbers are decoded by the
