@@ -70,9 +70,9 @@ internal sealed record SelectorNode(AvaloniaSelectorType Type)
 				hasNamespace = true;
 			}
 
-			// A second bar is appended after any prefix, so a namespace gives "ns||Name" and an
-			// assembly alone gives "{asm}|Name".
-			if (hasNamespace)
+			// A bar is appended after an assembly prefix that has no namespace, so a namespace
+			// gives "ns|Name" and an assembly alone gives "{asm}|Name".
+			if (hasNamespace && type.Namespace is null)
 			{
 				sb.Append('|');
 			}
