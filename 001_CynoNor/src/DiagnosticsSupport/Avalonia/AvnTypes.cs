@@ -37,8 +37,8 @@ internal static class AvnTypes
             [typeof(Matrix)] = FromType<Matrix>(WellKnownTypes.Matrix),
             [typeof(BoxShadow)] = FromType<BoxShadow>(WellKnownTypes.BoxShadow),
             [typeof(BoxShadows)] = FromType<BoxShadows>(WellKnownTypes.BoxShadows),
-            [typeof(RowDefinitions)] = FromType<BoxShadows>(WellKnownTypes.RowDefinitions),
-            [typeof(ColumnDefinitions)] = FromType<BoxShadows>(WellKnownTypes.ColumnDefinitions),
+            [typeof(RowDefinitions)] = FromType<RowDefinitions>(WellKnownTypes.RowDefinitions),
+            [typeof(ColumnDefinitions)] = FromType<ColumnDefinitions>(WellKnownTypes.ColumnDefinitions),
             [typeof(IEffect)] = FromType<IEffect>(WellKnownTypes.IEffect),
             [typeof(ITransform)] = FromType<ITransform>(WellKnownTypes.ITransform),
             [typeof(IBrush)] = FromType<IBrush>(WellKnownTypes.IBrush)
