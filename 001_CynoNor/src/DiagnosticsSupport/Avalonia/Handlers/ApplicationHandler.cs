@@ -60,7 +60,7 @@ internal partial class ApplicationHandler : ApplicationHandlerBase
     {
         // Scan all loaded assemblies for avares resources
         var assetInfo = AppDomain.CurrentDomain.GetAssemblies()
-            .Where(asm => asm.GetManifestResourceNames().Contains("!AvaloniaResources") && !asm.IsDynamic)
+            .Where(asm => !asm.IsDynamic && asm.GetManifestResourceNames().Contains("!AvaloniaResources"))
             .SelectMany(asm =>
             {
                 var assemblyName = asm.GetName().Name;
