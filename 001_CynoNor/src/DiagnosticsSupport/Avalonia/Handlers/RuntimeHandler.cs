@@ -310,8 +310,8 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                         {
                             using (context.PushTransform(
                                 Matrix.CreateScale(
-                                   Math.Round(resultWidth * 0.75 / pixelSize.Width),
-                                   Math.Round(resultHeight * 0.75 / pixelSize.Height))))
+                                   resultWidth * 0.75 / pixelSize.Width,
+                                   resultHeight * 0.75 / pixelSize.Height)))
                             {
                                 context.DrawGeometry(
                                     new ImmutableSolidColorBrush(options.GeometryFill),
@@ -467,7 +467,8 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                         result.Add((RuntimePropertyId)AvRegistry.AvaloniaProperties.GetOrCreateKey(p), _handler.GetAvaloniaPropertyValue(ao, p));
                     }
 
-                    // The handler is attached again after each batch of values is read.
+                    // The handler is attached again after each batch of values is read, keeping a single copy.
+                    ao.PropertyChanged -= TargetOnPropertyChanged;
                     ao.PropertyChanged += TargetOnPropertyChanged;
                     
                     values = result;
