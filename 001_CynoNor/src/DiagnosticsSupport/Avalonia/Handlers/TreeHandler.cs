@@ -440,6 +440,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                     classes?.RemoveListener(listener);
                 }
 
+                _listeners.Clear();
                 base.OnLastUnsubscribed();
             }
 
