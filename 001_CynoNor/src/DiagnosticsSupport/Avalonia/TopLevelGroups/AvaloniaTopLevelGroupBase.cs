@@ -74,6 +74,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups
             _popupSubscription?.Dispose();
             _embeddedLoadedSubscription?.Dispose();
             _embeddedUnloadedSubscription?.Dispose();
+            _extras.Clear();
 
             OnStopped();
         }
