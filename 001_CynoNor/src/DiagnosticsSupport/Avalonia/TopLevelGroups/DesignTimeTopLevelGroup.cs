@@ -137,6 +137,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups
                     _windows = new[] { topLevelInfo };
                     if (notify)
                     {
+                        Dispatcher.UIThread.Post(() => OnTopLevelRemoved(oldWin));
                         Dispatcher.UIThread.Post(() => OnTopLevelAdded(topLevelInfo));
                     }
                 }
