@@ -147,8 +147,9 @@ internal class DesignTimeV1TopLevelGroup : AvaloniaTopLevelGroupBase
             // Replacing windows if Window has changed
             if (_windows[0].Reference.Id != newWindowRef.Id)
             {
-                // On replacement only an add is posted; no removal is reported for the previous
-                // window.
+                // On replacement the previous window is reported removed before the new one is
+                // added.
+                TopLevelInfo oldWin = _windows[0];
                 _windows = null;
 
                 var newWindow = new TopLevelInfo(newWindowRef);
@@ -156,7 +157,11 @@ internal class DesignTimeV1TopLevelGroup : AvaloniaTopLevelGroupBase
                 if (notify)
                 {
                     Dispatcher.UIThread.Post(
-                        () => OnTopLevelAdded(newWindow));
+                        () =>
+                        {
+                            OnTopLevelRemoved(oldWin);
+                            OnTopLevelAdded(newWindow);
+                        });
                 }
             }
         }
