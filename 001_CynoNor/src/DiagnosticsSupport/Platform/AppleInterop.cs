@@ -36,6 +36,9 @@ internal static partial class AppleInterop
     [DllImport(CoreFoundationLibrary)]
     private static extern void CFRelease(IntPtr ptr);
 
+    [DllImport(CoreFoundationLibrary)]
+    private static extern IntPtr CFRetain(IntPtr ptr);
+
     [DllImport(LibObjCLibrary)]
     private static extern IntPtr objc_getClass(string name);
 
@@ -120,6 +123,9 @@ internal static partial class AppleInterop
         {
             return null;
         }
+
+        // The identifier follows the Get rule, so it is retained here to balance the release below.
+        CFRetain(idPtr);
 
         try
         {
