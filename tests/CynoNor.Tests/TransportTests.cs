@@ -127,11 +127,11 @@ public class TransportTests
         var manager = Manager(logger);
         var protocol = new HttpDeveloperToolsProtocol(new Uri($"http://localhost:{FreePort()}/"), TimeSpan.FromSeconds(3.5));
 
-        await manager.ActivateAsync(protocol, new NoOpDeveloperToolsRunner(), CancellationToken.None);
+        await Assert.ThrowsAsync<DiagnosticsActivationException>(
+            () => manager.ActivateAsync(protocol, new NoOpDeveloperToolsRunner(), CancellationToken.None));
 
         Assert.True(logger.Count("Retrying") >= 2);
         Assert.Equal(1, logger.Count("timeout reached"));
-        Assert.Equal(1, logger.Count("Connection was cancelled"));
     }
 
     [AvaloniaFact]

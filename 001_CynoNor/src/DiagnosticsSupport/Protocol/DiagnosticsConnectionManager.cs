@@ -141,7 +141,7 @@ internal sealed class DiagnosticsConnectionManager : IAsyncDisposable
             linkedCts.Token.ThrowIfCancellationRequested();
             success = true;
         }
-        catch (OperationCanceledException)
+        catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested || pendingCts?.IsCancellationRequested == true)
         {
             _logger?.Info($"Connection was cancelled");
         }
@@ -493,7 +493,7 @@ internal sealed class DiagnosticsConnectionManager : IAsyncDisposable
 
                 _logger?.Debug($"Pipe connection failed on attempt {attempt + 1}/{maxRetries}.");
             }
-            catch (OperationCanceledException)
+            catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
             {
                 throw; // Let cancellation propagate normally
             }
