@@ -354,7 +354,7 @@ public sealed class ServiceTests : IAsyncDisposable
         var metrics = await First(performance.MetricsListener(new PerformanceMetricsRequest(TimeSpan.FromMilliseconds(50), TimeSpan.FromMilliseconds(50)) { InstrumentId = instrument.Id }),
             () => counter.Add(1), f => f.Metrics.Count > 0);
         var activities = await First(performance.ActivityListener(new PerformanceActivityRequest(TimeSpan.FromMilliseconds(50), source.Name)
-        { AllowedActivityTypes = [PerformanceActivityType.ActivityStarted, PerformanceActivityType.ActivityEnded], AllowedOperations = ["work"] }), () => source.StartActivity("work")?.Dispose(), f => f.Items.Count > 0);
+        { AllowedActivityTypes = [PerformanceActivityType.ActivityStarted, PerformanceActivityType.ActivityEnded], AllowedOperations = ["work"] }), () => source.StartActivity("work")?.AddTag("try", 1).AddTag("try", 2).Dispose(), f => f.Items.Count > 0);
 
         Assert.Equal("test.count", metrics.InstrumentName);
         Assert.Equal(source.Name, activities.Source);

@@ -55,7 +55,7 @@ internal class ActivityObservable
         // subscriber's types and operations.
         ReevaluateHash();
         var state = new ActivitySourceState(obvservers);
-        _sources.TryAdd(obvservers.Param.SourceName, state);
+        if (!_sources.TryAdd(obvservers.Param.SourceName, state)) state.Dispose();
 
         if (_activityListener is not null)
         {
@@ -128,8 +128,8 @@ internal class ActivityObservable
     private void RecordActivity(Activity obj, PerformanceActivityType type)
     {
         var tags = new Dictionary<string, ValueVariant>();
-        // Tags are converted at record time; a duplicate tag key would make Add throw.
-        foreach (var keyValuePair in obj.TagObjects) tags.Add(keyValuePair.Key, objectConverter.AsRuntimeVariant(keyValuePair.Value));
+        // Tags are converted at record time; for a duplicate tag key the last value wins.
+        foreach (var keyValuePair in obj.TagObjects) tags[keyValuePair.Key] = objectConverter.AsRuntimeVariant(keyValuePair.Value);
 
         var item = new PerformanceActivityFrameItem(obj.OperationName, type)
         {
