@@ -73,6 +73,8 @@ internal class MeterInstrumentObservable :
             // with different intervals reuse them.
             if (state is not null)
             {
+                Interlocked.Increment(ref state.Subscribers);
+
                 // enable listening
                 _listener!.EnableMeasurementEvents(state.Instrument, state);
 
@@ -92,9 +94,13 @@ internal class MeterInstrumentObservable :
     {
         if (observers.Param.InstrumentId is { } instrumentId)
         {
-            if (_instrumentStates.TryRemove(instrumentId, out var state))
-                if (state is not null)
+            if (_instrumentStates.TryGetValue(instrumentId, out var state))
+            {
+                if (state is null)
+                    _instrumentStates.TryRemove(instrumentId, out _);
+                else if (Interlocked.Decrement(ref state.Subscribers) == 0 && _instrumentStates.TryRemove(instrumentId, out _))
                     _listener?.DisableMeasurementEvents(state.Instrument);
+            }
         }
 
         base.OnUnsubscribed(observers);
@@ -111,14 +117,25 @@ internal class MeterInstrumentObservable :
         var now = DateTime.Now;
         // Rented arrays can be longer than requested, so every loop below is bounded by Count
         // rather than the array length.
-        var parameters = ArrayPool<ObserversListPerParam>.Shared.Rent(Count);
+        var count = Count;
+        var parameters = ArrayPool<ObserversListPerParam>.Shared.Rent(count);
         try
         {
-            CopyTo(parameters, 0);
-
-            foreach (var parameter in parameters.AsSpan(0, Count))
+            Array.Clear(parameters, 0, parameters.Length);
+            try
             {
-                if (parameter.Param.InstrumentId is { } instrumentId
+                CopyTo(parameters, 0);
+            }
+            catch (ArgumentException)
+            {
+                // the list grew since Count was read; try again on the next tick
+                return;
+            }
+
+            foreach (var parameter in parameters.AsSpan(0, count))
+            {
+                if (parameter is not null
+                    && parameter.Param.InstrumentId is { } instrumentId
                     && _instrumentStates.TryGetValue(instrumentId, out var state)
                     && state is not null)
                 {
@@ -140,10 +157,20 @@ internal class MeterInstrumentObservable :
                         state.CurrentMeasurements.Clear();
                     }
 
-                    var observers = ArrayPool<IObserver<PerformanceMetricsFrame>>.Shared.Rent(parameter.Count);
+                    var observerCount = parameter.Count;
+                    var observers = ArrayPool<IObserver<PerformanceMetricsFrame>>.Shared.Rent(observerCount);
                     try
                     {
-                        parameter.CopyTo(observers, 0);
+                        Array.Clear(observers, 0, observers.Length);
+                        try
+                        {
+                            parameter.CopyTo(observers, 0);
+                        }
+                        catch (ArgumentException)
+                        {
+                            // the group grew since Count was read; try again on the next tick
+                            continue;
+                        }
 
                         // Metrics points into a pooled array that is returned in the finally
                         // block, so observers must consume the frame inside OnNext.
@@ -155,8 +182,8 @@ internal class MeterInstrumentObservable :
                             InstrumentName = state.Instrument.Name,
                         };
 
-                        foreach (var observer in observers.AsSpan(0, parameter.Count))
-                            observer.OnNext(frame);
+                        foreach (var observer in observers.AsSpan(0, observerCount))
+                            observer?.OnNext(frame);
                     }
                     finally
                     {
@@ -213,6 +240,8 @@ internal class MeterInstrumentObservable :
         }
 
         public readonly object SyncRoot;
+
+        public int Subscribers;
 
         public double CounterValue { get; set; }
 
