@@ -246,6 +246,7 @@ internal sealed class RuntimeHandler : IRuntimeService
         private readonly SynchronizationContext? _synchronizationContext;
         private readonly List<IDisposable> _subscriptions;
         private HashSet<MemberId> _changedProperties;
+        private readonly object _changedPropertiesGate = new object();
         private Timer? _timer;
         
         public PropertyChangedObservable(
@@ -286,9 +287,12 @@ internal sealed class RuntimeHandler : IRuntimeService
         {
             // Only ids not already pending trigger scheduling, so repeated changes to one property
             // within a window produce a single entry.
-            if (_changedProperties.Add(propertyId))
+            lock (_changedPropertiesGate)
             {
-                ScheduleNextBatch(_refreshInterval);
+                if (_changedProperties.Add(propertyId))
+                {
+                    ScheduleNextBatch(_refreshInterval);
+                }
             }
         }
 
@@ -364,7 +368,11 @@ internal sealed class RuntimeHandler : IRuntimeService
                 // Swapping in a fresh set atomically puts ids added by OnNext after this point
                 // into the next batch, so none are lost and the set being read is not changed
                 // while it is enumerated.
-                var toProcess = Interlocked.Exchange(ref filter._changedProperties, new HashSet<MemberId>());
+                HashSet<MemberId> toProcess;
+                lock (filter._changedPropertiesGate)
+                {
+                    toProcess = Interlocked.Exchange(ref filter._changedProperties, new HashSet<MemberId>());
+                }
                 if (filter.GetFrameworkPropertyValues(toProcess, out var values))
                 {
                     filter.OnNext(values);
