@@ -6,7 +6,7 @@ namespace CynoNor.Utilities;
 internal static class Uid
 {
     private const string Base62Chars = "0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
-    private static volatile Random _shared = new();
+    private static volatile Random _shared = Random.Shared;
 
     public static string New() =>
         EncodeBase62(((ulong)_shared.Next(int.MinValue, int.MaxValue) << 32) | (uint)_shared.Next()).PadLeft(11, '0');
