@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Avalonia.Controls;
 using Avalonia.LogicalTree;
@@ -98,5 +100,23 @@ public class TrayAppTests
         Assert.Equal(["Welcome", "Training moved"], page.lstNotifications.Select(n => n.Title));
         var request = Server.Requests.Last(r => r.Path == "/sophiaoffice/Notification/List");
         Assert.Equal("""{"Email":"jane.doe@mail.example"}""", request.Body);
+
+        // A service that answers with no body leaves the list empty and the app running.
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        Environment.SetEnvironmentVariable("TRAYICON_APIURLSOPHIA", Server.Url + "empty/");
+        try
+        {
+            var unanswered = new UCNotifications();
+            Show(unanswered);
+            WaitFor(() => output.ToString().Contains("Total notifications: 0"));
+            Assert.Empty(unanswered.lstNotifications);
+        }
+        finally
+        {
+            Console.SetOut(console);
+            Environment.SetEnvironmentVariable("TRAYICON_APIURLSOPHIA", Server.Url + "sophiaoffice/");
+        }
     }
 }

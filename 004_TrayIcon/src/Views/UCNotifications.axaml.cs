@@ -84,20 +84,27 @@ public partial class UCNotifications : UserControl, INotifyPropertyChanged
             { "Email", "jane.doe@mail.example"}
         };
 
-        var jsonData = await Shared.Request<ResponseAPI>("Notification/List", RestSharp.Method.Post, fields, objConstants.APIURLSOPHIA);
-
-        List<NotificationItem> result = Newtonsoft.Json.JsonConvert.DeserializeObject<List<NotificationItem>>(jsonData.Result.ToString());
-
-        // Clears and refills the same collection instead of assigning a new one, so the bound
-        // ListBox sees each change.
-        lstNotifications.Clear();
-        foreach (var item in result)
+        try
         {
-            Console.WriteLine(item.Title + " - " + item.Description);
-            lstNotifications.Add(item);
-        }
+            var jsonData = await Shared.Request<ResponseAPI>("Notification/List", RestSharp.Method.Post, fields, objConstants.APIURLSOPHIA);
 
-        Console.WriteLine($"Total notifications: {lstNotifications.Count}");
+            List<NotificationItem> result = Newtonsoft.Json.JsonConvert.DeserializeObject<List<NotificationItem>>(jsonData?.Result?.ToString() ?? "[]");
+
+            // Clears and refills the same collection instead of assigning a new one, so the bound
+            // ListBox sees each change.
+            lstNotifications.Clear();
+            foreach (var item in result ?? new List<NotificationItem>())
+            {
+                Console.WriteLine(item.Title + " - " + item.Description);
+                lstNotifications.Add(item);
+            }
+
+            Console.WriteLine($"Total notifications: {lstNotifications.Count}");
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine("Failed to load notifications: " + ex.Message);
+        }
     }
     
 
