@@ -1,9 +1,11 @@
+using System.Runtime.InteropServices;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
+using Avalonia.Media.Imaging;
 using Avalonia.Reactive;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
@@ -159,6 +161,16 @@ public class TreeJobTests
         var bytes = new byte[8];
         png.ReadExactly(bytes);
         Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 0x0D, 0x0A, 0x1A, 0x0A }, bytes);
+
+        // A geometry scaled down by a fraction to fit the maximum width is still drawn.
+        var icon = app.Find<PathIcon>();
+        await using var drawn = await app.Runtime.GetImageStream(ObjectId(icon), (await app.Property(icon, "Data")).Id, new ImageOptions { MaxWidth = 8 });
+        using var geometry = new Bitmap(drawn);
+        var pixels = new byte[geometry.PixelSize.Width * geometry.PixelSize.Height * 4];
+        var pinned = GCHandle.Alloc(pixels, GCHandleType.Pinned);
+        geometry.CopyPixels(new PixelRect(geometry.PixelSize), pinned.AddrOfPinnedObject(), pixels.Length, geometry.PixelSize.Width * 4);
+        pinned.Free();
+        Assert.Contains(pixels, b => b != 0);
     }
 
     [AvaloniaFact]

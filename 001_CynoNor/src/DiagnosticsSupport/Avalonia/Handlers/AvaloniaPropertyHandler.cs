@@ -162,7 +162,7 @@ internal sealed class AvaloniaPropertyHandler : IFrameworkPropertyHandler
                 else
                 {
                     using (context.PushTransform(Matrix.CreateScale(
-                               Math.Round(width * 0.75 / pixelSize.Width), Math.Round(height * 0.75 / pixelSize.Height))))
+                               width * 0.75 / pixelSize.Width, height * 0.75 / pixelSize.Height)))
                     {
                         context.DrawGeometry(new ImmutableSolidColorBrush(options.GeometryFill),
                             new ImmutablePen(options.GeometryStroke, 1, null, PenLineCap.Flat, PenLineJoin.Miter, 10), geometry!);
