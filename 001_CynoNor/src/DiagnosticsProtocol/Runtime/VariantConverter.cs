@@ -53,7 +53,7 @@ namespace CynoNor.DiagnosticsProtocol.Runtime
                 double float64 => AsVariant(float64),
                 decimal dec => AsVariant(dec),
                 Half half => AsVariant((float)half),
-                NFloat _nfloat => AsVariant((double)_nfloat),
+                NFloat nfloat => AsVariant((double)nfloat),
                 Uri uri => AsVariant(uri),
                 Guid guid => AsVariant(guid),
                 TimeSpan timeSpan => AsVariant(timeSpan),
@@ -397,10 +397,10 @@ namespace CynoNor.DiagnosticsProtocol.Runtime
             var type = typeId.ToWellKnownType();
             if (type is not null)
             {
-                var unboxedList = Nullable.GetUnderlyingType(type);
-                if (unboxedList is not null)
+                var underlyingType = Nullable.GetUnderlyingType(type);
+                if (underlyingType is not null)
                 {
-                    type = unboxedList;
+                    type = underlyingType;
                 }
 
                 if (type == typeof(string)) { return value; }
