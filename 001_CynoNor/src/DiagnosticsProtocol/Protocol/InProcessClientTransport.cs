@@ -12,12 +12,12 @@ namespace CynoNor.DiagnosticsProtocol.Protocol
     /// </summary>
     internal class InProcessClientTransport : IClientTransport
     {
-        private readonly IRequestHandler _engine;
+        private readonly IRequestHandler _requestHandler;
         private readonly SynchronizationContext? _synchronizationContext;
 
-        public InProcessClientTransport(IRequestHandler engine, SynchronizationContext? synchronizationContext = null)
+        public InProcessClientTransport(IRequestHandler requestHandler, SynchronizationContext? synchronizationContext = null)
         {
-            _engine = engine;
+            _requestHandler = requestHandler;
             _synchronizationContext = synchronizationContext;
         }
         
@@ -66,7 +66,7 @@ namespace CynoNor.DiagnosticsProtocol.Protocol
             {
                 try
                 {
-                    await _engine.HandleRequest(request).ConfigureAwait(false);
+                    await _requestHandler.HandleRequest(request).ConfigureAwait(false);
                 }
                 catch (OperationCanceledException _)
                 {
