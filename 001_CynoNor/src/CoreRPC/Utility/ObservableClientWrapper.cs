@@ -166,13 +166,13 @@ internal class ObservableClientWrapper<T> : IObservable<T>
                 {
                     // Completion and server-side disposal arrive as exceptions identified only by
                     // message text, so these strings must match what the server sends.
-                    if (methodCallResult.Exception.Message == "ObserverCompletedException")
+                    if (methodCallResult.Exception.Message == RequestHandler.ObserverCompletedMessage)
                     {
                         OnCompleted();
                         return false;
                     }
 
-                    if (methodCallResult.Exception.Message == "DisposedException")
+                    if (methodCallResult.Exception.Message == RequestHandler.DisposedMessage)
                     {
                         // Marking as disposed here keeps a later DisposeAsync from sending
                         // ObserverDispose for a stream the server already closed. The observer

@@ -11,5 +11,5 @@ internal enum PropertyValueSource {
     Template = 2,
     Style = 3,
     Inherited = 4,
-    Unset = 2147483647
+    Unset = int.MaxValue
 }
