@@ -246,8 +246,8 @@ internal static class AvExpressionDiagnostic
     /// Reflected fields are looked up once, on first use, and cached. Concurrent first calls only
     /// repeat the same lookup.
     /// </summary>
-    private static FieldInfo? s_mode1Field;
-    private static FieldInfo? s_mode2Field;
+    private static FieldInfo? s_bindingModeField;
+    private static FieldInfo? s_templateBindingModeField;
     private static FieldInfo? s_sourcePropertyField;
     private static FieldInfo? s_sourceField;
     private static readonly MethodInfo s_getDataValidationState =
@@ -265,8 +265,8 @@ internal static class AvExpressionDiagnostic
     {
         // _mode is private in Avalonia. If a library update renames it, this throws
         // MissingFieldException instead of guessing a mode.
-        var propertyInfo = s_mode1Field ??= expr.GetType().GetField("_mode", BindingFlags.Instance | BindingFlags.NonPublic);
-        var value = propertyInfo?.GetValue(expr);
+        var field = s_bindingModeField ??= expr.GetType().GetField("_mode", BindingFlags.Instance | BindingFlags.NonPublic);
+        var value = field?.GetValue(expr);
         if (value is null)
             throw new MissingFieldException($"Field _mode not found");
         return (BindingMode)value;
@@ -275,8 +275,8 @@ internal static class AvExpressionDiagnostic
     [DynamicDependency("_mode", "Avalonia.Data.TemplateBindingExpression", "Avalonia.Base")]
     private static BindingMode GetTemplateBindingMode(UntypedBindingExpressionBase expr)
     {
-        var propertyInfo = s_mode2Field ??= expr.GetType().GetField("_mode", BindingFlags.Instance | BindingFlags.NonPublic);
-        var value = propertyInfo?.GetValue(expr);
+        var field = s_templateBindingModeField ??= expr.GetType().GetField("_mode", BindingFlags.Instance | BindingFlags.NonPublic);
+        var value = field?.GetValue(expr);
         if (value is null)
             throw new MissingFieldException($"Field _mode not found");
         return (BindingMode)value;
@@ -285,9 +285,9 @@ internal static class AvExpressionDiagnostic
     [DynamicDependency("_sourceProperty", "Avalonia.Data.Core.IndexerBindingExpression", "Avalonia.Base")]
     private static AvaloniaProperty GetIndexerBindingSourceProperty(UntypedBindingExpressionBase expr)
     {
-        var propertyInfo = s_sourcePropertyField ??=
+        var field = s_sourcePropertyField ??=
             expr.GetType().GetField("_sourceProperty", BindingFlags.Instance | BindingFlags.NonPublic);
-        var value = propertyInfo?.GetValue(expr);
+        var value = field?.GetValue(expr);
         if (value is null)
             throw new MissingFieldException($"Field _sourceProperty not found");
         return (AvaloniaProperty)value;
@@ -299,9 +299,9 @@ internal static class AvExpressionDiagnostic
     /// </summary>
     private static AvaloniaObject GetIndexerBindingSource(UntypedBindingExpressionBase expr)
     {
-        var propertyInfo = s_sourceField ??=
+        var field = s_sourceField ??=
             expr.GetType().GetField("_source", BindingFlags.Instance | BindingFlags.NonPublic);
-        var value = propertyInfo?.GetValue(expr);
+        var value = field?.GetValue(expr);
         if (value is null)
             throw new MissingFieldException($"Field _source not found");
         return (AvaloniaObject)value;

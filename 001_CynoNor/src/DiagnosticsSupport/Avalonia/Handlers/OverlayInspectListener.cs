@@ -37,7 +37,7 @@ internal class OverlayInspectListener :
     private static extern (IInputElement? element, IInputElement? firstEnabledAncestor) GetInputHitTestResult(RawPointerEventArgs e);
 
     [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_Type")]
-    private static extern RawPointerEventType GetType(RawPointerEventArgs e);
+    private static extern RawPointerEventType GetPointerEventType(RawPointerEventArgs e);
 
     [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "get_Root")]
     private static extern IInputRoot GetRoot(RawInputEventArgs e);
@@ -130,7 +130,7 @@ internal class OverlayInspectListener :
         if (value is RawPointerEventArgs rawPointer)
         {
             var visual = GetInputHitTestResult(rawPointer).element as InputElement;
-            switch (GetType(rawPointer))
+            switch (GetPointerEventType(rawPointer))
             {
                 case RawPointerEventType.Move
                     or RawPointerEventType.TouchUpdate:

@@ -222,7 +222,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
             int childrenCount;
             IEnumerable<StyledElement> visualChildren;
             StyledElement? parent;
-            Control? templateParent = null;
+            Control? slotContent = null;
 
             // Templated controls and popups show logical children when aggregating, so template
             // internals are hidden and reached through TemplateRoot instead. A Popup always uses
@@ -243,7 +243,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                 visualChildren = [];
                 childrenCount = contentPresenter.Child != null ? 1 : 0;
                 parent = element.Parent;
-                templateParent = contentPresenter.Child;
+                slotContent = contentPresenter.Child;
             }
             else
             {
@@ -272,7 +272,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
 
             if (aggregateTemplates)
             {
-                if (element is TemplatedControl || templateParent != null)
+                if (element is TemplatedControl || slotContent != null)
                 {
                     // The template root is taken to be the first visual child, and only when a
                     // Template is set; templated controls without one get a null TemplateRoot.
@@ -290,7 +290,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                         TemplateParentId = element.TemplatedParent is StyledElement templatedParent
                             ? AvRegistry.ControlNodes.GetOrCreateKey(templatedParent)
                             : default(AvNodeId),
-                        SlotContentId = templateParent != null ? AvRegistry.ControlNodes.GetOrCreateKey(templateParent) : null
+                        SlotContentId = slotContent != null ? AvRegistry.ControlNodes.GetOrCreateKey(slotContent) : null
                     };
                 }
             }
@@ -359,7 +359,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
 
             private void OnTemplateApplied(TemplatedControl control, TemplateAppliedEventArgs _)
             {
-                if (TryGetChildrenCount(control, out var childNodesChanged))
+                if (TryGetChildNodesChanged(control, out var childNodesChanged))
                 {
                     OnNext(childNodesChanged);
                 }
@@ -378,19 +378,19 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                 AvaloniaPropertyChangedEventArgs<StyledElement> parentChanged)
             {
                 StyledElement? oldParent = parentChanged.OldValue.GetValueOrDefault();
-                if (oldParent != null && TryGetChildrenCount(oldParent, out var oldParentChildrenCount))
+                if (oldParent != null && TryGetChildNodesChanged(oldParent, out var oldParentChanged))
                 {
-                    OnNext(oldParentChildrenCount);
+                    OnNext(oldParentChanged);
                 }
 
                 StyledElement? newParent = parentChanged.NewValue.GetValueOrDefault();
-                if (newParent != null && TryGetChildrenCount(newParent, out var newParentChildrenCount))
+                if (newParent != null && TryGetChildNodesChanged(newParent, out var newParentChanged))
                 {
-                    OnNext(newParentChildrenCount);
+                    OnNext(newParentChanged);
                 }
             }
 
-            private static bool TryGetChildrenCount(
+            private static bool TryGetChildNodesChanged(
                 StyledElement element,
                 [NotNullWhen(true)] out ChildNodesUpdatedEvent? childNodesChanged)
             {
@@ -512,7 +512,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                     return element switch
                     {
                         Application app => SearchContains(app.Name, searchTerm),
-                        StyledElement app => SearchContains(app.Name, searchTerm),
+                        StyledElement styled => SearchContains(styled.Name, searchTerm),
                         _ => false
                     };
                 }

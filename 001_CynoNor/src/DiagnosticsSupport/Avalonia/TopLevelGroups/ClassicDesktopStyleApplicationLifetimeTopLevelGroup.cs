@@ -53,7 +53,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups
             // changes only through RefreshRootSnapshot.
             if (lt.Windows is INotifyCollectionChanged notifyCollectionChanged)
             {
-                notifyCollectionChanged.CollectionChanged += InccOnCollectionChanged;
+                notifyCollectionChanged.CollectionChanged += OnWindowsCollectionChanged;
             }
 
             // Windows already open at start raise no collection change, so their popups are
@@ -74,7 +74,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups
 
             if (lt.Windows is INotifyCollectionChanged notifyCollectionChanged)
             {
-                notifyCollectionChanged.CollectionChanged -= InccOnCollectionChanged;
+                notifyCollectionChanged.CollectionChanged -= OnWindowsCollectionChanged;
             }
         }
 
@@ -116,7 +116,7 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups
         /// <summary>
         /// Avalonia windows' collection changed event.
         /// </summary>
-        private void InccOnCollectionChanged(object? sender, NotifyCollectionChangedEventArgs args)
+        private void OnWindowsCollectionChanged(object? sender, NotifyCollectionChangedEventArgs args)
         {
             if (args.OldItems is { } oldItems)
             {

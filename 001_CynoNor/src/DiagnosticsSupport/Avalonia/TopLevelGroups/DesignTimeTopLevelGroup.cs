@@ -125,15 +125,15 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.TopLevelGroups
             }
             else if (_windows != null && currentWindow != null)
             {
-                var newId = Services.VisualTreeNodeDescriptorsHelper.AsObjectReference(currentWindow);
+                var newRef = Services.VisualTreeNodeDescriptorsHelper.AsObjectReference(currentWindow);
                 // Windows are compared by reference id, so the same window seen on every poll
                 // raises no event.
-                if (_windows[0].Reference.Id != newId.Id)
+                if (_windows[0].Reference.Id != newRef.Id)
                 {
                     var oldWin = _windows[0];
                     _windows = null;
 
-                    var topLevelInfo = new TopLevelInfo(newId);
+                    var topLevelInfo = new TopLevelInfo(newRef);
                     _windows = new[] { topLevelInfo };
                     if (notify)
                     {
