@@ -57,10 +57,9 @@ internal class AvnFrameworkVariantConverter : IFrameworkVariantConverter
     
     public object? DeserializeValue(ObjectValueVariant variant)
     {
-        Type clrType;
         // Only ids known to ClrTypes are deserialized, and any other id gives null. The JSON must
         // have the layout that Serialize writes for this id.
-        if (AvnTypes.ClrTypes.TryGetValue(variant.TypeReference.Id, out clrType))
+        if (AvnTypes.ClrTypes.TryGetValue(variant.TypeReference.Id, out _))
         {
             return JsonSerializer.Deserialize(variant.ValueAsJson, GetTypeInfo(variant.TypeReference.Id));
         }

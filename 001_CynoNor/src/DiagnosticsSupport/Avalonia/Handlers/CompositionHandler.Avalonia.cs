@@ -93,9 +93,8 @@ namespace CynoNor.DiagnosticsSupport.Avalonia.Handlers
                 {
                     // The server-side visual tree is walked inside a compositor server job rather
                     // than on the calling thread.
-                    var snapshot = await InvokeServerJobAsync(cv.Compositor, () =>
+                    return await InvokeServerJobAsync(cv.Compositor, () =>
                         Snapshot(GetServer(cv), null, Matrix4x4.Identity, parameters), false);
-                    return snapshot;
                 }
             }
 

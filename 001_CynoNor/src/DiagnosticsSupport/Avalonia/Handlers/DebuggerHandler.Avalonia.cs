@@ -40,7 +40,7 @@ internal class DebuggerHandler : DebuggerHandlerBase, ILoggerObservable
         if (placement.ObjectId.HasValue && target == null)
             return null;
 
-        if (!AvRegistry.AvaloniaProperties.TryGet((int)placement.PropertyId, out var property))
+        if (!AvRegistry.AvaloniaProperties.TryGet(placement.PropertyId, out var property))
             return null;
 
         return new PropertyBreakpointInstance(target, property, breakpoint, breakpointId, _logObservers);

@@ -69,8 +69,7 @@ internal class OverlayInspectListener :
 
     public Task HighlightAsync(object element, HighlightConfig config)
     {
-        if (element is AvaloniaObject ao 
-            && ao is Visual v)
+        if (element is Visual v)
         {
             DiagnosticsOverlayLayer
                 .GetDiagnosticsOverlayLayer(v)
@@ -201,7 +200,7 @@ internal class OverlayInspectListener :
                 {
                     DiagnosticsOverlayLayer
                         .GetDiagnosticsOverlayLayer(node)
-                        ?.SetHighlightedControl((Visual)node, item.Param.Params.HighlightConfig);
+                        ?.SetHighlightedControl(node, item.Param.Params.HighlightConfig);
                     return false;
                 }
             }
