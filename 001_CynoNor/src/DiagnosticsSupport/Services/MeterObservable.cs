@@ -51,13 +51,13 @@ internal class MeterObservable : ObserversList<PerformanceMetricInstrument>
         // Takes the first generic argument of the instrument's type, which is its measurement
         // type.
         var genericType = instrument.GetType().GetGenericArguments()[0];
-        // Only floating-point and decimal measurement types are flagged as supporting measurement
-        // events.
-        var supportsMeasurementEvents = Type.GetTypeCode(genericType) is TypeCode.Single or TypeCode.Double or TypeCode.Decimal;
+        // Only floating-point and decimal measurement types are flagged as decimal, i.e.
+        // fractional.
+        var isDecimal = Type.GetTypeCode(genericType) is TypeCode.Single or TypeCode.Double or TypeCode.Decimal;
         var type = GetInstrumentType(instrument);
 
         OnNext(
-            new PerformanceMetricInstrument(instrumentId, name, description, meterName, unit, supportsMeasurementEvents, type)
+            new PerformanceMetricInstrument(instrumentId, name, description, meterName, unit, isDecimal, type)
         );
     }
 
