@@ -42,8 +42,8 @@ static class DotNetLocator
         if (FindDotnetPathFromEnvVariable("DOTNET_ROOT_X64") is {Length: > 0} fromX64)
             yield return fromX64;
 
-        if (FindDotnetPathFromEnvVariable("DOTNET_MSBUILD_SDK_RESOLVER_CLI_DIR") is { Length: > 0 } mSbuild)
-            yield return mSbuild;
+        if (FindDotnetPathFromEnvVariable("DOTNET_MSBUILD_SDK_RESOLVER_CLI_DIR") is { Length: > 0 } fromMsBuild)
+            yield return fromMsBuild;
 
         // This one's not very reliable
         if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows)

@@ -103,10 +103,10 @@ internal static partial class AppleInterop
         public IntPtr Location;
         public IntPtr Length;
 
-        public CFRange(nint location, nint lentgh)
+        public CFRange(nint location, nint length)
         {
             Location = location;
-            Length = lentgh;
+            Length = length;
         }
     }
 
@@ -218,9 +218,9 @@ internal static partial class AppleInterop
         var pngBytes = new byte[pngLength];
 
         // The array is pinned so the native copy writes into memory the GC cannot move.
-        fixed (byte* pinnerArrayPointer = pngBytes)
+        fixed (byte* pinnedArrayPointer = pngBytes)
         {
-            CFDataGetBytes(pngData, new CFRange(0, pngLength), pinnerArrayPointer);
+            CFDataGetBytes(pngData, new CFRange(0, pngLength), pinnedArrayPointer);
         }
 
         // publiclyVisible is true, so callers can use GetBuffer. The stream starts at position 0.

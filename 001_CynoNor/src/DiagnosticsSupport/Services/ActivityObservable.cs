@@ -48,14 +48,14 @@ internal class ActivityObservable
         base.OnLastUnsubscribed();
     }
 
-    protected override void OnSubscribed(ObserversListPerParam obvservers)
+    protected override void OnSubscribed(ObserversListPerParam observers)
     {
-        base.OnSubscribed(obvservers);
+        base.OnSubscribed(observers);
         // Recomputed before the listener is rebuilt so filters already include the new
         // subscriber's types and operations.
         ReevaluateHash();
-        var state = new ActivitySourceState(obvservers);
-        if (!_sources.TryAdd(obvservers.Param.SourceName, state)) state.Dispose();
+        var state = new ActivitySourceState(observers);
+        if (!_sources.TryAdd(observers.Param.SourceName, state)) state.Dispose();
 
         if (_activityListener is not null)
         {
@@ -80,11 +80,11 @@ internal class ActivityObservable
         ActivitySource.AddActivityListener(_activityListener);
     }
 
-    protected override void OnUnsubscribed(ObserversListPerParam obvservers)
+    protected override void OnUnsubscribed(ObserversListPerParam observers)
     {
-        base.OnUnsubscribed(obvservers);
+        base.OnUnsubscribed(observers);
         ReevaluateHash();
-        if (_sources.TryRemove(obvservers.Param.SourceName, out var state)) state.Dispose();
+        if (_sources.TryRemove(observers.Param.SourceName, out var state)) state.Dispose();
     }
 
     private void ReevaluateHash()
