@@ -133,12 +133,12 @@ static class DotNetLocator
 
         // The per-architecture file wins over the generic one. Its trimmed contents are a folder
         // or an executable path, and ValidatePath handles either.
-        var globalJson = ReadFileOrNull("/etc/dotnet/install_location_" + arch);
+        var installLocation = ReadFileOrNull("/etc/dotnet/install_location_" + arch);
 
-        if (globalJson is null)
-            globalJson = ReadFileOrNull("/etc/dotnet/install_location");
+        if (installLocation is null)
+            installLocation = ReadFileOrNull("/etc/dotnet/install_location");
 
-        return ValidatePath(globalJson);
+        return ValidatePath(installLocation);
     }
 
     [SupportedOSPlatform("windows")]

@@ -139,13 +139,13 @@ class DotNetRunner
         var errorOutput = new StringBuilder();
         // Only lines matching s_errorValues from either stream land here. It is reported as null
         // when none matched.
-        var allOutput = new StringBuilder();
+        var errorLines = new StringBuilder();
         using var proc = Process.Start(startInfo) ?? throw new InvalidOperationException("Failed to start dotnet msbuild process."); 
         // Using the async APIs because I ran into deadlock issues using the sync ones.
         using var globalCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
 
-        Task CollectStdOut(StreamReader rdr) => CollectStreamLines(rdr, output, allOutput, globalCts.Token);
-        Task CollectStdErr(StreamReader rdr) => CollectStreamLines(rdr, errorOutput, allOutput, globalCts.Token);
+        Task CollectStdOut(StreamReader rdr) => CollectStreamLines(rdr, output, errorLines, globalCts.Token);
+        Task CollectStdErr(StreamReader rdr) => CollectStreamLines(rdr, errorOutput, errorLines, globalCts.Token);
 #pragma warning disable CA1416
         // Both readers start before stdin is closed and before waiting, so neither pipe can fill
         // and block the child.
@@ -184,7 +184,7 @@ class DotNetRunner
 
 #pragma warning restore CA1416
         return new DotNetRunnerResult(proc.ExitCode,
-            allOutput.ToString().Trim() is { Length: > 0 } all ? all : null,
+            errorLines.ToString().Trim() is { Length: > 0 } errors ? errors : null,
             output.ToString().Trim(), errorOutput.ToString().Trim());
     }
 

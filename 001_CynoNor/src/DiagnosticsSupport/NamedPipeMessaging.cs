@@ -130,13 +130,13 @@ internal sealed class NamedPipeMessaging
 		private readonly List<IObserver<string[]>> _observers;
 		private readonly string _pipeId;
 		private readonly object _subLock;
-		private readonly int _threads;
+		private readonly int _maxServerInstances;
 		private CancellationTokenSource? _cts;
 
 		public ArgsListener(string pipeId, int maxServerInstances)
 		{
 			_pipeId = pipeId;
-			_threads = maxServerInstances;
+			_maxServerInstances = maxServerInstances;
 			_observers = new List<IObserver<string[]>>();
 			_subLock = new object();
 		}
@@ -157,7 +157,7 @@ internal sealed class NamedPipeMessaging
 				_observers.Add(observer);
 			}
 
-			return new UbSubscriber(this, observer);
+			return new Subscription(this, observer);
 		}
 
 		private async Task Run(CancellationToken token)
@@ -167,14 +167,14 @@ internal sealed class NamedPipeMessaging
 
 			try
 			{
-				var stateBuffer = new byte[4];
+				var intBuffer = new byte[4];
 
 				while (!token.IsCancellationRequested)
 				{
 					await using var server = new NamedPipeServerStream(
 						_pipeId,
 						PipeDirection.InOut,
-						_threads,
+						_maxServerInstances,
 						PipeTransmissionMode.Byte,
 						PipeOptions.Asynchronous);
 
@@ -184,15 +184,15 @@ internal sealed class NamedPipeMessaging
 					{
 						try
 						{
-							await ReadExactlyAsync(server, stateBuffer, 0, 4, token);
-							var count = BitConverter.ToInt32(stateBuffer, 0);
+							await ReadExactlyAsync(server, intBuffer, 0, 4, token);
+							var count = BitConverter.ToInt32(intBuffer, 0);
 							if (count < 0)
 								throw new InvalidDataException();
 							var argList = new List<string>();
 							for (var i = 0; i < count; i++)
 							{
-								await ReadExactlyAsync(server, stateBuffer, 0, 4, token);
-								var len = BitConverter.ToInt32(stateBuffer, 0);
+								await ReadExactlyAsync(server, intBuffer, 0, 4, token);
+								var len = BitConverter.ToInt32(intBuffer, 0);
 								if (len < 0)
 									throw new InvalidDataException();
 								argList.Add(await ReadStringAsync(server, len, token));
@@ -241,12 +241,12 @@ internal sealed class NamedPipeMessaging
 			}
 		}
 
-		private sealed class UbSubscriber : IDisposable
+		private sealed class Subscription : IDisposable
 		{
 			private readonly ArgsListener _listener;
 			private readonly IObserver<string[]> _observer;
 
-			public UbSubscriber(ArgsListener listener, IObserver<string[]> observer)
+			public Subscription(ArgsListener listener, IObserver<string[]> observer)
 			{
 				_listener = listener;
 				_observer = observer;

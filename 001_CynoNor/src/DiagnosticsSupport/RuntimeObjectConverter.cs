@@ -327,9 +327,9 @@ internal class RuntimeObjectConverter(VariantConverter variantConverter)
                         underlyingType, CultureInfo.InvariantCulture);
                     return Enum.ToObject(propertyType, nodeData);
                 }
-                if (nodeData is long intValue)
+                if (nodeData is long longValue)
                 {
-                    nodeData = Convert.ChangeType(intValue, underlyingType, CultureInfo.InvariantCulture);
+                    nodeData = Convert.ChangeType(longValue, underlyingType, CultureInfo.InvariantCulture);
                     return Enum.ToObject(propertyType, nodeData);
                 }
                 // For an enum property, any payload other than a long or a list of longs gives

@@ -25,8 +25,8 @@ internal sealed class SingleInstanceLock : ISingleInstanceLock
 
 	public bool PeekIsLocked()
 	{
-		using var mtx = TryTakeLock();
-		return mtx is null;
+		using var takenLock = TryTakeLock();
+		return takenLock is null;
 	}
 
 	private static FileStream? TakeFileLock(string fileName)

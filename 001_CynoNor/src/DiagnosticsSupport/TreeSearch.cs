@@ -45,7 +45,7 @@ internal abstract class TreeSearchProcessor<TElement, TItemId>
 
 		public TreeSearchResponse<TItemId>? GetNext(Func<TElement, bool> skipElement)
 		{
-			var tmp = CurrentIndex;
+			var startIndex = CurrentIndex;
 			do
 			{
 				var index = ++CurrentIndex;
@@ -54,14 +54,14 @@ internal abstract class TreeSearchProcessor<TElement, TItemId>
 				if (TryGetFromIndex(CurrentIndex, skipElement) is { } ret)
 					return ret;
 			}
-			while (CurrentIndex != tmp);
+			while (CurrentIndex != startIndex);
 
 			return TreeSearchResponse<TItemId>.Empty;
 		}
 
 		public TreeSearchResponse<TItemId>? GetPrevious(Func<TElement, bool> skipElement)
 		{
-			var tmp = CurrentIndex;
+			var startIndex = CurrentIndex;
 			do
 			{
 				var index = --CurrentIndex;
@@ -70,7 +70,7 @@ internal abstract class TreeSearchProcessor<TElement, TItemId>
 				if (TryGetFromIndex(CurrentIndex, skipElement) is { } ret)
 					return ret;
 			}
-			while (CurrentIndex != tmp);
+			while (CurrentIndex != startIndex);
 
 			return TreeSearchResponse<TItemId>.Empty;
 		}
@@ -85,11 +85,11 @@ internal abstract class TreeSearchProcessor<TElement, TItemId>
 				var node = _foundItemsWithinScope[index];
 				if (skipElement is not null && skipElement(node))
 					return null;
-				var visId = _processor.GetItemId(node);
-				CurrentNodeId = visId;
+				var itemId = _processor.GetItemId(node);
+				CurrentNodeId = itemId;
 				return new TreeSearchResponse<TItemId>(
 					_foundItemsWithinScope.Count,
-					new Dictionary<int, TItemId> { [index] = visId });
+					new Dictionary<int, TItemId> { [index] = itemId });
 			}
 
 			return TreeSearchResponse<TItemId>.Empty;
@@ -136,7 +136,7 @@ internal abstract class TreeSearchProcessor<TElement, TItemId>
 
 	protected abstract TItemId GetItemId(TElement element);
 
-	protected abstract bool TryGetElementNode(TItemId nodeId, out TElement? o);
+	protected abstract bool TryGetElementNode(TItemId nodeId, out TElement? element);
 
 	public void Reset()
 	{
@@ -171,9 +171,9 @@ internal class SimpleTreeSearchProcessor<TElement, TItemId> : TreeSearchProcesso
 	protected override bool Predicate(TElement element, string requestSearchTerm) =>
 		_predicate(element, requestSearchTerm);
 
-	protected override bool TryGetElementNode(TItemId nodeId, out TElement? o)
+	protected override bool TryGetElementNode(TItemId nodeId, out TElement? element)
 	{
-		o = _nodeResolver(nodeId);
+		element = _nodeResolver(nodeId);
 		return true;
 	}
 

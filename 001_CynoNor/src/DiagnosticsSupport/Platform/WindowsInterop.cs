@@ -70,7 +70,7 @@ static unsafe class WindowsInterop
             
             var stream = new MemoryStream();
             var iStream = new MemoryStreamIStream(stream);
-            WritePngIconToFile(iconHandles[0], iStream);
+            WritePngIconToStream(iconHandles[0], iStream);
             // Encoding leaves the position at the end.
             stream.Seek(0, SeekOrigin.Begin);
             return stream;
@@ -93,7 +93,7 @@ static unsafe class WindowsInterop
     /// Encodes the icon as a single-frame PNG into the stream. WIC requires this order: encoder
     /// Initialize, CreateNewFrame, frame Initialize, WriteSource, frame Commit, encoder Commit.
     /// </summary>
-    private static void WritePngIconToFile(nint hIcon, IStream stream)
+    private static void WritePngIconToStream(nint hIcon, IStream stream)
     {
         var factoryCreateGuid = CLSID_WICImagingFactory2;
         var factoryGuid = IID_IWICImagingFactory;
@@ -107,11 +107,11 @@ static unsafe class WindowsInterop
         var bitmap = factory.CreateBitmapFromHICON(hIcon);
         var iStreamWrapper = factory.CreateStream();
         iStreamWrapper.InitializeFromIStream(stream);
-        var enc = GUID_ContainerFormatPng;
-        var encoder = factory.CreateEncoder(ref enc, IntPtr.Zero);
+        var pngFormat = GUID_ContainerFormatPng;
+        var encoder = factory.CreateEncoder(ref pngFormat, IntPtr.Zero);
 
-        uint desired = 2; // WICBitmapEncoderNoCache
-        encoder.Initialize(iStreamWrapper, desired);
+        uint cacheOption = 2; // WICBitmapEncoderNoCache
+        encoder.Initialize(iStreamWrapper, cacheOption);
 
         encoder.CreateNewFrame(out var frame, IntPtr.Zero);
 

@@ -234,7 +234,7 @@ internal class CoreRpcDiagnosticsConnectionFactory : IDiagnosticsConnectionFacto
             await _handler.DisposeAsync();
         }
 
-        public void RaiseDisconnected(object? a, Exception? e)
+        public void RaiseDisconnected(object? sender, Exception? e)
         {
             // Set on every call, ahead of the once-only check.
             IsDisconnected = true;
@@ -242,6 +242,6 @@ internal class CoreRpcDiagnosticsConnectionFactory : IDiagnosticsConnectionFacto
             Disconnected?.Invoke(this, e);
         }
 
-        private void RaiseDisconnecting(object? a, EventArgs e) => Disconnecting?.Invoke(this, e);
+        private void RaiseDisconnecting(object? sender, EventArgs e) => Disconnecting?.Invoke(this, e);
     }
 }

@@ -432,8 +432,8 @@ internal sealed class DiagnosticsConnectionManager : IAsyncDisposable
 
     private async Task<bool> CheckIfConnectionAlive(ConnectionSlot slot, CancellationToken cancellationToken)
     {
-        var connection = slot.CurrentPair;
-        if (connection is null)
+        var pair = slot.CurrentPair;
+        if (pair is null)
             return false;
 
         try
@@ -447,14 +447,14 @@ internal sealed class DiagnosticsConnectionManager : IAsyncDisposable
                 Tag: Guid.NewGuid().ToString(),
                 Timestamp: DateTime.UtcNow);
 
-            var pongMessage = await connection.Connection.PingServer(pingMessage, linkedCts.Token);
+            var pongMessage = await pair.Connection.PingServer(pingMessage, linkedCts.Token);
             if (pingMessage.Tag != pongMessage.Tag)
             {
                 throw new InvalidOperationException($"Invalid ping-pong message was returned.");
             }
 
             // double-check if the connection is still the same after returning from pinging
-            return connection == slot.CurrentPair;
+            return pair == slot.CurrentPair;
         }
         catch (Exception e)
         {

@@ -106,8 +106,8 @@ internal class ActivityObservable
             }
             else
             {
-                foreach (var allowedType in item.Param.AllowedOperations)
-                    allOps.Add(allowedType);
+                foreach (var allowedOperation in item.Param.AllowedOperations)
+                    allOps.Add(allowedOperation);
             }
 
         _allowedOperations = allOps;

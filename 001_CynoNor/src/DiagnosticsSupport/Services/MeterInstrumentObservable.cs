@@ -112,7 +112,7 @@ internal class MeterInstrumentObservable :
     /// </summary>
     private static void OnObservableTimerCallback(object? state) => ((MeterListener?)state)?.RecordObservableInstruments();
 
-    private void OnTimerCallback(object? a)
+    private void OnTimerCallback(object? timerState)
     {
         var now = DateTime.Now;
         // Rented arrays can be longer than requested, so every loop below is bounded by Count

@@ -324,20 +324,20 @@ internal sealed class RuntimeHandler : IRuntimeService
                 // join the same batch instead of starting their own.
                 _timer = new Timer(static state =>
                 {
-                    var filter = (PropertyChangedObservable)state!;
+                    var observable = (PropertyChangedObservable)state!;
                     // Clearing the timer before dispatching lets a change that arrives during or
                     // after this send schedule a new batch.
-                    filter._timer = null;
+                    observable._timer = null;
 
-                    if (filter._synchronizationContext is { } sc)
+                    if (observable._synchronizationContext is { } sc)
                     {
                         // Posting runs the value reads and OnNext on the captured context, for
                         // example the UI thread; with no context they run on the timer thread.
-                        sc.Post(static s => SendNextBatch(s), filter);
+                        sc.Post(static s => SendNextBatch(s), observable);
                     }
                     else
                     {
-                        SendNextBatch(filter);
+                        SendNextBatch(observable);
                     }
                 }, this, (int) interval.TotalMilliseconds, Timeout.Infinite);
             }
@@ -362,34 +362,34 @@ internal sealed class RuntimeHandler : IRuntimeService
 
         internal static void SendNextBatch(object? state)
         {
-            var filter = (PropertyChangedObservable)state!;
+            var observable = (PropertyChangedObservable)state!;
             try
             {
                 // Swapping in a fresh set atomically puts ids added by OnNext after this point
                 // into the next batch, so none are lost and the set being read is not changed
                 // while it is enumerated.
                 HashSet<MemberId> toProcess;
-                lock (filter._changedPropertiesGate)
+                lock (observable._changedPropertiesGate)
                 {
-                    toProcess = Interlocked.Exchange(ref filter._changedProperties, new HashSet<MemberId>());
+                    toProcess = Interlocked.Exchange(ref observable._changedProperties, new HashSet<MemberId>());
                 }
-                if (filter.GetFrameworkPropertyValues(toProcess, out var values))
+                if (observable.GetFrameworkPropertyValues(toProcess, out var values))
                 {
-                    filter.OnNext(values);
+                    observable.OnNext(values);
                 }
                 else
                 {
                     // The object is no longer registered, so the stream completes instead of
                     // sending values.
-                    filter.OnCompleted();
+                    observable.OnCompleted();
                 }
             }
             catch (Exception exception)
             {
-                filter.OnError(exception);
+                observable.OnError(exception);
                 // After a failed batch the handler subscriptions are disposed, so no further
                 // change notices arrive.
-                filter.OnLastUnsubscribed();
+                observable.OnLastUnsubscribed();
             }
         }
     }

@@ -143,9 +143,9 @@ internal class HttpClientStreamingTargetHost : IDisposable
         if (messageType == IdHeader) // 'id' message
         {
             await stream.ReadExactlyAsync(intBuffer, 0, sizeof(int), cancellationToken);
-            var theLastMessageId = BitConverter.ToUInt32(intBuffer, 0);
-            _logger?.Verbose($"Received 'id' streaming message with {theLastMessageId}.");
-            return (int)theLastMessageId;
+            var messageId = BitConverter.ToUInt32(intBuffer, 0);
+            _logger?.Verbose($"Received 'id' streaming message with {messageId}.");
+            return (int)messageId;
         }
 
         // Message: Chunk
