@@ -48,7 +48,7 @@ internal abstract class TreeSearchProcessor<TElement, TItemId>
 			var startIndex = CurrentIndex;
 			do
 			{
-				var index = ++CurrentIndex;
+				++CurrentIndex;
 				if (CurrentIndex >= _foundItemsWithinScope.Count)
 					CurrentIndex = 0;
 				if (TryGetFromIndex(CurrentIndex, skipElement) is { } ret)
@@ -64,7 +64,7 @@ internal abstract class TreeSearchProcessor<TElement, TItemId>
 			var startIndex = CurrentIndex;
 			do
 			{
-				var index = --CurrentIndex;
+				--CurrentIndex;
 				if (CurrentIndex < 0)
 					CurrentIndex = _foundItemsWithinScope.Count - 1;
 				if (TryGetFromIndex(CurrentIndex, skipElement) is { } ret)

@@ -55,8 +55,6 @@ internal unsafe partial class MemoryStreamIStream : IStream
     /// </summary>
     unsafe int IStream.CopyTo(IStream pstm, ulong cb, out ulong pcbRead, out ulong pcbWritten)
     {
-        int curpos = (int)_memoryStream.Position;
-
         var buffer = new byte[8192];
         pcbRead = 0L;
         pcbWritten = 0L;
@@ -72,8 +70,6 @@ internal unsafe partial class MemoryStreamIStream : IStream
 
             pstm.Write(buffer, read, out var writtenInCall);
             pcbWritten += (nuint)writtenInCall;
-
-            curpos += read;
         }
 
         return 0;

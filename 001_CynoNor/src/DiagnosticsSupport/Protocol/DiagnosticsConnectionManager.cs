@@ -407,8 +407,7 @@ internal sealed class DiagnosticsConnectionManager : IAsyncDisposable
 
                     connection.Disconnecting -= CurrentConnectionOnDisconnecting;
                     connection.Disconnected -= CurrentConnectionDisconnected;
-                    var disposeTask = connection.DisposeAsync();
-                    await disposeTask;
+                    await connection.DisposeAsync();
                     // The next ActivateAsync for this protocol gets a fresh slot through GetOrAdd.
                     _slots.TryRemove(slotPair.Key, out _);
                     break;

@@ -70,7 +70,6 @@ internal abstract class ApplicationHandlerBase : IApplicationService
         }
         catch (Exception e)
         {
-            string errorText = e.Message;
             return Task.FromResult(new XamlReloadResult(
                 Success: false,
                 UpdatedInstanceCount: 0,
@@ -80,7 +79,7 @@ internal abstract class ApplicationHandlerBase : IApplicationService
                         Severity: XamlReloadSeverity.Error,
                         Message: e.Message)
                 ],
-                ErrorMessage: errorText));
+                ErrorMessage: e.Message));
         }
     }
 

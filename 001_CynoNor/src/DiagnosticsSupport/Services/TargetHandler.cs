@@ -94,14 +94,13 @@ internal class TargetHandler : ITargetService
             };
         }
         
-        var frameworkInformation = _frameworkInformation;
         return Task.FromResult(new ProductInformation(
             _appName(),
             GetTargetPlatform(),
             diagnosticLibraryInformation,
             entryAssemblyInformation,
             processInformation,
-            frameworkInformation));
+            _frameworkInformation));
     }
 
     public Task<TargetCapabilities> GetCapabilities()
@@ -133,8 +132,7 @@ internal class TargetHandler : ITargetService
             // finds it.
             _pingServerObservers.OnNext(ping);
             // Cancellation ends the wait with OperationCanceledException.
-            var result = await resultSource.Task.WaitAsync(cancellationToken);
-            return result;
+            return await resultSource.Task.WaitAsync(cancellationToken);
         }
         finally
         {

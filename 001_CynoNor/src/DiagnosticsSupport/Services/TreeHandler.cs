@@ -89,8 +89,6 @@ internal sealed class TreeHandler : ITreeService
             return Task.FromResult<RequestedNode?>(null);
         }
 
-        var requestedNode = requestedElement;
-
         // Collects the IDs on the path from the requested element up to its root, so
         // CreateTreeNode expands only that path.
         var nodesWhitelist = new HashSet<NodeId>();
@@ -135,7 +133,7 @@ internal sealed class TreeHandler : ITreeService
         return Task.FromResult<RequestedNode?>(
             new RequestedNode(tree.GetOrCreateNodeId(controlToReturn), node)
             {
-                OriginalNodeId = tree.GetOrCreateNodeId(requestedNode),
+                OriginalNodeId = tree.GetOrCreateNodeId(requestedElement),
                 TreeKind = tree.TreeInfo.Kind
             });
     }
@@ -145,7 +143,7 @@ internal sealed class TreeHandler : ITreeService
         var tree = GetTree(treeId, null) ?? throw new ArgumentException("Cannot determine tree for the request", nameof(treeId));
 
         var reference = ClrRegistry.AsObjectReference(tree.TopLevelGroup, tree.TopLevelGroup.Name);
-        var node = new TreeNode(new NodeId((int)tree.RootNodeId), reference)
+        var node = new TreeNode(tree.RootNodeId, reference)
         {
             Attributes = new NodeAttributes(tree.RootNodeId),
             ChildrenCount = tree.TopLevelGroup.ItemsCount
