@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CynoNor.DiagnosticsProtocol.Application;
+using CynoNor.DiagnosticsProtocol.Protocol;
 using CynoNor.DiagnosticsProtocol.Runtime;
 using CynoNor.DiagnosticsSupport.Platform;
 using Microsoft.Extensions.Logging;
@@ -42,9 +43,9 @@ internal abstract class ApplicationHandlerBase : IApplicationService
 
         // The limit is 499 MiB, i.e. 499 * 1024 * 1024 = 523,239,424 bytes. On platforms other
         // than Windows and macOS the icon stays null and the result is null.
-        return icon != null && icon.Length > 499L * 1024 * 1024
+        return icon != null && icon.Length > DiagnosticsConsts.MaxContentLength
             ? Task.FromException<Stream?>(
-                new InvalidOperationException($"Icon exceeds maximum length of: {499L * 1024 * 1024}"))
+                new InvalidOperationException($"Icon exceeds maximum length of: {DiagnosticsConsts.MaxContentLength}"))
             : Task.FromResult(icon);
     }
 
