@@ -29,14 +29,12 @@ namespace TrayIcon.Views
             var receiver = new LocalServerCodeReceiver();
             var app = new AuthorizationCodeInstalledApp(flow, receiver);
 
-            var credential = await app.AuthorizeAsync("user", CancellationToken.None);
-            return credential;
+            return await app.AuthorizeAsync("user", CancellationToken.None);
         }
 
         public async Task<GoogleJsonWebSignature.Payload> GetUserInfoAsync(UserCredential credential)
         {
-            var payload = await GoogleJsonWebSignature.ValidateAsync(credential.Token.IdToken);
-            return payload;
+            return await GoogleJsonWebSignature.ValidateAsync(credential.Token.IdToken);
         }
     }
 }

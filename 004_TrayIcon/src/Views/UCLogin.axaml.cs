@@ -94,8 +94,6 @@ namespace TrayIcon.Views
 
         public void OnGoogleLogin(object sender, RoutedEventArgs args)
         {
-            var btn = (Button)sender;
-
             LoginWithGoogleAsync();
         }
 
