@@ -95,7 +95,7 @@ internal sealed class HttpStreamingServer : IDisposable
 /// <summary>
 /// Calls into one app over its held-open /streaming response.
 /// </summary>
-internal sealed class HttpSessionTransport(HttpListenerResponse stream) : FramedClientTransport
+internal sealed class HttpSessionTransport(HttpListenerResponse response) : FramedClientTransport
 {
     private readonly SemaphoreSlim _writeLock = new(1, 1);
 
@@ -115,8 +115,8 @@ internal sealed class HttpSessionTransport(HttpListenerResponse stream) : Framed
         await _writeLock.WaitAsync(cancellationToken);
         try
         {
-            await stream.OutputStream.WriteAsync(frame, cancellationToken);
-            await stream.OutputStream.FlushAsync(cancellationToken);
+            await response.OutputStream.WriteAsync(frame, cancellationToken);
+            await response.OutputStream.FlushAsync(cancellationToken);
         }
         catch (Exception e)
         {
@@ -134,11 +134,11 @@ internal sealed class HttpSessionTransport(HttpListenerResponse stream) : Framed
         Close(new ObjectDisposedException(nameof(HttpSessionTransport)));
         try
         {
-            stream.Close();
+            response.Close();
         }
         catch (Exception)
         {
-            stream.Abort();
+            response.Abort();
         }
     }
 }

@@ -110,7 +110,7 @@ public class TreeJobTests
     {
         await using var app = new TrayWindow();
         var text = app.Find<TextBlock>(t => t.Text == "Training moved")!;
-        var properties = await app.Runtime.GetProperties(new PropertyFilter(Node(await app.Node(text)).TypeReference.Id));
+        var properties = await app.Runtime.GetProperties(new PropertyFilter(ObjectReferenceOf(await app.Node(text)).TypeReference.Id));
 
         var values = await app.Runtime.GetPropertyValues(ObjectId(text), properties.Select(p => p.Id).ToArray());
 
@@ -197,7 +197,7 @@ public class TreeJobTests
         Assert.NotEmpty(await app.Tree.GetAvailableTrees());
     }
 
-    private static RuntimeObjectReference Node(TreeNode node) => node.ObjectReference;
+    private static RuntimeObjectReference ObjectReferenceOf(TreeNode node) => node.ObjectReference;
 
     private static string Text(ValueVariant variant) => ((ObjectValueVariant)variant).ValueAsJson!.GetValue<string>();
 

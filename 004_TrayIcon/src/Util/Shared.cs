@@ -131,24 +131,24 @@ namespace TrayIcon.Util
         /// <summary>
         /// Converter AAAAMMDD em DATE
         /// </summary>
-        public static DateTime yyyyMMdd2DateTime(string pStartDate)
+        public static DateTime yyyyMMdd2DateTime(string pDate)
         {
             // Empty or blank input returns the current time, not a date at midnight; malformed
             // input throws.
-            DateTime rStartDate = DateTime.Now;
+            DateTime rDate = DateTime.Now;
 
-            if (IsNullOrEmptyString(pStartDate))
-                return rStartDate;
+            if (IsNullOrEmptyString(pDate))
+                return rDate;
 
-            int y = int.Parse(pStartDate.Substring(0, 4));
-            int m = int.Parse(pStartDate.Substring(4, 2));
-            int d = int.Parse(pStartDate.Substring(6, 2));
+            int y = int.Parse(pDate.Substring(0, 4));
+            int m = int.Parse(pDate.Substring(4, 2));
+            int d = int.Parse(pDate.Substring(6, 2));
             int hh = 0;
             int mm = 0;
 
-            rStartDate = new DateTime(y, m, d, hh, mm, 0);
+            rDate = new DateTime(y, m, d, hh, mm, 0);
 
-            return rStartDate;
+            return rDate;
         }
 
 

@@ -46,7 +46,7 @@ namespace TrayIcon.Views
             }
         }
 
-        private void OnWebsiteClicked(object sender, Avalonia.Input.PointerPressedEventArgs e)
+        private void OnGoogleLoginPointerPressed(object sender, Avalonia.Input.PointerPressedEventArgs e)
         {
             LoginWithGoogleAsync();
         }
