@@ -100,7 +100,7 @@ internal abstract class ApplicationHandlerBase : IApplicationService
     }
 
     protected abstract ResourceProviderMetadata GetDictionaryFromApp();
-    protected abstract ResourceProviderMetadata GetDictionaryFromFromAnchor(object anchor);
+    protected abstract ResourceProviderMetadata GetDictionaryFromAnchor(object anchor);
 
     protected abstract IEnumerable<KeyValuePair<object, object>>? GetResourceEntriesCore(object anchor);
 
@@ -109,7 +109,7 @@ internal abstract class ApplicationHandlerBase : IApplicationService
         // A missing anchor, or an id that no longer resolves, falls back to the application
         // dictionary.
         if (filter.AnchorId is { } id && ClrRegistry.GetObject(id) is { } target)
-            return Task.FromResult(GetDictionaryFromFromAnchor(target));
+            return Task.FromResult(GetDictionaryFromAnchor(target));
 
         return Task.FromResult(GetDictionaryFromApp());
     }
@@ -123,7 +123,7 @@ internal abstract class ApplicationHandlerBase : IApplicationService
         var target = ClrRegistry.GetObject(request.AnchorId)!;
         if (!request.FetchAll)
         {
-            var current = GetDictionaryFromFromAnchor(target);
+            var current = GetDictionaryFromAnchor(target);
             var pairs = GetResourceEntriesCore(target)
                 ?.Select(p => CreateResourceEntry(request.AnchorId, current?.IsReadOnly ?? true, p)).ToArray();
             if (pairs is null)
@@ -136,7 +136,7 @@ internal abstract class ApplicationHandlerBase : IApplicationService
         // then its merged providers, then the parent chain. An earlier provider shadows a key and
         // keeps the owner and read-only flag it reports.
         var dictionary = new Dictionary<object, (RuntimeObjectId Owner, bool IsReadOnly, object Value)>();
-        var provider = GetDictionaryFromFromAnchor(target);
+        var provider = GetDictionaryFromAnchor(target);
         var themeVariant = request.ThemeVariant ?? GetFallbackThemeVariant(target);
 
         // ReSharper disable once VariableHidesOuterVariable

@@ -331,7 +331,7 @@ internal partial class ApplicationHandler : ApplicationHandlerBase
             ResourceProviderType.Application);
     }
 
-    protected override ResourceProviderMetadata? GetDictionaryFromFromAnchor(object anchor)
+    protected override ResourceProviderMetadata? GetDictionaryFromAnchor(object anchor)
     {
         if (anchor is Application)
         {
