@@ -36,10 +36,10 @@ public partial class MainWindow : Window, INotifyPropertyChanged
     public MainWindow()
     {
         InitializeComponent();
+        Items = new ObservableCollection<ListItemTemplate>(_templates);
         // The compiled bindings in MainWindow.axaml resolve against the window itself.
         DataContext = this;
 
-        Items = new ObservableCollection<ListItemTemplate>(_templates);
         // This opens the notifications page.
         cmdCommandControl("Notifications");
     }
